@@ -5,6 +5,7 @@ namespace Welririx.CDR.Use {
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
 	using Welririx.UI.Web.Controls;
+	using CheckBox = Welririx.UI.Web.Controls.CheckBox;
 
 	/// <summary>
 	///		Permits system setup page.

@@ -1,0 +1,347 @@
+// Stand-in for the missing portal (host program) and applet runtime: starts applets by class name,
+// loads their views through ASP.NET, routes user actions to applet methods, binds controls to
+// components, and returns from child applets to their callers. Not the maker's code.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Web;
+using System.Web.Compilation;
+using System.Web.Hosting;
+using System.Web.UI;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
+namespace Welririx.UI.Web {
+
+    public static class Portal {
+        private static readonly List<VisualApplet> s_running = new List<VisualApplet>();
+        private static readonly List<string> s_messages = new List<string>();
+        private static string s_source;
+        private static VisualApplet s_askApplet;
+        private static EventDelegate s_askCallback;
+
+        /// <summary>The applet the user works with now (the last one started and not closed).</summary>
+        public static VisualApplet Current { get { return s_running.LastOrDefault(); } }
+
+        /// <summary>The applets running, the first started first.</summary>
+        public static IList<VisualApplet> Running { get { return s_running.AsReadOnly(); } }
+
+        /// <summary>The question waiting for an answer, if any.</summary>
+        public static string Question { get; private set; }
+
+        /// <summary>Messages, errors and validation messages since the last call.</summary>
+        public static List<string> TakeMessages() {
+            var m = s_messages.ToList();
+            s_messages.Clear();
+            return m;
+        }
+
+        internal static void Message(string text) { s_messages.Add(text); }
+
+        internal static void Validation(string id, string text) { s_messages.Add("Validation " + id + ": " + text); }
+
+        internal static void AskUser(VisualApplet applet, string text, EventDelegate callback, string buttons) {
+            s_messages.Add("Question: " + text + " [" + buttons + "]");
+            Question = text;
+            s_askApplet = applet;
+            s_askCallback = callback;
+        }
+
+        /// <summary>Forgets every running applet (the user's sitting ends).</summary>
+        public static void Reset() {
+            s_running.Clear();
+            s_messages.Clear();
+            s_source = null;
+            Question = null;
+        }
+
+        #region User actions
+        /// <summary>Creates the applet by class name and shows it: SetDefaultValues, InitView(args), InitialLoad.</summary>
+        public static Result Start(string className, object[] args) {
+            Type t = ServerApplication.FindType(className);
+            if (t == null || !typeof(VisualApplet).IsAssignableFrom(t)) return new Result(1, ResultSeverity.Error, "No applet " + className + ".");
+            var applet = (VisualApplet)Activator.CreateInstance(t);
+            s_running.Add(applet);
+            return Request(applet, () => Init(applet, args));
+        }
+
+        private static Result Init(VisualApplet applet, object[] args) {
+            Result result = applet.RunSetDefaultValues();
+            Result init = Invoke(applet, "InitView", args);
+            if (applet.Views.Count == 0 && !applet.Closed) Close(applet, null);
+            return result + init;
+        }
+
+        /// <summary>Sets the control that raises the next event.</summary>
+        public static void SetSource(string controlId) {
+            VisualApplet a = Current;
+            Control c = a == null ? null : a.FindControl(controlId);
+            s_source = c == null ? controlId : ViewTree.Decorated(c);
+        }
+
+        /// <summary>The user runs an applet event: a public method of the current applet, or the one a control of its view names.</summary>
+        public static Result Fire(string method, object[] args) {
+            VisualApplet a = Current;
+            if (a == null) return new Result(1, ResultSeverity.Error, "No applet is running.");
+            var named = a.FindControl(method) as IEventControl;
+            if (named != null && !string.IsNullOrEmpty(named.Method)) {
+                if (s_source == null) s_source = ViewTree.Decorated((Control)named);
+                method = named.Method;
+            }
+            return Request(a, () => Invoke(a, method, args));
+        }
+
+        /// <summary>The user types into, ticks or chooses in a control of the shown view.</summary>
+        public static Result Set(string controlId, string value) {
+            VisualApplet a = Current;
+            var c = a == null ? null : a.FindControl(controlId) as IValueControl;
+            if (c == null) return new Result(1, ResultSeverity.Error, "No control " + controlId + " in the shown view.");
+            return Request(a, () => SetValue(a, c, value));
+        }
+
+        /// <summary>The open message box is answered; its callback runs.</summary>
+        public static Result Answer(string button) {
+            if (Question == null) return new Result(1, ResultSeverity.Error, "No question is open.");
+            VisualApplet a = s_askApplet;
+            EventDelegate cb = s_askCallback;
+            Question = null; s_askApplet = null; s_askCallback = null;
+            return cb == null ? Result.Success : Request(a, () => cb(button));
+        }
+
+        /// <summary>One request: the applet restores its state, the action runs, new views get their InitialLoad, the state is saved and the views redrawn.</summary>
+        private static Result Request(VisualApplet applet, Func<Result> action) {
+            Result result;
+            try {
+                Begin(applet);
+                applet.RunRetrieveState();
+                result = action();
+                result += AfterRequest();
+            } catch (Exception e) {
+                Exception inner = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                result = new Result(1, ResultSeverity.Error, inner.GetType().Name + ": " + inner.Message, inner);
+            }
+            s_source = null;
+            Store.Save();
+            return result ?? Result.Success;
+        }
+
+        private static Result AfterRequest() {
+            Result result = Result.Success;
+            for (bool more = true; more; ) {
+                more = false;
+                foreach (VisualApplet a in s_running.ToList()) {
+                    ViewEntry v = a.Views.FirstOrDefault(e => !e.InitialLoadDone);
+                    if (v == null) continue;
+                    v.InitialLoadDone = true;
+                    Render(a);
+                    Begin(a);
+                    result += a.RunInitialLoad();
+                    more = true;
+                }
+            }
+            foreach (VisualApplet a in s_running) { a.RunSaveState(false); Render(a); }
+            return result;
+        }
+
+        /// <summary>A fresh request context for the applet: the source control and the values its views post.</summary>
+        internal static void Begin(VisualApplet applet) {
+            var values = new Hashtable();
+            foreach (Control root in applet.ViewRoots)
+                foreach (Control c in ViewTree.All(root).Where(c => c.ID != null)) {
+                    object v = PostedValue(c);
+                    if (v != null) values[ViewTree.Decorated(c)] = v;
+                }
+            applet.VContext = new VisualContext(s_source, applet.Page, values, null, applet.GetType().FullName, null, null) { InstanceId = applet.VContext.InstanceId };
+        }
+
+        private static object PostedValue(Control c) {
+            var vc = c as IValueControl;
+            return vc == null ? null : vc.Value;
+        }
+        #endregion
+
+        #region Applet calls
+        /// <summary>Runs a public method of an applet by name, with the overload the arguments fit.</summary>
+        public static Result Invoke(VisualApplet applet, string method, object[] args) {
+            object[] converted;
+            MethodInfo m = FindMethod(applet.GetType(), method, args, out converted);
+            if (m == null) return new Result(1, ResultSeverity.Error, "No method " + method + "(" + args.Length + " arguments) on " + applet.GetType().Name + ".");
+            object r = m.Invoke(applet, converted);
+            return r as Result ?? Result.Success;
+        }
+
+        internal static bool HasMethod(VisualApplet applet, string name) {
+            return applet.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance).Any(m => m.Name == name);
+        }
+
+        private static int Depth(Type t) { int d = 0; for (; t != null; t = t.BaseType) d++; return d; }
+
+        private static MethodInfo FindMethod(Type type, string name, object[] args, out object[] converted) {
+            var candidates = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
+                .Where(m => m.Name == name)
+                .OrderByDescending(m => Depth(m.DeclaringType))
+                .ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object)));
+            foreach (MethodInfo m in candidates)
+                if (TryFit(m.GetParameters(), args, out converted)) return m;
+            // a method with fewer parameters takes the leading arguments (CloseModalView("Method", extra))
+            foreach (MethodInfo m in candidates.OrderByDescending(m => m.GetParameters().Length))
+                if (m.GetParameters().Length < args.Length && TryFit(m.GetParameters(), args.Take(m.GetParameters().Length).ToArray(), out converted)) return m;
+            converted = null;
+            return null;
+        }
+
+        private static bool TryFit(ParameterInfo[] ps, object[] args, out object[] converted) {
+            converted = null;
+            bool paramArray = ps.Length > 0 && ps[ps.Length - 1].IsDefined(typeof(ParamArrayAttribute), false);
+            if (paramArray) {
+                Type element = ps[ps.Length - 1].ParameterType.GetElementType();
+                int fixedCount = ps.Length - 1;
+                if (args.Length < fixedCount) return false;
+                object[] head;
+                if (!TryFit(ps.Take(fixedCount).ToArray(), args.Take(fixedCount).ToArray(), out head)) return false;
+                Array rest = Array.CreateInstance(element, args.Length - fixedCount);
+                for (int i = fixedCount; i < args.Length; i++) {
+                    object v;
+                    if (!TryConvert(args[i], element, out v)) return false;
+                    rest.SetValue(v, i - fixedCount);
+                }
+                converted = head.Concat(new object[] { rest }).ToArray();
+                return true;
+            }
+            if (ps.Length != args.Length) return false;
+            converted = new object[args.Length];
+            for (int i = 0; i < args.Length; i++)
+                if (!TryConvert(args[i], ps[i].ParameterType, out converted[i])) return false;
+            return true;
+        }
+
+        /// <summary>Arguments typed at the host (HostText) become the parameter's type (for an object
+        /// parameter: a whole number, true/false, or the text); others must fit as they are.</summary>
+        private static bool TryConvert(object arg, Type type, out object value) {
+            value = arg;
+            var typed = arg as HostText;
+            if (typed == null) return arg == null ? !type.IsValueType : type.IsInstanceOfType(arg);
+            string s = typed.Text;
+            int n; bool b;
+            if (type == typeof(object)) {
+                value = int.TryParse(s, out n) ? (object)n : bool.TryParse(s, out b) ? (object)b : s;
+                return true;
+            }
+            if (type.IsEnum && !Enum.GetNames(type).Any(e => e.Equals(s, StringComparison.OrdinalIgnoreCase)) && !int.TryParse(s, out n)) return false;
+            if (type == typeof(bool) && !bool.TryParse(s, out b)) return false;
+            try {
+                value = Converter.ChangeType(s, type);
+                return true;
+            } catch (Exception) {
+                return false;
+            }
+        }
+
+        /// <summary>Starts a child applet: its InitView overload that fits the arguments; the callback runs when it closes.</summary>
+        internal static Result StartChild(VisualApplet parent, string moniker, EventDelegate onClose, object[] args) {
+            Type t = ServerApplication.FindType(moniker);
+            if (t == null || !typeof(VisualApplet).IsAssignableFrom(t)) return new Result(1, ResultSeverity.Error, "No applet " + moniker + ".");
+            var child = (VisualApplet)Activator.CreateInstance(t);
+            child.Parent = parent;
+            child.OnClose = onClose;
+            s_running.Add(child);
+            Begin(child);
+            return Init(child, args);
+        }
+        #endregion
+
+        #region Views
+        /// <summary>Loads a page through ASP.NET and shows it as the applet's main view or as a modal window.</summary>
+        internal static Result ShowView(VisualApplet applet, string url, bool modal, string title) {
+            Welririx.UI.Web.Controls.Page page = LoadPage(url);
+            if (!modal) applet.Views.RemoveAll(v => !v.Modal);
+            applet.Views.Add(new ViewEntry { Url = url, Page = page, Modal = modal, Title = title });
+            applet.VContext.Page = page;
+            Begin(applet);
+            Render(applet);
+            return Result.Success;
+        }
+
+        private static string VirtualPath(string url) {
+            return url.StartsWith("~") ? url : "~/" + url.TrimStart('/');
+        }
+
+        public static Welririx.UI.Web.Controls.Page LoadPage(string url) {
+            string path = VirtualPath(url);
+            var writer = new StringWriter();
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest(path.Substring(2), "", writer));
+            var page = BuildManager.CreateInstanceFromVirtualPath(path, typeof(System.Web.UI.Page)) as Welririx.UI.Web.Controls.Page;
+            if (page == null) throw new InvalidOperationException(url + " is not a page of the applet platform.");
+            ((IHttpHandler)page).ProcessRequest(HttpContext.Current);
+            return page;
+        }
+
+        internal static Result CloseModal(VisualApplet applet, object[] args) {
+            ViewEntry top = applet.Views.LastOrDefault(v => v.Modal);
+            if (top != null) applet.Views.Remove(top);
+            if (top != null && args.Length > 0 && args[0] is string && HasMethod(applet, (string)args[0])) {
+                Begin(applet);
+                return Invoke(applet, (string)args[0], args.Skip(1).ToArray());
+            }
+            if (applet.Views.Count == 0) return Close(applet, args);
+            Begin(applet);
+            return Result.Success;
+        }
+
+        /// <summary>Ends an applet; a child's caller gets its callback with the closing values.</summary>
+        internal static Result Close(VisualApplet applet, object[] args) {
+            applet.Views.Clear();
+            applet.Closed = true;
+            applet.RunCleanUp();
+            s_running.Remove(applet);
+            if (applet.Parent != null && applet.OnClose != null && !applet.Parent.Closed) {
+                Begin(applet.Parent);
+                return applet.OnClose(args ?? new object[0]);
+            }
+            return Result.Success;
+        }
+        #endregion
+
+        #region Binding
+        /// <summary>The component and property path a Bind names ("CompId.Prop.Sub").</summary>
+        private static IComponent Bound(VisualApplet applet, string bind, out string path) {
+            path = null;
+            int dot = bind == null ? -1 : bind.IndexOf('.');
+            if (dot < 0) return null;
+            path = bind.Substring(dot + 1);
+            return applet.CompList.GetByID(bind.Substring(0, dot));
+        }
+
+        /// <summary>Puts a value into a control and, through its Bind, into the component.</summary>
+        internal static Result SetValue(VisualApplet applet, IValueControl c, object value) {
+            c.Value = value;
+            applet.VContext.ControlValues[ViewTree.Decorated((Control)c)] = c.Value;
+            string path;
+            IComponent comp = Bound(applet, c.Bind, out path);
+            return comp == null ? Result.Success : comp.SetProperty(path, c.Value);
+        }
+
+        /// <summary>Draws the bound controls of the applet's views from their components.</summary>
+        internal static void Render(VisualApplet applet) {
+            foreach (Control root in applet.ViewRoots)
+                foreach (IValueControl c in ViewTree.All(root).OfType<IValueControl>()) {
+                    string path;
+                    IComponent comp = Bound(applet, c.Bind, out path);
+                    if (comp != null) c.Value = Component.GetPath(comp, path);
+                }
+        }
+        #endregion
+    }
+
+    /// <summary>An argument typed at the host (converted to the parameter type it meets).</summary>
+    public class HostText {
+        public HostText(string text) { Text = text; }
+        public string Text { get; private set; }
+        public override string ToString() { return Text; }
+    }
+}

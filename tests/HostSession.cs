@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using Welririx.Host;
+using Xunit;
+
+// ASP.NET domains are created one at a time
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace Welririx.CDR.Use.Tests {
 

@@ -57,6 +57,10 @@ namespace Welririx.Host {
                     if (rest.Count == 0) return "usage: click <method> [arg ...]\n";
                     result = Portal.Fire(rest[0], args);
                     break;
+                case "row":
+                    if (rest.Count != 3) return "usage: row <gridId> select|delete <key>\n";
+                    result = Portal.Row(rest[0], rest[1].ToLowerInvariant(), rest[2]);
+                    break;
                 case "answer":
                     if (rest.Count != 1) return "usage: answer <Yes|No|OK>\n";
                     result = Portal.Answer(rest[0]);
@@ -99,6 +103,12 @@ namespace Welririx.Host {
                     var d = (DropDownBox)c;
                     sb.Append("  ").Append(id).Append(" = ").Append(d.Value).Append(" {")
                       .Append(string.Join(", ", d.Items.Select(i => i.Text + "=" + i.Value))).Append('}').Append(flags).Append('\n');
+                } else if (c is Grid) {
+                    GridState g = ((Grid)c).State;
+                    sb.Append("  ").Append(id).Append(": ").Append(g.Rows.Count).Append(" rows").Append(flags).Append('\n');
+                    foreach (GridState.GridRow r in g.Rows)
+                        sb.Append(g.SelectedRows.Cast<GridState.GridRow>().Contains(r) ? "   *[" : "    [").Append(Converter.CastToString(r.Key)).Append("] ")
+                          .Append(string.Join(" | ", r.Cells.Cast<GridState.GridCell>().Select(x => x.Column.ID + "=" + Converter.CastToString(x.Value)))).Append('\n');
                 } else if (c is IValueControl) {
                     sb.Append("  ").Append(id).Append(" = ").Append(Converter.CastToString(((IValueControl)c).Value)).Append(flags).Append('\n');
                 } else if (c is Button && !string.IsNullOrEmpty(((Button)c).Method)) {

@@ -94,6 +94,7 @@ namespace Welririx.UI.Web {
         internal VisualApplet Parent;
         internal EventDelegate OnClose;
         internal bool Closed;
+        internal string HostContainer;
 
         public VisualApplet() {
             CompList = new ComponentList();
@@ -255,6 +256,13 @@ namespace Welririx.UI.Web {
         public Result CloseModalView(params object[] args) { return Portal.CloseModal(this, args ?? new object[0]); }
 
         public Result CloseView() { return Portal.Close(this, new object[0]); }
+
+        public Result SwapView(string containerId, string ascxPath) { return Portal.Swap(this, containerId, ascxPath); }
+
+        public Result SwapView(string containerId, string ascxPath, out CmdSwapView cmd) {
+            cmd = new CmdSwapView();
+            return SwapView(containerId, ascxPath);
+        }
         #endregion
 
         #region Child applets
@@ -262,6 +270,10 @@ namespace Welririx.UI.Web {
 
         public Result CallChildApplet(string moniker, EventDelegate onClose, params object[] initArgs) {
             return Portal.StartChild(this, moniker, onClose, initArgs ?? new object[0]);
+        }
+
+        public Result AddChildAppletEx(object parent, string moniker, string containerId, string bindPath, object[] initArgs) {
+            return Portal.HostChild(this, parent, moniker, containerId, bindPath, initArgs ?? new object[0]);
         }
 
         public VisualDelegate FindChild(string moniker) {

@@ -319,7 +319,7 @@ namespace Welririx.Core.Business {
             object target = this;
             string[] parts = bindPath.Split('.');
             for (int i = 0; i < parts.Length; i++) {
-                PropertyInfo p = target.GetType().GetProperty(parts[i], BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                PropertyInfo p = FindProperty(target.GetType(), parts[i]);
                 if (p == null) return new Result(1, ResultSeverity.Error, "No property " + bindPath + " on " + GetType().Name + ".");
                 if (i == parts.Length - 1) {
                     if (!p.CanWrite) return new Result(1, ResultSeverity.Error, "Property " + bindPath + " cannot be set.");
@@ -338,11 +338,23 @@ namespace Welririx.Core.Business {
             return Result.Success;
         }
 
+        /// <summary>A public property by name, else one the type implements explicitly for an interface
+        /// (a class cannot hold a property of its own name: ApplicationType.ApplicationType).</summary>
+        public static PropertyInfo FindProperty(Type type, string name) {
+            PropertyInfo p = type.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+            if (p != null) return p;
+            foreach (Type i in type.GetInterfaces()) {
+                p = i.GetProperty(name, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                if (p != null) return p;
+            }
+            return null;
+        }
+
         /// <summary>Reads a property by a bind path; null where the path ends early.</summary>
         public static object GetPath(object target, string path) {
             foreach (string part in path.Split('.')) {
                 if (target == null) return null;
-                PropertyInfo p = target.GetType().GetProperty(part, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+                PropertyInfo p = FindProperty(target.GetType(), part);
                 if (p == null) return null;
                 target = p.GetValue(target, null);
             }
@@ -373,20 +385,18 @@ namespace Welririx.Core.Business {
 
         protected override string TableName { get { return ItemType.FullName; } }
 
-        /// <summary>Rows whose filter properties match (set before Load()).</summary>
+        /// <summary>Rows whose filter properties match (set before Load()). A filter is set when it is not
+        /// 0, empty or null; a filter naming a component property of the items holds that component's key
+        /// (1 = none).</summary>
         protected virtual bool Matches(Component item) {
             foreach (string f in m_filters) {
                 PropertyInfo mine = GetType().GetProperty(f), theirs = item.GetType().GetProperty(f);
                 object want = mine.GetValue(this, null);
-                if (IsReference(mine.PropertyType)) {
-                    int key = want == null ? 0 : Converter.CastToInt(((IComponent)want).PrimaryKey);
-                    if (key <= 1) continue;
-                    var other = (IComponent)theirs.GetValue(item, null);
-                    if (other == null || Converter.CastToInt(other.PrimaryKey) != key) return false;
-                } else {
-                    if (want == null || (mine.PropertyType.IsValueType && want.Equals(Activator.CreateInstance(mine.PropertyType))) || (want is string && (string)want == "")) continue;
-                    if (IDOperativeByCommonID.Compare(theirs.GetValue(item, null), want) != 0) return false;
-                }
+                if (want is IComponent) want = ((IComponent)want).PrimaryKey;
+                if (want == null || (want is string && (string)want == "") || (want.GetType().IsValueType && want.Equals(Activator.CreateInstance(want.GetType())))) continue;
+                object have = theirs.GetValue(item, null);
+                if (IsReference(theirs.PropertyType)) have = have == null ? 1 : Math.Max(1, Converter.CastToInt(((IComponent)have).PrimaryKey));
+                if (IDOperativeByCommonID.Compare(have, want) != 0) return false;
             }
             return true;
         }

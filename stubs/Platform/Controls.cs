@@ -52,7 +52,9 @@ namespace Welririx.UI.Web.Controls {
         public object Value {
             get { return Text ?? ""; }
             set {
-                Text = Converter.CastToString(value is DateTime && ((DateTime)value).TimeOfDay == TimeSpan.Zero ? ((DateTime)value).ToString("yyyy-MM-dd") : value);
+                string text = Converter.CastToString(value);
+                if (text == (Text ?? "")) return;
+                Text = text;
                 if (TextChanged != null) TextChanged(this, EventArgs.Empty);
             }
         }
@@ -112,7 +114,13 @@ namespace Welririx.UI.Web.Controls {
 
     /// <summary>A place in a page that a user control (or a hosted child applet) is swapped into.</summary>
     [ParseChildren(false)]
-    public class UserControlContainer : WebControl { }
+    public class UserControlContainer : WebControl {
+        /// <summary>A child applet the page hosts here (class name), and the path its key is bound to.</summary>
+        public string Applet { get; set; }
+        public string Bind { get; set; }
+    }
+
+    public class CmdSwapView { }
 
     /// <summary>A client-side command that acts on the shown page.</summary>
     public abstract class Command {

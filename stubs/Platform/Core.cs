@@ -80,6 +80,10 @@ namespace Welririx.Core {
 
         public static string CastToString(object value) {
             if (value == null || value is DBNull) return "";
+            if (value is DateTime) {
+                var d = (DateTime)value;
+                return d == DateTime.MinValue ? "" : d.ToString(d.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
+            }
             return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture);
         }
 

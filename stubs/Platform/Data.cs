@@ -86,7 +86,7 @@ namespace Welririx.Core.Data {
                 var next = new List<object>();
                 foreach (object o in current) {
                     if (o == null) continue;
-                    var p = o.GetType().GetProperty(parts[i], System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.IgnoreCase);
+                    var p = Business.Component.FindProperty(o.GetType(), parts[i]);
                     if (p == null) {
                         // a key named in the path but held by the component itself ("X.UseTypeKey.ApplicationTypeKey")
                         if (i == parts.Length - 1 || o is string) continue;
@@ -147,4 +147,9 @@ namespace Welririx.Core.Data {
             return Count == 0 || any || run;
         }
     }
+}
+
+namespace Welririx.Core.Data.Paging {
+    /// <summary>A page of query results.</summary>
+    public class DataTablePager : System.Data.DataTable { }
 }

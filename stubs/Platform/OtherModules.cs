@@ -2,6 +2,7 @@
 // CDR enums), kept in the in-memory store. Written from the callers in src/; not the maker's code.
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.UI.Web;
 
 namespace Welririx.CDR {
 
@@ -36,6 +37,41 @@ namespace Welririx.CDR {
         /// <summary>Without a key, the setup of the product family that is set.</summary>
         public override Result LoadByKey() {
             return TemplateSetupKey > 1 ? base.LoadByKey() : LoadByID();
+        }
+    }
+}
+
+namespace Welririx.Resources {
+
+    public interface ITimeSchedule : IComponent {
+        int TimeScheduleKey { get; set; }
+    }
+
+    /// <summary>Another module's recurrence (time schedule) row; its rules are that module's.</summary>
+    public class TimeSchedule : Component, ITimeSchedule {
+        public TimeSchedule() : base("TimeScheduleKey") { }
+        public int TimeScheduleKey { get; set; }
+    }
+
+    /// <summary>
+    /// Stand-in for another module's recurrence editor, hosted in a page's container. It keeps one
+    /// time-schedule row: OnValidate stores it (added the first time) and PrimaryKey gives its key.
+    /// </summary>
+    public class TimeSchedulingApplet : Welririx.UI.Web.ChildVisualApplet {
+        public int PrimaryKey { get; set; }
+
+        public Result InitView(bool readOnly) { return Result.Success; }
+
+        public Result OnValidate() {
+            var schedule = new TimeSchedule { TimeScheduleKey = PrimaryKey };
+            Result result = PrimaryKey > 1 ? schedule.LoadByKey() : Result.NoDataFound;
+            if (result.IsNoDataFound) {
+                result = schedule.Add();
+            } else if (result.IsSuccess) {
+                result = schedule.Update();
+            }
+            if (result.IsSuccess) PrimaryKey = schedule.TimeScheduleKey;
+            return result;
         }
     }
 }

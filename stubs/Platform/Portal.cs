@@ -104,6 +104,26 @@ namespace Welririx.UI.Web {
             return Request(a, () => SetValue(a, c, value));
         }
 
+        /// <summary>A grid posts a selected row (its select handler runs with the key) or a deleted key (its delete handler runs).</summary>
+        public static Result Row(string gridId, string action, string key) {
+            VisualApplet a = Current;
+            var grid = a == null ? null : a.FindControl(gridId) as Grid;
+            if (grid == null) return new Result(1, ResultSeverity.Error, "No grid " + gridId + " in the shown view.");
+            s_source = ViewTree.Decorated(grid);
+            GridState state = grid.State;
+            GridState.GridRow row = state.Rows.FirstOrDefault(r => Converter.CastToString(r.Key) == key);
+            switch (action) {
+                case "select":
+                    if (row == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
+                    return Request(a, () => state.Select(row.Key) + (grid.SelectMethod == null ? Result.Success : Invoke(a, grid.SelectMethod, new[] { row.Key })));
+                case "delete":
+                    if (row == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
+                    state.DeletedKeys.Add(row.Key);
+                    return Request(a, () => grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0]));
+            }
+            return new Result(1, ResultSeverity.Error, "Unknown row action " + action + ".");
+        }
+
         /// <summary>The open message box is answered; its callback runs.</summary>
         public static Result Answer(string button) {
             if (Question == null) return new Result(1, ResultSeverity.Error, "No question is open.");
@@ -160,6 +180,7 @@ namespace Welririx.UI.Web {
         }
 
         private static object PostedValue(Control c) {
+            if (c is Grid) return ((Grid)c).State;
             var vc = c as IValueControl;
             return vc == null ? null : vc.Value;
         }
@@ -262,6 +283,41 @@ namespace Welririx.UI.Web {
             if (!modal) applet.Views.RemoveAll(v => !v.Modal);
             applet.Views.Add(new ViewEntry { Url = url, Page = page, Modal = modal, Title = title });
             applet.VContext.Page = page;
+            Result result = Result.Success;
+            foreach (UserControlContainer c in ViewTree.All(page).OfType<UserControlContainer>().Where(c => c.Applet != null).ToList())
+                result += HostChild(applet, null, c.Applet, c.ID, c.Bind, new object[0]);
+            Begin(applet);
+            Render(applet);
+            return result;
+        }
+
+        /// <summary>Hosts a child applet in a container of the applet's page; its PrimaryKey comes from the bind path.</summary>
+        internal static Result HostChild(VisualApplet applet, object parent, string moniker, string containerId, string bindPath, object[] args) {
+            Type t = ServerApplication.FindType(moniker);
+            if (t == null || !typeof(VisualApplet).IsAssignableFrom(t)) return new Result(1, ResultSeverity.Error, "No applet " + moniker + ".");
+            var child = (VisualApplet)Activator.CreateInstance(t);
+            child.Parent = applet;
+            applet.HostedChildren.RemoveAll(h => h.HostContainer == containerId);
+            child.HostContainer = containerId;
+            applet.HostedChildren.Add(child);
+            Result result = child.RunSetDefaultValues() + Invoke(child, "InitView", args);
+            string path;
+            IComponent comp = Bound(applet, bindPath, out path);
+            PropertyInfo key = t.GetProperty("PrimaryKey");
+            if (comp != null && key != null && key.CanWrite) key.SetValue(child, Converter.ChangeType(Component.GetPath(comp, path), key.PropertyType), null);
+            return result;
+        }
+
+        /// <summary>Loads a user control into a container of the shown page (null empties it).</summary>
+        internal static Result Swap(VisualApplet applet, string containerId, string ascx) {
+            var container = applet.FindControl(containerId) as UserControlContainer;
+            if (container == null) return new Result(1, ResultSeverity.Error, "No container " + containerId + " in the shown view.");
+            container.Controls.Clear();
+            if (ascx != null) {
+                Control uc = applet.Page.LoadControl(VirtualPath(ascx));
+                uc.ID = "uc";
+                container.Controls.Add(uc);
+            }
             Begin(applet);
             Render(applet);
             return Result.Success;
@@ -326,13 +382,30 @@ namespace Welririx.UI.Web {
             return comp == null ? Result.Success : comp.SetProperty(path, c.Value);
         }
 
-        /// <summary>Draws the bound controls of the applet's views from their components.</summary>
+        /// <summary>Draws the bound controls of the applet's views from their components; a grid draws its rows
+        /// when it is first bound to a collection (later only on Refresh).</summary>
         internal static void Render(VisualApplet applet) {
             foreach (Control root in applet.ViewRoots)
-                foreach (IValueControl c in ViewTree.All(root).OfType<IValueControl>()) {
-                    string path;
-                    IComponent comp = Bound(applet, c.Bind, out path);
-                    if (comp != null) c.Value = Component.GetPath(comp, path);
+                foreach (Control c in ViewTree.All(root)) {
+                    string path = null;
+                    var grid = c as Grid;
+                    if (grid != null && grid.Bind != null) {
+                        string bind = grid.Bind;
+                        GridState state = grid.State;
+                        state.Source = () => {
+                            string p;
+                            IComponent list = Bound(applet, bind.Contains(".") ? bind : bind + ".", out p);
+                            return (p == "" ? list : Component.GetPath(list, p)) as IEnumerable;
+                        };
+                        IEnumerable items = state.Source();
+                        if (!ReferenceEquals(items, state.DrawnSource)) {
+                            state.DrawnSource = items;
+                            state.Refresh(true);
+                        }
+                    }
+                    var vc = c as IValueControl;
+                    IComponent comp = vc == null ? null : Bound(applet, vc.Bind, out path);
+                    if (comp != null) vc.Value = Component.GetPath(comp, path);
                 }
         }
         #endregion

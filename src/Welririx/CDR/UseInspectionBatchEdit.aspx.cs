@@ -10,8 +10,6 @@ namespace Welririx.CDR
 	using Welririx.Core;
 	using Welririx.Core.Business;
 using Welririx.UI.Web;
-using Welririx.UI.Framework.Customization;
-using Welririx.UI.Framework;
 using Welririx.Security;
 using Welririx.UI.Web.Controls;
 	/// <summary>

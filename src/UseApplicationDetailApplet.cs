@@ -3,15 +3,11 @@ using System.Collections;
 using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.AccessControl;
-using Welririx.Core.DataAccess;
 using Welririx.UI;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Script.Grids;
 using Welririx.Security;
-using Welririx.CDR.Use.ControlSetups;
-using Welririx.Logging;
 
 namespace Welririx.CDR.Use
 {

@@ -4,7 +4,6 @@ namespace Welririx.CDR.Use
 	using System.Web;
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
-	using Welririx.CDR.Use.ControlSetups;
 	/// <summary>
 	///		Summary description for UseApplicationDetailsAddOn.
 	/// </summary>

@@ -5,7 +5,6 @@ namespace Welririx.CDR.Use
     using System.Web.UI.WebControls;
     using System.Web.UI.HtmlControls;
     using Welririx.UI.Web.Controls;
-    using Welririx.CDR.Use.ControlSetups;
 
     /// <summary>
     /// Summary description for UseApplicationDetailsAddOnEditor.

@@ -6,7 +6,6 @@ using Welririx.Core.Data;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.Model;
 
 namespace Welririx.CDR.Use
 {

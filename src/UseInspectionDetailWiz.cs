@@ -4,9 +4,7 @@ using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
 using Welririx.Core.Business;
-using Welririx.Core.Search;
 using Welririx.Core;
-using Welririx.Core.AgencyUtils;
 
 namespace Welririx.CDR.Use
 {

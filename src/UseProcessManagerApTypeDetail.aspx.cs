@@ -4,7 +4,6 @@ namespace Welririx.CDR.Use
 	using System.Web;
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
-	using Welririx.UI.Web.Composites;
 	using Welririx.UI.Web.Events;
 	using Welririx.Core;
 	using Welririx.UI.Web.Controls;

@@ -9,9 +9,6 @@ using Welririx.Core;
 using Welririx.Core.Business;
 using Welririx.Core.AccessControl;
 
-using Welririx.CDR.Common;
-using Welririx.Web.UI;
-using Welririx.Validation;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
 using CDRCommonApplet;

@@ -6,18 +6,12 @@ using System.Web.SessionState;
 
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.Query;
-using Welririx.Core.Query.Interfaces;
-using Welririx.Core.Definitions.Fields;
 using Welririx.Core.AccessControl;
 using Welririx.UI.Web;
-using Welririx.UI.Web.Data;
 using Welririx.UI.Web.Events;
-using Welririx.UI.Web.State;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Data.Interfaces;
 
-using Welririx.CDR.CDRCommonApplet;
+using CDRCommonApplet;
 
 namespace Welririx.CDR.Use
 {

@@ -1,12 +1,9 @@
 using System;
 using System.Collections;
 using Welririx.Core.Business;
-using Welririx.Core.Configuration;
 using Welririx.Core.Data;
 using Welririx.Billing;
-using Welririx.Core.Security;
 using Welririx.Core;
-using Welririx.UI.Web.Events.API;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
 using CDRCommonApplet;

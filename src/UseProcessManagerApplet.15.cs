@@ -449,7 +449,7 @@ namespace Welririx.CDR.Use
 			Result result = Result.Success;
 			try
 			{
-				if (CurrentUser.HasAccess( this.ViewReviewAccessID))
+				if (CurrentUser.HasAccess( ViewReviewAccessID))
 				{
 					if (dProcStateKey == 1)
 					{

@@ -1,13 +1,11 @@
 using CDRCommonApplet;
 using System;
 using System.Web.UI;
-using Welririx.Util;
 using Welririx.Security;
 using System.Web;
 using Welririx.Core;
 using Welririx.Core.Business;
 using System.Data;
-using Welririx.Data;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web;
 using System.Collections.Specialized;

@@ -5,10 +5,6 @@ using System.Web;
 using System.Web.UI;
 
 using Welririx.Core;
-using Welririx.UI.Collections;
-using Welririx.UI.IO;
-using Welririx.CDR.Collections;
-using Welririx.CDR.UI.Controls;
 using Welririx.UI.Web.Controls;
 
 namespace Welririx.CDR.Use

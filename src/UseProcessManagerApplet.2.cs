@@ -4,22 +4,13 @@ using System.Data;
 using Welririx.Core;
 using Welririx.Core.Data;
 using Welririx.Core.Data.Paging;
-using Welririx.Core.Data.Operative;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.UIProperties;
-using Welririx.Core.Labeling;
-using Welririx.Core.Messaging;
-using Welririx.UI.Web.Security;
-using Welririx.Core.Configuration;
-using Welririx.Core.Configuration.Business;
-using Welririx.Core.Provider.Infrastructure;
 
 using CDRCommonApplet;
 using Welririx.CDR.Use;
 using Welririx.Billing;
-using Welririx.Data;
 
 
 namespace Welririx.CDR.Use

@@ -5,7 +5,6 @@ using System.Web.UI.WebControls;
 using System.Data;
 using Core = Welririx.Core;
 using Welririx.Core;
-using Welririx.CDR.Common;
 using CDRCommonApplet;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
@@ -19,57 +18,8 @@ namespace Welririx.CDR.Use
     /// to the process tree, swaps in the detail-type grids for applications, reviews and
     /// inspections, and links review types to code violation groups.
     /// </summary>
-    public class UseProcessManagerApplet : CDRProcessManagerAppletBase
+    public partial class UseProcessManagerApplet : CDRProcessManagerAppletBase
     {
-        private const string m_ReviewTypeCVGroupCollId = "ReviewTypeCodeViolationGroup";
-        private const string m_ReviewTypeCVGroupId = "ReviewTypeCodeViolationGroupId";
-        private const string m_PROCESSMANAGER_TREE_ID = "trProcessManagerTree";
-        private const string m_APPLICATIONDETAILTYPECOLLECTION_ID = "ApplicationDetailTypes";
-        private const string m_REVIEWDETAILTYPECOLLECTION_ID = "ReviewDetailTypes";
-        private const string m_INSPECTIONDETAILTYPECOLLECTION_ID = "InspectionDetailTypes";
-
-        //Component monikers
-        private const string ApplDetailTypeCollectionMoniker = "Welririx.CDR.Use.ApplicationDetailTypeCollection";
-        private const string ApplicationTypeMoniker = "Welririx.CDR.Use.ApplicationType";
-        private const string ProcessStateMoniker = "Welririx.CDR.Use.ApplicationProcessState";
-        private const string ReviewDetailTypeCollectionMoniker = "Welririx.CDR.Use.ReviewDetailTypeCollection";
-        private const string InspectionDetailTypeCollectionMoniker = "Welririx.CDR.Use.InspectionDetailTypeCollection";
-
-        //Reference to the ascx pages
-        private const string ApplicationDetailsATPage = "/UseApplicationDetailsAddOn.ascx";
-        private const string ApplicationDetailsPSPage = "/UseApplicationDetails.ascx";
-        private const string ReviewDetailsATPage = "/UseReviewDetailsAddOn.ascx";
-        private const string ReviewDetailsPSPage = "/UseReviewDetails.ascx";
-        private const string InspectionDetailsATPage = "/UseInspectionDetailsAddOn.ascx";
-        private const string InspectionDetailsPSPage = "/UseInspectionDetailTypes.ascx";
-
-        //Nodes
-        private const string m_ApplicationDetailsNodePrefix = "APPLICATIONDETAILS_";
-        private const string m_ReviewDetailsNodePrefix = "REVIEWDETAILS_";
-        private const string m_InspectionDetailsNodePrefix = "INSPECTIONDETAILS_";
-        private const string m_ApplicationTypeNodeSuffix = "@APPLICATIONTYPE";
-        private const string m_ProcessStateNodeSuffix = "@PROCESSSTATE";
-        private const string m_DetailsGroupNodeDisplayText = "Details";
-
-
-        /// <summary>
-        /// Access right for viewing code violation groups from the inspections tab.
-        /// </summary>
-        private const int ViewCodeViolGrps_InspAccessID = 6918; // View Code Violation Groups (Used with Inspections tab)
-        /// <summary>
-        /// Access right for viewing code violation groups from the reviews tab.
-        /// </summary>
-        private const int ViewCodeViolGrps_RevsAccessID = 6923; // View Code Violation Groups (Used with Reviews tab)
-
-        /// <summary>
-        /// Control Bind to call back when a Code popup is closed.  Name == sDescName
-        /// </summary>
-        protected string SessionPopupSource
-        {
-            // This is the session key under which the control that opened the popup is remembered.
-            get { return "CaseType"; }
-        }
-
         /// <summary>
         /// Action Code: 60 ReviewCVGrpAdd
         /// Add the New Review code Violation Group
@@ -697,7 +647,7 @@ namespace Welririx.CDR.Use
             // The opening control's ID is saved in session so that the closed callback knows which
             // control to fill.
             VContext.Session[SessionPopupSource] = VContext.SourceID;
-            res = SystemPopupSearch("Hasnen.CDR.CodeEnforcement.StatusCode", "StatusCode.Code", new EventDelegate(CaseStatusCodePopupClosed));
+            res = SystemPopupSearch("Welririx.CDR.CodeEnforcement.StatusCode", "StatusCode.Code", new EventDelegate(CaseStatusCodePopupClosed));
             return res;
         }
 

@@ -5,10 +5,7 @@ namespace Welririx.CDR.Use
 	using System.Collections;
 	using Welririx.Core;
 	using Welririx.Core.Business;
-	using Welririx.Core.ComponentFactory;
-	using Welririx.Core.ComponentFactory.ComponentSpecification;
 	using Welririx.Core.AccessControl;
-	using Welririx.CDR.Search;
 	using CDRCommon;
 	using CDRCommonApplet;
 	using Welririx.UI.Web;

@@ -9,7 +9,6 @@ using Welririx.UI.Web;
 using Welririx.UI.Web.Events;
 using Welririx.UI.Web.Controls;
 using Welririx.CDR;
-using Welririx.CDR.Common;
 using CDRCommonApplet;
 
 namespace Welririx.CDR.Use

@@ -2,10 +2,7 @@ namespace Welririx.CDR.Use
 {
     using System;
     using Welririx.Core;
-    using Welririx.CDR.CDRApplet;
-    using Welririx.Core.Exceptions;
     using Welririx.Core.Business;
-    using Welririx.Core.Search;
     using Welririx.UI.Web.Controls;
     using CDRCommonApplet;
     public partial class UseProcessManagerApplet : CDRProcessManagerAppletBase
@@ -99,7 +96,7 @@ namespace Welririx.CDR.Use
                                 int nIdx = strActionNodeId.IndexOf("*") + 1;
                                 int nAppTypeKey = Int32.Parse(strActionNodeId.Substring(nIdx, strActionNodeId.IndexOf("@") - nIdx));
 
-                                apType.ApplicationType.ApplicationTypeKey = nAppTypeKey;
+                                apType.ApplicationTypeKey = nAppTypeKey;
 
                                 apType.FeeTypes.ApplicationType = nAppTypeKey;
                                 apType.FeeTypes.AddOnProcessState = nProcessStateKey;
@@ -213,7 +210,7 @@ namespace Welririx.CDR.Use
                                 int nIdx = strActionNodeId.IndexOf("*") + 1;
                                 int nAppTypeKey = Int32.Parse(strActionNodeId.Substring(nIdx, strActionNodeId.IndexOf("@") - nIdx));
 
-                                apType.ApplicationType.ApplicationTypeKey = nAppTypeKey;
+                                apType.ApplicationTypeKey = nAppTypeKey;
 
                                 apType.FeeTypes.ApplicationType = nAppTypeKey;
                                 apType.FeeTypes.AddOnProcessState = nProcessStateKey;
@@ -319,7 +316,7 @@ namespace Welririx.CDR.Use
                                 int nIdx = strActionNodeId.IndexOf("*") + 1;
                                 int nAppTypeKey = Int32.Parse(strActionNodeId.Substring(nIdx, strActionNodeId.IndexOf("@") - nIdx));
 
-                                apType.ApplicationType.ApplicationTypeKey = nAppTypeKey;
+                                apType.ApplicationTypeKey = nAppTypeKey;
                                 apType.FeeTypes.ApplicationType = nAppTypeKey;
                                 apType.FeeTypes.AddOnProcessState = nProcessStateKey;
                                 res = apType.FeeTypes.Load();

@@ -2,36 +2,22 @@ using System;
 using System.Web.UI;
 using Welririx.Core;
 using Welririx.Core.Business;
-using Welririx.Core.DBStrategies;
-using Welririx.UI.Web.Composites;
 using Welririx.UI.Web.Controls;
 using Welririx.UI.Web.Events;
-using Welririx.CDR.Search;
 using Welririx.Billing;
-using Welririx.CDR.Search.Helpers;
-using Welririx.CDR.UI.UI.Web.Controls;
 
 namespace Welririx.CDR.Use
 {
 	/// <summary>
 	/// UseProcessManagerApplet Description for CDRUse.
 	/// </summary>
-	public class UseProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
+	public partial class UseProcessManagerApplet : CDRCommonApplet.CDRProcessManagerAppletBase
 	{
 		#region Local Constants
 
-		const int nAccIDPeriodicSchedView			= 7187;
-		const string m_AppTypeCompId				= "ApplType";
-		const string m_BillTypeCompId				= "BillType";
 		
-		const string m_PenaltyAssessmentCode_POPUPApplet = "Welririx.Billing.ManagePenaltyCodePopupApplet";
-		const string m_CODEControl = "ebPenaltyAssessmentCode";
 
-		const string m_PROCESSMANAGER_TREE_ID = "trProcessManagerTree";
-		const string m_ROOT_ID				  = "Root";
 
-		const string m_InspectionScheduleSetupCollCompId = "InspectionSchedules";
-		const string m_InspectionScheduleSetupCompId = "InspectionSchedule";
 		#endregion
 
 		#region Type Declarations

@@ -4,24 +4,10 @@ using System.Runtime.Remoting;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 
-using Welririx.AppConfiguration;
 using Welririx.CDR;
-using Welririx.CDR.Administration;
-using Welririx.CDR.Purpose;
-using Welririx.CDR.EDM.Portal;
-using Welririx.CDR.EDM.License;
 using Welririx.Core;
-using Welririx.Core.License;
 using Welririx.Core.Business;
-using Welririx.CDR.Applet;
-using Welririx.EnterpriseObjects;
-using Welririx.EnterpriseObjects.Business;
-using Welririx.SQLAccess;
-using Welririx.Sage;
-using Welririx.Sage.Utility;
 using Welririx.UI.Web.Controls;
-using Welririx.UI.Web.Controls.Dropdown ;
-using Welririx.Util;
 using CDRCommonApplet;
 
 namespace Welririx.CDR.Use

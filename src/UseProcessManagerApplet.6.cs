@@ -9,16 +9,10 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Welririx.Core;
-using Welririx.Core.Comparison;
 using Welririx.Core.Business;
-using Welririx.Core.Persistence;
-using Welririx.Core.Cache;
 using Welririx.UI.Web.Controls;
 using Welririx.CDR;
-using Welririx.CDR.Appeal;
 using Welririx.CDR.ContractorLicensing;
-using Welririx.CDR.Search;
-using Welririx.UI.Web.Controls.Persistence;
 using CDRCommonApplet;
 #endregion
 namespace Welririx.CDR.Use

@@ -4,10 +4,7 @@ namespace Welririx.CDR.Use
 	using System.Collections;
 
 	using Welririx.Core;
-	using Welririx.Core.Search;
-	using Welririx.Core.Types;
 	using Welririx.Core.Business;
-	using Welririx.UI.Framework;
 	using Welririx.UI.Web;
 	using Welririx.UI.Web.Controls;
 	using Welririx.UI.Web.Events;
@@ -507,7 +504,7 @@ namespace Welririx.CDR.Use
 						// When the group is not in the component list, the new component is not
 						// added to it here, so later handlers that look it up by m_LicGroup will
 						// not find it.
-						licenseGroup = NewComponent("Welririx.CDR.Use.ILicenseGroup") as ILicenseGroup;
+						licenseGroup = NewComponent("Welririx.CDR.Use.LicenseGroup") as ILicenseGroup;
 					}
 
 					// Clear resets the group before a new add, so nothing from an earlier edit is
@@ -540,7 +537,7 @@ namespace Welririx.CDR.Use
 					//clear license group
 					if (licenseGroup == null)
 					{
-						licenseGroup = NewComponent("Welririx.CDR.Use.ILicenseGroup") as ILicenseGroup;
+						licenseGroup = NewComponent("Welririx.CDR.Use.LicenseGroup") as ILicenseGroup;
 					}
 
 					licenseGroup.Clear();

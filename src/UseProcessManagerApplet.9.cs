@@ -1,6 +1,5 @@
 using System;
 using Welririx.Core;
-using Welririx.UI.Core;
 using Welririx.Core.Business;
 using Welririx.Core.AccessControl;
 using Welririx.UI.Web.Controls;
@@ -8,7 +7,6 @@ using Welririx.UI.Web.Events;
 using Welririx.CDR;
 using Welririx.CDR.Use;
 using CDRCommonApplet;
-using Welririx.CDR.Search;
 
 namespace Welririx.CDR.Use
 {

@@ -8,8 +8,8 @@ namespace Welririx.CDR.Use
 	using Welririx.Core;
 	using Welririx.Core.Business;
 	using Welririx.UI.Web;
-	using Welririx.UI.Web.Components;
 	using Welririx.UI.Web.Controls;
+	using CheckBox = Welririx.UI.Web.Controls.CheckBox;
 	using CDR = Welririx.CDR;
 	using CDRCommonApplet;
 

@@ -119,12 +119,12 @@ namespace Welririx.CDR.Use
                     oEff.Add(new IDOperativeByCommonID(dset, sApplicationType + ".StatusCode.EffectiveDate", ComparisonOperator.LessThanOrEquals, ServerApplication.GetDateToday()));
                     // Each nested pair is joined to the outer list as its own group, so the null
                     // test and the date test are kept apart from the type and code conditions.
-                    wheres.Add(new IDOpNestCollection(oEff, Concatinator.And, Concatinator.None));
+                    wheres.Add(new IDOpNestCollection(oEff, Concatinator.Or, Concatinator.None));
 
                     DBOperativeCollection oExp = new DBOperativeCollection();
                     oExp.Add(new IDOperativeByCommonID(dset, sApplicationType + ".StatusCode.ExpireDate", ComparisonOperator.IsNull, "null"));
                     oExp.Add(new IDOperativeByCommonID(dset, sApplicationType + ".StatusCode.ExpireDate", ComparisonOperator.GreaterThan, ServerApplication.GetDateToday()));
-                    wheres.Add(new IDOpNestCollection(oExp, Concatinator.And, Concatinator.None));
+                    wheres.Add(new IDOpNestCollection(oExp, Concatinator.Or, Concatinator.None));
                 }
 
                 result = base.PerformSearch(wheres, substitute);

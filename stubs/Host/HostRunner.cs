@@ -58,8 +58,18 @@ namespace Welririx.Host {
                     result = Portal.Fire(rest[0], args);
                     break;
                 case "row":
-                    if (rest.Count != 3) return "usage: row <gridId> select|delete <key>\n";
+                    if (rest.Count >= 2 && (rest[1] == "add" || rest[1] == "update")) {
+                        string key = rest.Count > 2 && !rest[2].Contains("=") ? rest[2] : null;
+                        var cells = rest.Skip(key == null ? 2 : 3).Where(w => w.Contains("=")).ToDictionary(w => w.Substring(0, w.IndexOf('=')), w => w.Substring(w.IndexOf('=') + 1));
+                        result = Portal.RowEdit(rest[0], rest[1] == "add", key, cells);
+                        break;
+                    }
+                    if (rest.Count != 3) return "usage: row <gridId> select|delete <key> | row <gridId> add|update [key] <col>=<value> ...\n";
                     result = Portal.Row(rest[0], rest[1].ToLowerInvariant(), rest[2]);
+                    break;
+                case "node":
+                    if (rest.Count != 3 || (rest[2] != "select" && rest[2] != "expand")) return "usage: node <treeId> <nodeId> select|expand\n";
+                    result = Portal.Node(rest[0], rest[1], rest[2] == "select");
                     break;
                 case "answer":
                     if (rest.Count != 1) return "usage: answer <Yes|No|OK>\n";
@@ -103,6 +113,9 @@ namespace Welririx.Host {
                     var d = (DropDownBox)c;
                     sb.Append("  ").Append(id).Append(" = ").Append(d.Value).Append(" {")
                       .Append(string.Join(", ", d.Items.Select(i => i.Text + "=" + i.Value))).Append('}').Append(flags).Append('\n');
+                } else if (c is Tree) {
+                    sb.Append("  ").Append(id).Append(':').Append(flags).Append('\n');
+                    DescribeNodes(((Tree)c).Roots, "    ", sb);
                 } else if (c is Grid) {
                     GridState g = ((Grid)c).State;
                     sb.Append("  ").Append(id).Append(": ").Append(g.Rows.Count).Append(" rows").Append(flags).Append('\n');
@@ -114,6 +127,16 @@ namespace Welririx.Host {
                 } else if (c is Button && !string.IsNullOrEmpty(((Button)c).Method)) {
                     sb.Append("  ").Append(id).Append(": ").Append(((Button)c).Text).Append(" -> ").Append(((Button)c).Method).Append(flags).Append('\n');
                 }
+            }
+        }
+
+        private static void DescribeNodes(IEnumerable<TreeNodeWeb> nodes, string indent, StringBuilder sb) {
+            foreach (TreeNodeWeb n in nodes) {
+                sb.Append(indent).Append(n.NodeId).Append(" \"").Append(n.Text).Append('"');
+                if (n.Children.Count == 0 && !n.NoMoreChildren) sb.Append(" (+)");
+                if (n.ContextMenu.Count > 0) sb.Append(" menu: ").Append(string.Join(", ", n.ContextMenu.Select(m => m.DisplayText + " -> " + m.Handler)));
+                sb.Append('\n');
+                DescribeNodes(n.Children, indent + "  ", sb);
             }
         }
 

@@ -122,6 +122,47 @@ namespace Welririx.UI.Web {
         protected virtual void SaveStateSettings(bool final) { }
         protected virtual Result RetrieveStateSettings() { return Result.Success; }
 
+        /// <summary>A bound grid posts added rows: the base binds them into new items of the bound collection, then AddGridRows saves them.</summary>
+        protected virtual Result BindAddedGridRows(GridState grid, out bool bContinue) {
+            bContinue = true;
+            Result result = Portal.BindRows(this, grid, grid.AddedRows, true);
+            return result.IsSuccess ? AddGridRows(grid) : result;
+        }
+
+        /// <summary>A bound grid posts changed rows: the base sets them on the items, then UpdateGridRows saves them.</summary>
+        protected virtual Result BindUpdatedGridRows(GridState grid, out bool bContinue) {
+            bContinue = true;
+            Result result = Portal.BindRows(this, grid, grid.UpdatedRows, false);
+            return result.IsSuccess ? UpdateGridRows(grid) : result;
+        }
+
+        /// <summary>Saves the items the added rows were bound into.</summary>
+        protected virtual Result AddGridRows(GridState grid) { return Portal.SaveBoundRows(grid); }
+        protected virtual Result AddGridRows(GridState grid, string compId) { return AddGridRows(grid); }
+        protected virtual Result UpdateGridRows(GridState grid) { return Portal.SaveBoundRows(grid); }
+        protected virtual Result UpdateGridRows(GridState grid, string compId) { return UpdateGridRows(grid); }
+
+        internal Result RunBindAddedRows(GridState grid) { bool c; return BindAddedGridRows(grid, out c); }
+        internal Result RunBindUpdatedRows(GridState grid) { bool c; return BindUpdatedGridRows(grid, out c); }
+
+        /// <summary>Runs a public method by name on the applet the context names (created when none of that class runs).</summary>
+        public static Result CallEventProc(VisualContext ctx, string methodName, object unused, object[] args) {
+            VisualApplet applet = Portal.Running.LastOrDefault(a => a.GetType().FullName == ctx.AppletMoniker);
+            if (applet == null) {
+                Type t = ServerApplication.FindType(ctx.AppletMoniker);
+                if (t == null) return new Result(1, ResultSeverity.Error, "No applet " + ctx.AppletMoniker + ".");
+                applet = (VisualApplet)Activator.CreateInstance(t);
+            }
+            VisualContext saved = applet.VContext;
+            applet.VContext = ctx;
+            ctx.InstanceId = saved.InstanceId;
+            try {
+                return Portal.Invoke(applet, methodName, args ?? new object[0]);
+            } finally {
+                applet.VContext = saved;
+            }
+        }
+
         internal Result RunInitialLoad() { return InitialLoad(); }
         internal Result RunSetDefaultValues() { return SetDefaultValues(); }
         internal void RunCleanUp() { CleanUpStateSettings(); }

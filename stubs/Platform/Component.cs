@@ -38,6 +38,7 @@ namespace Welririx.Core.Business {
         object PrimaryKey { get; set; }
         bool ProcessCollectionsRecursively { get; set; }
         bool IsEffective { get; }
+        Welririx.Security.UserInfo UserInfo { get; }
     }
 
     public interface IComponentCollection : IComponent, IEnumerable {
@@ -46,6 +47,8 @@ namespace Welririx.Core.Business {
         Result Remove(IComponent item);
         Result RemoveByKey(object key);
         Result FindByKey(object key, ref IComponent found);
+        Result CopyFrom(IComponentCollection source);
+        void SetOrderBy(string property, OrderByDirection direction);
     }
 
     public interface IComponentCode {
@@ -66,6 +69,8 @@ namespace Welririx.Core.Business {
         protected Component(string keyProperty, params string[] idProperties) {
             KeyProperty = keyProperty;
             IDProperties = idProperties ?? new string[0];
+            foreach (PropertyInfo p in Columns(GetType()))
+                if (p.PropertyType == typeof(string) && p.GetValue(this, null) == null) p.SetValue(this, NullDefault.StringDefault, null);
         }
 
         /// <summary>The property holding the key; null for a collection.</summary>
@@ -81,6 +86,7 @@ namespace Welririx.Core.Business {
         public string AddedBy { get; set; }
         public DateTime AddedDateTime { get; set; }
         public bool ProcessCollectionsRecursively { get; set; }
+        public Welririx.Security.UserInfo UserInfo { get { return Welririx.Security.WelririxUser.Current.UserInfo; } }
 
         public object PrimaryKey {
             get { return KeyProperty == null ? null : GetType().GetProperty(KeyProperty).GetValue(this, null); }
@@ -106,6 +112,8 @@ namespace Welririx.Core.Business {
         }
 
         #region Columns
+        public static bool IsSimpleType(Type t) { return IsSimple(t); }
+
         internal static bool IsSimple(Type t) {
             t = Nullable.GetUnderlyingType(t) ?? t;
             return t.IsPrimitive || t.IsEnum || t == typeof(string) || t == typeof(decimal) || t == typeof(DateTime);
@@ -179,23 +187,27 @@ namespace Welririx.Core.Business {
                 object v;
                 row.TryGetValue(p.Name, out v);
                 if (IsReference(p.PropertyType)) {
-                    IComponent c = Reference(p);
-                    if (c == null) continue;
-                    c.Clear();
+                    // a fresh component: the one held before may be shared with another component
+                    Type t = ServerApplication.FindImplementation(p.PropertyType);
+                    if (t == null) continue;
+                    var c = (IComponent)Activator.CreateInstance(t);
                     int refKey = Converter.CastToInt(v);
                     c.PrimaryKey = refKey;
                     if (refKey > 1 && depth < MaxDepth && c is Component) ((Component)c).LoadByKey(depth + 1);
+                    p.SetValue(this, c, null);
                 } else {
-                    p.SetValue(this, Converter.ChangeType(v, p.PropertyType), null);
+                    p.SetValue(this, v == null && p.PropertyType == typeof(string) ? NullDefault.StringDefault : Converter.ChangeType(v, p.PropertyType), null);
                 }
             }
             Key = key;
+            m_children.Clear();
             IsLoaded = true;
         }
         #endregion
 
         #region Loading
-        public virtual Result LoadByKey() { return LoadByKey(0); }
+        /// <summary>Loads by the key; while the key is unset (1 or less), by the natural ID fields that are set.</summary>
+        public virtual Result LoadByKey() { return Key > 1 ? LoadByKey(0) : LoadByID(); }
 
         internal Result LoadByKey(int depth) {
             int key = Key;
@@ -205,14 +217,15 @@ namespace Welririx.Core.Business {
             return Result.Success;
         }
 
-        /// <summary>Loads by the natural ID properties.</summary>
+        /// <summary>Loads by the natural ID properties that are set (an unset one matches any row).</summary>
         public virtual Result LoadByID() {
-            if (IDProperties.Length == 0) return LoadByKey();
+            if (IDProperties.Length == 0) return Key > 1 ? LoadByKey(0) : Result.NoDataFound;
             var wanted = IDProperties.Select(n => IDValue(GetType().GetProperty(n))).ToArray();
             if (wanted.All(w => w == null)) return Result.NoDataFound;
             foreach (var r in Store.Table(TableName)) {
                 bool match = true;
                 for (int i = 0; i < IDProperties.Length && match; i++) {
+                    if (wanted[i] == null) continue;
                     object stored;
                     r.Value.TryGetValue(IDProperties[i], out stored);
                     match = IDOperativeByCommonID.Compare(stored, wanted[i]) == 0;
@@ -222,9 +235,14 @@ namespace Welririx.Core.Business {
             return Result.NoDataFound;
         }
 
+        /// <summary>An ID field's value; null when it is unset (empty, 0, or a reference with key 1 or less).</summary>
         private object IDValue(PropertyInfo p) {
             object v = p.GetValue(this, null);
-            if (IsReference(p.PropertyType)) return v == null ? null : (object)Converter.CastToInt(((IComponent)v).PrimaryKey);
+            if (IsReference(p.PropertyType)) {
+                int key = v == null ? 0 : Converter.CastToInt(((IComponent)v).PrimaryKey);
+                return key > 1 ? (object)key : null;
+            }
+            if (v == null || (v is string && ((string)v).Trim().Length == 0) || (v.GetType().IsValueType && !(v is Enum) && v.Equals(Activator.CreateInstance(v.GetType())))) return null;
             return v;
         }
 
@@ -256,13 +274,11 @@ namespace Welririx.Core.Business {
             return IDProperties.Length > 0 ? probe.LoadByID() : probe.LoadByKey();
         }
 
-        /// <summary>Back to an empty, unloaded component.</summary>
+        /// <summary>Back to an empty, unloaded component (references let go: their getters make new empty ones).</summary>
         public virtual Result Clear() {
             foreach (PropertyInfo p in Columns(GetType())) {
-                if (IsReference(p.PropertyType)) {
-                    var c = (IComponent)p.GetValue(this, null);
-                    if (c != null) c.Clear();
-                } else p.SetValue(this, p.PropertyType.IsValueType ? Activator.CreateInstance(p.PropertyType) : null, null);
+                if (IsReference(p.PropertyType)) p.SetValue(this, null, null);
+                else p.SetValue(this, p.PropertyType.IsValueType ? Activator.CreateInstance(p.PropertyType) : p.PropertyType == typeof(string) ? NullDefault.StringDefault : null, null);
             }
             m_children.Clear();
             IsLoaded = false;
@@ -311,6 +327,67 @@ namespace Welririx.Core.Business {
         public Result CommitTransaction(string name) { return CommitTransaction(); }
         public Result RollBackTransaction() { Store.RollBack(); return Result.Success; }
         public Result RollBackTransaction(string name) { return RollBackTransaction(); }
+        #endregion
+
+        #region Cloning
+        /// <summary>Copies the component as a new row, and below it the child collections the rule names
+        /// (items passing its Filter). The reference properties a rule lists are pointed at the copies made
+        /// in the same cloning, once all are made.</summary>
+        public IComponent Clone(CloningRule rule) {
+            var copies = new Dictionary<string, IComponent>();
+            var made = new List<KeyValuePair<IComponent, CloningRule>>();
+            Result result = CloneInto(rule, copies, made);
+            foreach (var m in made) {
+                if (!Repair(m.Key, m.Value, copies)) continue;
+                result += m.Key.Update();
+            }
+            return result.IsSuccess ? made[0].Key : null;
+        }
+
+        private static string Id(IComponent c) { return c.GetType().FullName + "#" + Converter.CastToInt(c.PrimaryKey); }
+
+        private Result CloneInto(CloningRule rule, Dictionary<string, IComponent> copies, List<KeyValuePair<IComponent, CloningRule>> made) {
+            var copy = (Component)Activator.CreateInstance(GetType());
+            foreach (PropertyInfo p in Columns(GetType())) {
+                if (p.Name == KeyProperty) continue;
+                object v = p.GetValue(this, null);
+                if (IsReference(p.PropertyType)) {
+                    IComponent target = copy.Reference(p);
+                    if (target != null && v != null) { target.PrimaryKey = ((IComponent)v).PrimaryKey; if (Converter.CastToInt(target.PrimaryKey) > 1) target.LoadByKey(); }
+                } else p.SetValue(copy, v, null);
+            }
+            copy.AddedBy = null;
+            copy.AddedDateTime = DateTime.MinValue;
+            Repair(copy, rule, copies);
+            Result result = copy.Add();
+            if (!result.IsSuccess) return result;
+            copies[Id(this)] = copy;
+            made.Add(new KeyValuePair<IComponent, CloningRule>(copy, rule));
+            foreach (CloningRule child in rule.Children) {
+                PropertyInfo p = FindProperty(GetType(), child.CollectionPropertyName);
+                var items = p == null ? null : p.GetValue(this, null) as IEnumerable;
+                if (items == null) continue;
+                foreach (Component item in items.OfType<Component>().ToList())
+                    if (child.Filter == null || child.Filter(item)) result += item.CloneInto(child, copies, made);
+            }
+            return result;
+        }
+
+        /// <summary>Points the reference properties the rule lists at their copies; true when one changed.</summary>
+        private static bool Repair(IComponent copy, CloningRule rule, Dictionary<string, IComponent> copies) {
+            bool changed = false;
+            foreach (string name in rule.m_oReferenceRepairItems) {
+                PropertyInfo p = FindProperty(copy.GetType(), name);
+                if (p == null || !IsReference(p.PropertyType) || !p.CanWrite) continue;
+                var current = p.GetValue(copy, null) as IComponent;
+                IComponent target;
+                if (current != null && Converter.CastToInt(current.PrimaryKey) > 1 && copies.TryGetValue(Id(current), out target) && target != current) {
+                    p.SetValue(copy, target, null);
+                    changed = true;
+                }
+            }
+            return changed;
+        }
         #endregion
 
         #region Paths
@@ -409,7 +486,7 @@ namespace Welririx.Core.Business {
             }
         }
 
-        public override Result Load() { return Load(null, null, null); }
+        public override Result Load() { return Load(null, null, m_orderBy); }
 
         public override Result LoadByKey() { return Load(); }
 
@@ -455,6 +532,21 @@ namespace Welririx.Core.Business {
             return found == null ? Result.NoDataFound : Remove(found);
         }
 
+        /// <summary>Takes the items of another collection (the same component objects).</summary>
+        public Result CopyFrom(IComponentCollection source) {
+            m_items.Clear();
+            foreach (IComponent i in source) m_items.Add(i);
+            return Result.Success;
+        }
+
+        private DBOperativeCollection m_orderBy;
+
+        /// <summary>The order the next Load() gives the items in.</summary>
+        public void SetOrderBy(string property, OrderByDirection direction) {
+            if (m_orderBy == null) m_orderBy = new DBOperativeCollection();
+            m_orderBy.Add(new IDOperativeByCommonID(null, ItemType.Name + "." + property) { Direction = direction });
+        }
+
         public Result FindByKey(object key, ref IComponent found) {
             int k = Converter.CastToInt(key);
             found = m_items.FirstOrDefault(i => Converter.CastToInt(i.PrimaryKey) == k);
@@ -490,5 +582,22 @@ namespace Welririx.Core.Business {
         public new T this[int index] { get { return (T)m_items[index]; } }
 
         IEnumerator<T> IEnumerable<T>.GetEnumerator() { return m_items.Cast<T>().ToList().GetEnumerator(); }
+    }
+}
+
+namespace Welririx.Core.Business {
+    /// <summary>What a clone copies: the child collection (by property name; "this" for the root), the
+    /// reference properties to point at the copies, a filter for the items, and the rules below.</summary>
+    public class CloningRule {
+        public IList m_oReferenceRepairItems = new ArrayList();
+        private readonly List<CloningRule> m_children = new List<CloningRule>();
+
+        public CloningRule(string collectionPropertyName) { CollectionPropertyName = collectionPropertyName; }
+
+        public string CollectionPropertyName { get; private set; }
+        public Predicate<IComponent> Filter { get; set; }
+        public IList<CloningRule> Children { get { return m_children; } }
+
+        public void AddChildCloningRule(CloningRule child) { m_children.Add(child); }
     }
 }

@@ -28,6 +28,9 @@ namespace Welririx.UI.Web.Controls {
 
         public string HeaderTitle { get; set; }
 
+        /// <summary>The control that has the input focus (CmdSetFocus).</summary>
+        public string FocusedControl { get; set; }
+
         public ScriptManager ScriptMgr { get { return m_scriptMgr; } }
 
         public Result AddCommand(Command cmd) {

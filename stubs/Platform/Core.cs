@@ -101,7 +101,7 @@ namespace Welririx.Core {
             }
             if (target == typeof(bool)) {
                 string s = Convert.ToString(value, inv).Trim().ToLowerInvariant();
-                return s == "true" || s == "1" || s == "yes" || s == "on" || s == "checked";
+                return s == "true" || s == "1" || s == "yes" || s == "y" || s == "on" || s == "checked";
             }
             if (target == typeof(DateTime) && value is string) return DateTime.Parse((string)value, inv);
             return Convert.ChangeType(value, target, inv);
@@ -111,6 +111,8 @@ namespace Welririx.Core {
     /// <summary>Creates components and applets by class name (moniker) from the loaded assemblies.</summary>
     public static class ServerApplication {
         private static List<Assembly> s_assemblies;
+
+        public static readonly EnumerationsConfig EnumerationsConfig = new EnumerationsConfig();
 
         public static DateTime GetDateToday() { return DateTime.Today; }
 

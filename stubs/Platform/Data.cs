@@ -62,11 +62,19 @@ namespace Welririx.Core.Data {
         }
 
         private static bool IsNullValue(object v) {
+            if (v is Business.IComponent) return Converter.CastToInt(((Business.IComponent)v).PrimaryKey) <= 1;
             return v == null || (v is string && ((string)v).Length == 0) || (v is DateTime && (DateTime)v == DateTime.MinValue);
         }
 
-        /// <summary>Compares a stored value with a query value, converting the query value to the stored type.</summary>
+        /// <summary>Compares a stored value with a query value, converting the query value to the stored type.
+        /// A component compares by its key with a number, else by its code.</summary>
         public static int Compare(object stored, object value) {
+            var comp = stored as Business.IComponent;
+            if (comp != null) {
+                int n;
+                if (value is int || value is long || value is short || (value is string && int.TryParse((string)value, out n))) stored = Converter.CastToInt(comp.PrimaryKey);
+                else stored = comp is Business.IComponentCode ? ((Business.IComponentCode)comp).Code : Converter.CastToString(comp.PrimaryKey);
+            }
             if (stored == null || value == null) return stored == null && value == null ? 0 : stored == null ? -1 : 1;
             if (stored is string || value is string && !(stored is IConvertible)) return string.Compare(Converter.CastToString(stored).Trim(), Converter.CastToString(value).Trim(), StringComparison.OrdinalIgnoreCase);
             try {

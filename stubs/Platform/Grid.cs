@@ -30,6 +30,8 @@ namespace Welririx.UI.Web.Controls {
 
         public string Bind { get; set; }
         public string DataKey { get; set; }
+        /// <summary>In a search view: the collection class the search loads.</summary>
+        public string Moniker { get; set; }
         public string SelectMethod { get; set; }
         public string AddMethod { get; set; }
         public string UpdateMethod { get; set; }
@@ -186,6 +188,8 @@ namespace Welririx.UI.Web.Controls {
             internal GridRow(GridState state, object key) { Key = key; Cells = new GridCellCollection(); }
             public object Key { get; set; }
             public GridCellCollection Cells { get; private set; }
+            /// <summary>The component the row was bound into (posted rows).</summary>
+            public IComponent Item { get; set; }
         }
 
         public class GridCell {
@@ -196,26 +200,22 @@ namespace Welririx.UI.Web.Controls {
         }
     }
 
-    public class GridRowCollection : IEnumerable {
-        private readonly List<GridState.GridRow> m_rows = new List<GridState.GridRow>();
-        public int Count { get { return m_rows.Count; } }
-        public GridState.GridRow this[int index] { get { return m_rows[index]; } }
-        public IEnumerator GetEnumerator() { return m_rows.ToList().GetEnumerator(); }
-        internal void Add(GridState.GridRow row) { m_rows.Add(row); }
-        internal void Clear() { m_rows.Clear(); }
-        internal bool Contains(GridState.GridRow row) { return m_rows.Contains(row); }
+    public class GridRowCollection : CollectionBase {
+        public GridState.GridRow this[int index] { get { return (GridState.GridRow)List[index]; } }
+        internal void Add(GridState.GridRow row) { List.Add(row); }
+        internal bool Contains(GridState.GridRow row) { return List.Contains(row); }
     }
 
-    public class GridCellCollection : IEnumerable {
-        private readonly List<GridState.GridCell> m_cells = new List<GridState.GridCell>();
-        public int Count { get { return m_cells.Count; } }
-        public GridState.GridCell this[int index] { get { return m_cells[index]; } }
+    public class GridCellCollection : CollectionBase {
+        public GridState.GridCell this[int index] { get { return (GridState.GridCell)List[index]; } }
         /// <summary>The cell of the column with that ID, else of the column with that Bind.</summary>
         public GridState.GridCell this[string idOrBind] {
-            get { return m_cells.FirstOrDefault(c => c.Column.ID == idOrBind) ?? m_cells.FirstOrDefault(c => c.Column.Bind == idOrBind); }
+            get {
+                var cells = List.Cast<GridState.GridCell>().ToList();
+                return cells.FirstOrDefault(c => c.Column.ID == idOrBind) ?? cells.FirstOrDefault(c => c.Column.Bind == idOrBind);
+            }
         }
-        public IEnumerator GetEnumerator() { return m_cells.GetEnumerator(); }
-        internal void Add(GridState.GridCell cell) { m_cells.Add(cell); }
+        internal void Add(GridState.GridCell cell) { List.Add(cell); }
     }
 
     public class GridColumnCollection : IEnumerable {

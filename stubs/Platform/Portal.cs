@@ -124,6 +124,99 @@ namespace Welririx.UI.Web {
             return new Result(1, ResultSeverity.Error, "Unknown row action " + action + ".");
         }
 
+        /// <summary>The user selects or expands a tree node: the tree posts it as its action node and its handler runs.</summary>
+        public static Result Node(string treeId, string nodeId, bool select) {
+            VisualApplet a = Current;
+            var tree = a == null ? null : a.FindControl(treeId) as Tree;
+            if (tree == null) return new Result(1, ResultSeverity.Error, "No tree " + treeId + " in the shown view.");
+            if (tree.Find(nodeId) == null) return new Result(1, ResultSeverity.Error, "No node " + nodeId + " in " + treeId + ".");
+            tree.State.ActionNodeId = nodeId;
+            if (select) {
+                tree.State.SelectedNodeIds.Clear();
+                tree.State.SelectedNodeIds.Add(nodeId);
+            } else tree.Find(nodeId).IsInitiallyExpanded = true;
+            s_source = ViewTree.Decorated(tree);
+            string handler = select ? tree.SelectMethod : tree.ExpandMethod;
+            return Request(a, () => handler == null ? Result.Success : Invoke(a, handler, new object[0]));
+        }
+
+        /// <summary>A grid posts an added row, or a changed row (by key, else the selected one): its handler named
+        /// in the view runs, else the applet's BindAddedGridRows / BindUpdatedGridRows pipeline.</summary>
+        public static Result RowEdit(string gridId, bool add, string key, IDictionary<string, string> cells) {
+            VisualApplet a = Current;
+            var grid = a == null ? null : a.FindControl(gridId) as Grid;
+            if (grid == null) return new Result(1, ResultSeverity.Error, "No grid " + gridId + " in the shown view.");
+            GridState state = grid.State;
+            GridState.GridRow row;
+            if (add) {
+                row = state.NewRow(null);
+                state.AddedRows.Add(row);
+            } else {
+                GridState.GridRow shown = key == null ? (state.SelectedRows.Count > 0 ? state.SelectedRows[0] : null) : state.Rows.FirstOrDefault(r => Converter.CastToString(r.Key) == key);
+                if (shown == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
+                row = state.NewRow(shown.Key);
+                foreach (GridState.GridCell c in shown.Cells) row.Cells[c.Column.ID].Value = c.Value;
+                state.UpdatedRows.Add(row);
+            }
+            foreach (var cell in cells) {
+                GridState.GridCell c = row.Cells[cell.Key];
+                if (c == null) return new Result(1, ResultSeverity.Error, "No column " + cell.Key + " in " + gridId + ".");
+                c.Value = CellValue(state, c.Column, cell.Value);
+            }
+            s_source = ViewTree.Decorated(grid);
+            string handler = add ? grid.AddMethod : grid.UpdateMethod;
+            Result result = Request(a, () => handler != null ? Invoke(a, handler, new object[0]) : add ? a.RunBindAddedRows(state) : a.RunBindUpdatedRows(state));
+            state.AcceptEdits();
+            return result;
+        }
+
+        /// <summary>A typed cell value in the type of the item property its column binds (text where unknown).</summary>
+        private static object CellValue(GridState state, GridColumn column, string text) {
+            var list = state.Source == null ? null : state.Source() as ComponentCollectionBase;
+            Type type = list == null || column.Bind == null ? null : list.ItemType;
+            string bind = column.Bind;
+            if (type != null && bind.StartsWith(type.Name + ".") && Component.FindProperty(type, type.Name) == null) bind = bind.Substring(type.Name.Length + 1);
+            foreach (string part in (bind ?? "").Split('.')) {
+                PropertyInfo p = type == null ? null : Component.FindProperty(type, part);
+                type = p == null ? null : p.PropertyType;
+            }
+            if (type == null || !Component.IsSimpleType(type)) return text;
+            try { return Converter.ChangeType(text, type); } catch (Exception) { return text; }
+        }
+
+        /// <summary>Binds posted rows into the grid's collection: added rows become new items, changed rows are set on theirs.</summary>
+        internal static Result BindRows(VisualApplet applet, GridState grid, GridRowCollection rows, bool added) {
+            var list = grid.Source == null ? null : grid.Source() as ComponentCollectionBase;
+            if (list == null) return new Result(1, ResultSeverity.Error, "The grid " + grid.ID + " is not bound to a collection.");
+            Result result = Result.Success;
+            foreach (GridState.GridRow row in rows) {
+                IComponent item = null;
+                if (added) {
+                    item = (IComponent)Activator.CreateInstance(list.ItemType);
+                    list.Add(item);
+                } else {
+                    list.FindByKey(row.Key, ref item);
+                    if (item == null) { result += Result.NoDataFound; continue; }
+                }
+                row.Item = item;
+                foreach (GridState.GridCell c in row.Cells)
+                    if (c.Column.Bind != null && c.Value != null) {
+                        string bind = c.Column.Bind;
+                        if (bind.StartsWith(list.ItemType.Name + ".") && Component.GetPath(item, bind.Split('.')[0]) == null) bind = bind.Substring(list.ItemType.Name.Length + 1);
+                        result += item.SetProperty(bind, c.Value);
+                    }
+            }
+            return result;
+        }
+
+        /// <summary>Stores the items the posted rows were bound into.</summary>
+        internal static Result SaveBoundRows(GridState grid) {
+            Result result = Result.Success;
+            foreach (GridState.GridRow row in grid.AddedRows) if (row.Item != null) result += row.Item.Add();
+            foreach (GridState.GridRow row in grid.UpdatedRows) if (row.Item != null) result += row.Item.Update();
+            return result;
+        }
+
         /// <summary>The open message box is answered; its callback runs.</summary>
         public static Result Answer(string button) {
             if (Question == null) return new Result(1, ResultSeverity.Error, "No question is open.");
@@ -181,6 +274,7 @@ namespace Welririx.UI.Web {
 
         private static object PostedValue(Control c) {
             if (c is Grid) return ((Grid)c).State;
+            if (c is Tree) return ((Tree)c).State;
             var vc = c as IValueControl;
             return vc == null ? null : vc.Value;
         }
@@ -323,14 +417,37 @@ namespace Welririx.UI.Web {
             return Result.Success;
         }
 
+        /// <summary>Shows a user control (.ascx) as the applet's view, in a page of its own.</summary>
+        internal static Result ShowControlView(VisualApplet applet, string ascx, bool modal, string title) {
+            LoadPage(null);
+            var page = new Welririx.UI.Web.Controls.Page();
+            Control uc = page.LoadControl(VirtualPath(ascx));
+            uc.ID = "uc";
+            page.Controls.Add(uc);
+            if (!modal) applet.Views.RemoveAll(v => !v.Modal);
+            applet.Views.Add(new ViewEntry { Url = ascx, Page = page, Modal = modal, Title = title });
+            Begin(applet);
+            Render(applet);
+            return Result.Success;
+        }
+
+        /// <summary>Redraws the applet's views, grids from their collections.</summary>
+        internal static void Redraw(VisualApplet applet) {
+            Render(applet);
+            foreach (Control root in applet.ViewRoots)
+                foreach (Grid g in ViewTree.All(root).OfType<Grid>()) g.State.Refresh(true);
+        }
+
         private static string VirtualPath(string url) {
             return url.StartsWith("~") ? url : "~/" + url.TrimStart('/');
         }
 
+        /// <summary>Builds a page through ASP.NET (null: only sets up the request context).</summary>
         public static Welririx.UI.Web.Controls.Page LoadPage(string url) {
-            string path = VirtualPath(url);
+            string path = VirtualPath(url ?? "~/");
             var writer = new StringWriter();
             HttpContext.Current = new HttpContext(new SimpleWorkerRequest(path.Substring(2), "", writer));
+            if (url == null) return null;
             var page = BuildManager.CreateInstanceFromVirtualPath(path, typeof(System.Web.UI.Page)) as Welririx.UI.Web.Controls.Page;
             if (page == null) throw new InvalidOperationException(url + " is not a page of the applet platform.");
             ((IHttpHandler)page).ProcessRequest(HttpContext.Current);

@@ -2,7 +2,9 @@
 // holds every access right. Licences stay in force: no licence is ever held.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Welririx.Core;
+using Welririx.Core.AccessControl;
 
 namespace Welririx.Core.AccessControl {
     public interface IAccessUserBase {
@@ -33,10 +35,62 @@ namespace Welririx.Security {
 
         public bool HasAccess(string[] pathSegments) { return true; }
 
+        /// <summary>The access id of the item a path names ("CDR/Use/Application Types/BLD/Inspection/FRM": the
+        /// item of that name in the group of that name). 0 when not found: code 2934001 when a group above it is
+        /// missing, 2934002 when the item itself is.</summary>
+        public int GetAccessId(string path, ref Result result) {
+            string[] names = (path ?? "").Split('/');
+            if (AccessGroup.AtPath(names.Take(names.Length - 1).ToList()) == null) {
+                result = new Result(2934001, ResultSeverity.Error, "The access path " + path + " does not exist.");
+                return 0;
+            }
+            AccessGroup group = AccessGroup.AtPath(names);
+            AccessItem item = group == null ? null : AccessGroup.Items(group.AccessGroupKey).FirstOrDefault(i => i.AccessName == names.Last());
+            if (item == null) {
+                result = new Result(2934002, ResultSeverity.Error, "The access item " + path + " does not exist.");
+                return 0;
+            }
+            return item.AccessId;
+        }
+
+        /// <summary>The key of the group a path names; 0 (and an error) when it does not exist.</summary>
+        public int GetGroupId(string path, ref Result result) {
+            AccessGroup group = AccessGroup.AtPath((path ?? "").Split('/'));
+            if (group == null) {
+                result = new Result(2934001, ResultSeverity.Error, "The access group " + path + " does not exist.");
+                return 0;
+            }
+            return group.AccessGroupKey;
+        }
+
+        /// <summary>The names of the groups from the root down to the item's group.</summary>
+        public Result GetAccessPath(int accessId, ref IList<string> segments) {
+            var item = new AccessItem { AccessId = accessId };
+            if (item.LoadByKey().IsNoDataFound) return Result.NoDataFound;
+            var names = new List<string>();
+            for (int key = Converter.CastToInt(item.AccessGroup.PrimaryKey); key > 1; ) {
+                var group = new AccessGroup { AccessGroupKey = key };
+                if (group.LoadByKey().IsNoDataFound) break;
+                names.Insert(0, group.AccessGroupName);
+                key = Converter.CastToInt(group.AccessGroupParent.PrimaryKey);
+            }
+            segments = names;
+            return Result.Success;
+        }
+
+        public DataProvider GetProvider() { return new DataProvider(); }
+
         /// <summary>No licence is held: the licence service always refuses.</summary>
         public bool HasLicense(string product) { return false; }
 
         /// <summary>No server licence is held: the licence service always refuses.</summary>
         public bool HasPurchasedServerLicense(string product) { return false; }
+    }
+}
+
+namespace Welririx.Security {
+    public class DataProvider {
+        /// <summary>A database value as an int (0 for null).</summary>
+        public int GetInt(object dbValue) { return Converter.CastToInt(dbValue); }
     }
 }

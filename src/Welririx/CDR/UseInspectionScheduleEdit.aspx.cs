@@ -6,7 +6,6 @@ namespace Welririx.CDR
 	using System.Web.UI.WebControls;
 	using System.Web.UI.HtmlControls;
 	using Welririx.Core.Business;
-	using Welririx.Core.Business.DataLayer;
 	using Welririx.Core;
 	using Welririx.UI.Web.Controls;
 

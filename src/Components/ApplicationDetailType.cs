@@ -1,0 +1,60 @@
+using System;
+using Welririx.Core;
+using Welririx.Core.Business;
+
+namespace Welririx.CDR.Use {
+
+    /// <summary>A detail page of applications of an application type (or of one of its milestones).</summary>
+    public interface IApplicationDetailType : IComponent {
+        int ApplicationDetailTypeKey { get; set; }
+        string Description { get; set; }
+        /// <summary>"Namespace.Class" of the detail page.</summary>
+        string ClassName { get; set; }
+        string PagePath { get; set; }
+        int DisplayOrder { get; set; }
+        bool IsShownInStartApplication { get; set; }
+        DateTime EffectiveDate { get; set; }
+        DateTime ExpireDate { get; set; }
+        IApplicationType ApplicationType { get; set; }
+        IApplicationProcessState AddOnProcessState { get; set; }
+        IEventHandler AddOnConditionFormula { get; set; }
+        Welririx.Core.AccessControl.IAccessItem AccessItem { get; set; }
+    }
+
+    public interface IApplicationDetailTypeCollection : IComponentCollection {
+        /// <summary>The application type key the items are filtered by.</summary>
+        int ApplicationType { get; set; }
+        /// <summary>The add-on milestone key the items are filtered by (1: application-type level only).</summary>
+        int AddOnProcessState { get; set; }
+    }
+
+    public class ApplicationDetailType : Component, IApplicationDetailType {
+        private string m_Description, m_ClassName, m_PagePath;
+        private IApplicationType m_ApplicationType;
+        private IApplicationProcessState m_AddOnProcessState;
+        private IEventHandler m_AddOnConditionFormula;
+        private Welririx.Core.AccessControl.IAccessItem m_AccessItem;
+
+        public ApplicationDetailType() : base("ApplicationDetailTypeKey") { }
+
+        public int ApplicationDetailTypeKey { get; set; }
+        public string Description { get { return m_Description ?? ""; } set { m_Description = value; } }
+        public string ClassName { get { return m_ClassName ?? ""; } set { m_ClassName = value; } }
+        public string PagePath { get { return m_PagePath ?? ""; } set { m_PagePath = value; } }
+        public int DisplayOrder { get; set; }
+        public bool IsShownInStartApplication { get; set; }
+        public DateTime EffectiveDate { get; set; }
+        public DateTime ExpireDate { get; set; }
+        public IApplicationType ApplicationType { get { return Ref(ref m_ApplicationType); } set { m_ApplicationType = value; } }
+        public IApplicationProcessState AddOnProcessState { get { return Ref(ref m_AddOnProcessState); } set { m_AddOnProcessState = value; } }
+        public IEventHandler AddOnConditionFormula { get { return Ref(ref m_AddOnConditionFormula); } set { m_AddOnConditionFormula = value; } }
+        public Welririx.Core.AccessControl.IAccessItem AccessItem { get { return Ref(ref m_AccessItem); } set { m_AccessItem = value; } }
+    }
+
+    public class ApplicationDetailTypeCollection : ComponentCollection<IApplicationDetailType>, IApplicationDetailTypeCollection {
+        public ApplicationDetailTypeCollection() : base("ApplicationType", "AddOnProcessState") { }
+
+        public int ApplicationType { get; set; }
+        public int AddOnProcessState { get; set; }
+    }
+}

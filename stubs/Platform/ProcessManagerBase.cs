@@ -1,0 +1,105 @@
+// Stand-in for the missing CDR applet base of the process managers (global namespace
+// CDRCommonApplet). Written from the callers in src/; not the maker's code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Web.Hosting;
+using Welririx.CDR;
+using Welririx.Core;
+using Welririx.Core.Business;
+using Welririx.UI.Web;
+using Welririx.UI.Web.Controls;
+using Welririx.UI.Web.Events;
+
+namespace CDRCommonApplet {
+
+    public enum PageValidationMode { None, Cancel }
+
+    public class CDRProcessManagerAppletBase : VisualApplet {
+
+        public static class AppletResultCodes {
+            public const long NULLComplist = 3001;
+            public const long NOTFOUNDTreeState = 3002;
+            public const long FAILEDApplicationTypeCloning = 3003;
+            public const long NULLMemoryReference = 3004;
+        }
+
+        /// <summary>None: the page need not hold the navigation bar's Cancel button.</summary>
+        public PageValidationMode PageValidationMode { get; set; }
+
+        /// <summary>True while an application type is being cloned (state "IsCloningApplication").</summary>
+        public bool IsCloningApplication { get { return GetStateValue<bool>("IsCloningApplication"); } }
+
+        /// <summary>Binds and saves the edits the shown grids posted.</summary>
+        public Result SaveGridData() {
+            Result result = Result.Success;
+            foreach (Grid grid in ViewTree.All(Page).OfType<Grid>()) {
+                GridState state = grid.State;
+                if (state.AddedRows.Count > 0) result += RunBindAddedRows(state);
+                if (state.UpdatedRows.Count > 0) result += RunBindUpdatedRows(state);
+            }
+            return result;
+        }
+
+        /// <summary>Deletes the components whose keys the grid posted as deleted, and takes them out of its collection.</summary>
+        public Result DeleteGridRows(GridState grid) {
+            Result result = Result.Success;
+            var list = grid.Source == null ? null : grid.Source() as IComponentCollection;
+            if (list == null) return new Result(1, ResultSeverity.Error, "The grid " + grid.ID + " is not bound to a collection.");
+            foreach (object key in grid.DeletedKeys) {
+                IComponent item = null;
+                list.FindByKey(key, ref item);
+                if (item == null) continue;
+                result += item.Delete();
+                if (result.IsSuccess) list.RemoveByKey(key);
+            }
+            return result;
+        }
+
+        /// <summary>Fills the responsible-account-holder drop-down with the holder kinds.</summary>
+        public Result SetRespAccountHolderDropDownProperties(string ddbId) {
+            var box = FindControl(ddbId) as DropDownBox;
+            if (box == null) return Result.NoDataFound;
+            if (!box.Items.Any())
+                foreach (string text in new EnumerationUtil(typeof(CDRRespAccountHolder)).DisplayTexts)
+                    box.AddItem(new DropDownItem { Text = text, Value = text });
+            return Result.Success;
+        }
+
+        /// <summary>The generic search of the platform comes with the job that opens it.</summary>
+        public Result SystemPopupSearch(string moniker, string resultField, EventDelegate onClose) {
+            return new Result(1, ResultSeverity.Error, "The system search for " + moniker + " is not available yet.");
+        }
+
+        /// <summary>The generic search of the platform comes with the job that opens it.</summary>
+        public Result OpenGenericSearchWindow(EventDelegate onClose, bool modal, bool initialLoad, string moniker, string field) {
+            return SystemPopupSearch(moniker, field, onClose);
+        }
+
+        #region Local strings
+        /// <summary>A text of the applet's local resources (web root, "&lt;Applet class&gt;.strings", one key=text a line), formatted with the args.</summary>
+        public string LoadLocalString(string key) { return LoadLocalString(key, GetType()); }
+
+        public string LoadLocalString(string key, params string[] fmtArgs) {
+            string text = LoadLocalString(key, GetType());
+            return fmtArgs == null || fmtArgs.Length == 0 ? text : string.Format(text, fmtArgs);
+        }
+
+        public string LoadLocalString(string key, Type resourceOwner) {
+            string file = Path.Combine(HostingEnvironment.ApplicationPhysicalPath ?? "", resourceOwner.Name + ".strings");
+            if (File.Exists(file))
+                foreach (string line in File.ReadAllLines(file)) {
+                    int eq = line.IndexOf('=');
+                    if (eq > 0 && line.Substring(0, eq).Trim() == key) return line.Substring(eq + 1).Trim().Replace("\\n", "\n");
+                }
+            return key;
+        }
+
+        public Result LoadLocalString(ref string text, string key) {
+            text = LoadLocalString(key, GetType());
+            return text == key ? Result.NoDataFound : Result.Success;
+        }
+        #endregion
+    }
+}

@@ -89,8 +89,7 @@ namespace Welririx.Host {
         }
 
         private static string ViewName(VisualApplet a) {
-            Page p = a.Page;
-            string url = p == null ? "(none)" : p.AppRelativeVirtualPath;
+            string url = Portal.ViewUrl(a) ?? "(none)";
             return url + " (" + a.GetType().FullName + ")";
         }
 
@@ -113,6 +112,9 @@ namespace Welririx.Host {
                     var d = (DropDownBox)c;
                     sb.Append("  ").Append(id).Append(" = ").Append(d.Value).Append(" {")
                       .Append(string.Join(", ", d.Items.Select(i => i.Text + "=" + i.Value))).Append('}').Append(flags).Append('\n');
+                } else if (c is UserControlContainer) {
+                    var uc = c.Controls.OfType<TemplateControl>().FirstOrDefault();
+                    sb.Append("  ").Append(id).Append(": ").Append(uc == null ? "(empty)" : uc.AppRelativeVirtualPath).Append(flags).Append('\n');
                 } else if (c is Tree) {
                     sb.Append("  ").Append(id).Append(':').Append(flags).Append('\n');
                     DescribeNodes(((Tree)c).Roots, "    ", sb);

@@ -31,6 +31,11 @@ namespace Welririx.UI.Web {
         /// <summary>The applets running, the first started first.</summary>
         public static IList<VisualApplet> Running { get { return s_running.AsReadOnly(); } }
 
+        /// <summary>The path of the view the applet shows now (its top modal window, else its main view).</summary>
+        public static string ViewUrl(VisualApplet applet) {
+            return applet.Views.Count == 0 ? null : applet.Views[applet.Views.Count - 1].Url;
+        }
+
         /// <summary>The question waiting for an answer, if any.</summary>
         public static string Question { get; private set; }
 

@@ -1,6 +1,6 @@
 <%@ Page Language="C#" Inherits="Welririx.CDR.Use.UseProcessManagerAllCheckTypesPopup" %>
 <html><body><form runat="server">
-<wx:Grid id="gAllCheckTypes" runat="server" Bind="InspectionTypes" DataKey="InspectionTypeKey" MultiSelect="true">
+<wx:Grid id="gAllCheckTypes" runat="server" Bind="CheckTypes" DataKey="InspectionTypeKey" MultiSelect="true">
   <wx:GridColumn id="gcKey" runat="server" Text="Key" Bind="InspectionType.InspectionTypeKey" Visible="false" />
   <wx:GridColumn id="gcCode" runat="server" Text="Code" Bind="InspectionType.Code" />
   <wx:GridColumn id="gcDescription" runat="server" Text="Description" Bind="InspectionType.Description" />

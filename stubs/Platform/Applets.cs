@@ -233,6 +233,8 @@ namespace Welririx.UI.Web {
         /// <summary>The posted value of the control with that (decorated or plain) id.</summary>
         public object GetControlValue(string id) {
             if (id == null) return null;
+            GridState.GridCell cell = Portal.EditorCell(this, id);
+            if (cell != null) return cell.Value;
             if (VContext.ControlValues.ContainsKey(id)) return VContext.ControlValues[id];
             foreach (DictionaryEntry e in VContext.ControlValues)
                 if (((string)e.Key).EndsWith("_" + id)) return e.Value;
@@ -249,6 +251,8 @@ namespace Welririx.UI.Web {
         public object GetControlValContaining(string idPart) { return GetControlValueContaining(idPart); }
 
         public Result SetControlValue(string id, object value) {
+            GridState.GridCell cell = id == null ? null : Portal.EditorCell(this, id);
+            if (cell != null) { cell.Value = value; return Result.Success; }
             var c = FindControl(id) as IValueControl;
             if (c == null) return new Result(1, ResultSeverity.Error, "No control " + id + ".");
             return Portal.SetValue(this, c, value);

@@ -137,8 +137,15 @@ namespace Welririx.UI.Web.Controls {
             if (cell != null) cell.Value = value;
         }
 
+        private GridRow m_editor;
+
+        /// <summary>The row open in the grid's editor (what a cell lookup writes into before the row is posted).</summary>
+        public GridRow Editor { get { return m_editor ?? (m_editor = NewRow(null)); } }
+
+        internal void CloseEditor() { m_editor = null; }
+
         private GridRow EditorRow(string rowId) {
-            if (rowId == EditorRecord) return UpdatedRows.Count > 0 ? UpdatedRows[UpdatedRows.Count - 1] : AddedRows.Count > 0 ? AddedRows[AddedRows.Count - 1] : SelectedRows.Count > 0 ? SelectedRows[0] : null;
+            if (rowId == EditorRecord) return UpdatedRows.Count > 0 ? UpdatedRows[UpdatedRows.Count - 1] : AddedRows.Count > 0 ? AddedRows[AddedRows.Count - 1] : Editor;
             return m_rows.FirstOrDefault(r => Converter.CastToString(r.Key) == rowId);
         }
 

@@ -85,8 +85,16 @@ namespace Welririx.UI.Web {
         /// <summary>Sets the control that raises the next event.</summary>
         public static void SetSource(string controlId) {
             VisualApplet a = Current;
-            Control c = a == null ? null : a.FindControl(controlId);
-            s_source = c == null ? controlId : ViewTree.Decorated(c);
+            int cell = controlId.IndexOf('!');
+            Control c = a == null ? null : a.FindControl(cell < 0 ? controlId : controlId.Substring(0, cell));
+            s_source = c == null ? controlId : ViewTree.Decorated(c) + (cell < 0 ? "" : controlId.Substring(cell));
+        }
+
+        /// <summary>The cell "gridId!columnId" of a grid's editor row, in the applet's shown view.</summary>
+        internal static GridState.GridCell EditorCell(VisualApplet applet, string id) {
+            int bang = id.IndexOf('!');
+            var grid = bang < 0 ? null : applet.FindControl(id.Substring(0, bang)) as Grid;
+            return grid == null ? null : grid.State.Editor.Cells[id.Substring(bang + 1)];
         }
 
         /// <summary>The user runs an applet event: a public method of the current applet, or the one a control of its view names.</summary>
@@ -104,6 +112,8 @@ namespace Welririx.UI.Web {
         /// <summary>The user types into, ticks or chooses in a control of the shown view.</summary>
         public static Result Set(string controlId, string value) {
             VisualApplet a = Current;
+            GridState.GridCell cell = a == null ? null : EditorCell(a, controlId);
+            if (cell != null) { cell.Value = value; return Result.Success; }
             var c = a == null ? null : a.FindControl(controlId) as IValueControl;
             if (c == null) return new Result(1, ResultSeverity.Error, "No control " + controlId + " in the shown view.");
             return Request(a, () => SetValue(a, c, value));
@@ -154,7 +164,8 @@ namespace Welririx.UI.Web {
             GridState state = grid.State;
             GridState.GridRow row;
             if (add) {
-                row = state.NewRow(null);
+                row = state.Editor;
+                state.CloseEditor();
                 state.AddedRows.Add(row);
             } else {
                 GridState.GridRow shown = key == null ? (state.SelectedRows.Count > 0 ? state.SelectedRows[0] : null) : state.Rows.FirstOrDefault(r => Converter.CastToString(r.Key) == key);
@@ -189,7 +200,8 @@ namespace Welririx.UI.Web {
             try { return Converter.ChangeType(text, type); } catch (Exception) { return text; }
         }
 
-        /// <summary>Binds posted rows into the grid's collection: added rows become new items, changed rows are set on theirs.</summary>
+        /// <summary>Binds posted rows: an added row becomes a new item (taken into the grid's collection when it is
+        /// saved), a changed row is set on its item.</summary>
         internal static Result BindRows(VisualApplet applet, GridState grid, GridRowCollection rows, bool added) {
             var list = grid.Source == null ? null : grid.Source() as ComponentCollectionBase;
             if (list == null) return new Result(1, ResultSeverity.Error, "The grid " + grid.ID + " is not bound to a collection.");
@@ -198,7 +210,6 @@ namespace Welririx.UI.Web {
                 IComponent item = null;
                 if (added) {
                     item = (IComponent)Activator.CreateInstance(list.ItemType);
-                    list.Add(item);
                 } else {
                     list.FindByKey(row.Key, ref item);
                     if (item == null) { result += Result.NoDataFound; continue; }
@@ -217,7 +228,12 @@ namespace Welririx.UI.Web {
         /// <summary>Stores the items the posted rows were bound into.</summary>
         internal static Result SaveBoundRows(GridState grid) {
             Result result = Result.Success;
-            foreach (GridState.GridRow row in grid.AddedRows) if (row.Item != null) result += row.Item.Add();
+            var list = grid.Source == null ? null : grid.Source() as IComponentCollection;
+            foreach (GridState.GridRow row in grid.AddedRows)
+                if (row.Item != null) {
+                    result += row.Item.Add();
+                    if (result.IsSuccess && list != null) list.Add(row.Item);
+                }
             foreach (GridState.GridRow row in grid.UpdatedRows) if (row.Item != null) result += row.Item.Update();
             return result;
         }
@@ -429,8 +445,13 @@ namespace Welririx.UI.Web {
             Control uc = page.LoadControl(VirtualPath(ascx));
             uc.ID = "uc";
             page.Controls.Add(uc);
+            return ShowBuiltView(applet, ascx, page, modal, title);
+        }
+
+        /// <summary>Shows a page built in code (a stand-in's view) as the applet's view.</summary>
+        public static Result ShowBuiltView(VisualApplet applet, string name, Welririx.UI.Web.Controls.Page page, bool modal, string title) {
             if (!modal) applet.Views.RemoveAll(v => !v.Modal);
-            applet.Views.Add(new ViewEntry { Url = ascx, Page = page, Modal = modal, Title = title });
+            applet.Views.Add(new ViewEntry { Url = name, Page = page, Modal = modal, Title = title });
             Begin(applet);
             Render(applet);
             return Result.Success;

@@ -183,9 +183,9 @@ namespace Welririx.CDR.Use {
             return false;
         }
 
-        // Cloning comes with the clone job.
         public Result CloneApplicationType(CloningRule rule, ref IComponent newAppType) {
-            return new Result(1, ResultSeverity.Error, "Cloning comes with the clone job");
+            newAppType = Clone(rule);
+            return newAppType != null ? Result.Success : new Result(1, ResultSeverity.Error, "Failed to clone application type " + Name + ".");
         }
 
         public override Result Add() {

@@ -341,7 +341,7 @@ namespace Welririx.Core.Business {
                 if (!Repair(m.Key, m.Value, copies)) continue;
                 result += m.Key.Update();
             }
-            return result.IsSuccess ? made[0].Key : null;
+            return result.IsSuccess && made.Count > 0 ? made[0].Key : null;
         }
 
         private static string Id(IComponent c) { return c.GetType().FullName + "#" + Converter.CastToInt(c.PrimaryKey); }

@@ -133,6 +133,7 @@ namespace Welririx.UI.Web {
                     return Request(a, () => state.Select(row.Key) + (grid.SelectMethod == null ? Result.Success : Invoke(a, grid.SelectMethod, new[] { row.Key })));
                 case "delete":
                     if (row == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
+                    state.DeletedKeys.Clear(); // a post carries its own deleted keys only
                     state.DeletedKeys.Add(row.Key);
                     return Request(a, () => grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0]));
             }
@@ -275,6 +276,7 @@ namespace Welririx.UI.Web {
                     Render(a);
                     Begin(a);
                     result += a.RunInitialLoad();
+                    foreach (Grid g in ViewTree.All(v.Page).OfType<Grid>()) g.State.DrawnSource = null; // drawn after InitialLoad
                     more = true;
                 }
             }
@@ -302,7 +304,7 @@ namespace Welririx.UI.Web {
         #endregion
 
         #region Applet calls
-        /// <summary>Runs a public method of an applet by name, with the overload the arguments fit.</summary>
+        /// <summary>Runs a public method of an applet by name, with the overload the arguments fit (typed parameters before object or string ones).</summary>
         public static Result Invoke(VisualApplet applet, string method, object[] args) {
             object[] converted;
             MethodInfo m = FindMethod(applet.GetType(), method, args, out converted);
@@ -321,7 +323,7 @@ namespace Welririx.UI.Web {
             var candidates = type.GetMethods(BindingFlags.Public | BindingFlags.Instance)
                 .Where(m => m.Name == name)
                 .OrderByDescending(m => Depth(m.DeclaringType))
-                .ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object)));
+                .ThenBy(m => m.GetParameters().Count(p => p.ParameterType == typeof(object) || p.ParameterType == typeof(string)));
             foreach (MethodInfo m in candidates)
                 if (TryFit(m.GetParameters(), args, out converted)) return m;
             // a method with fewer parameters takes the leading arguments (CloseModalView("Method", extra))
@@ -492,7 +494,7 @@ namespace Welririx.UI.Web {
             return Result.Success;
         }
 
-        /// <summary>Ends an applet; a child's caller gets its callback with the closing values.</summary>
+        /// <summary>Ends an applet; a child's caller gets its callback with the closing values (an applet the user started shows them).</summary>
         internal static Result Close(VisualApplet applet, object[] args) {
             applet.Views.Clear();
             applet.Closed = true;
@@ -502,6 +504,7 @@ namespace Welririx.UI.Web {
                 Begin(applet.Parent);
                 return applet.OnClose(args ?? new object[0]);
             }
+            if (applet.Parent == null && args != null && args.Length > 0) Message("Closed with: " + string.Join(", ", args.Select(Converter.CastToString).ToArray()));
             return Result.Success;
         }
         #endregion

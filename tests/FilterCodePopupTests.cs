@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using Xunit;
+
+#pragma warning disable xUnit1026 // each job takes the whole row of its kind and uses some of it
+
+namespace Welririx.CDR.Use.Tests {
+
+    public class FilterCodePopupTests {
+        private const string Start = "start Welririx.CDR.Use.UseFilterCodePopupApplet ";
+        private const string Add = "row gFilterCodePopup add gcDescription=Added gcEffectiveDate=2024-01-01 gcExpireDate= gcCode=";
+
+        /// <summary>Each kind: the start arguments of a type with a filter group and of one without; the group's
+        /// code, a code of no group and the expired code (tests/data/filtercodes.tsv).</summary>
+        public static IEnumerable<object[]> Kinds {
+            get {
+                yield return new object[] { "Worktype BLD", "Worktype ELE", "NEW", "ADD", "DEM" };
+                yield return new object[] { "OccupancyType NEW", "OccupancyType ADD", "R3", "B", "H" };
+                yield return new object[] { "InspectionResult 2", "InspectionResult 3", "PASS", "FAIL", "CANC" };
+                yield return new object[] { "ReviewResult 2", "ReviewResult 3", "APPR", "DENY", "HOLD" };
+            }
+        }
+
+        private static HostSession Open(string args, string code = "\"\"") {
+            var host = new HostSession("filtercodes.tsv");
+            host.Run(Start + args + " " + code);
+            return host;
+        }
+
+        [Theory, MemberData(nameof(Kinds))]
+        public void FC1_SearchListsTheGroupsCodes_ElseAllCurrentCodes(string grouped, string ungrouped, string linked, string other, string expired) {
+            string shown = Open(grouped).Run("show");
+            Assert.Contains("gFilterCodePopup: 1 rows", shown);
+            Assert.Contains("[" + linked + "]", shown);
+            var host = Open(ungrouped);
+            shown = host.Run("show");
+            Assert.Contains("gFilterCodePopup: 2 rows", shown);
+            Assert.DoesNotContain("[" + expired + "]", shown);
+            Assert.Contains("[" + expired + "]", host.Run("set cbEffectiveOnly false", "click OnSearch", "show"));
+        }
+
+        [Theory, MemberData(nameof(Kinds))]
+        public void FC2_SelectReturnsTheSelectedCode(string grouped, string ungrouped, string linked, string other, string expired) {
+            var host = Open(ungrouped);
+            Assert.DoesNotContain("Closed with", host.Run("click OnSelect"));
+            Assert.Contains("Closed with: " + other + ", , String", host.Run("row gFilterCodePopup select " + other, "click OnSelect"));
+        }
+
+        [Theory, MemberData(nameof(Kinds))]
+        public void FC3_ClearEmptiesTheSearchBoxesAndTheList(string grouped, string ungrouped, string linked, string other, string expired) {
+            var host = Open(ungrouped, other);
+            Assert.Contains("ebCode = " + other + "\n", host.Run("show"));
+            string shown = host.Run("click OnClear", "show");
+            Assert.Contains("ebCode = \n", shown);
+            Assert.Contains("gFilterCodePopup: 0 rows", shown);
+        }
+
+        [Theory, MemberData(nameof(Kinds))]
+        public void FC4_AddedCodeIsSaved_EmptyOrDuplicateCodeIsRefused(string grouped, string ungrouped, string linked, string other, string expired) {
+            var host = Open(ungrouped);
+            Assert.Contains("Validation grid!gcCode: Enter a code.", host.Run(Add + "\"\""));
+            Assert.Contains(linked + " already exists.", host.Run(Add + linked));
+            Assert.Equal("Result: Success\n", host.Run(Add + "ZZ"));
+            Assert.Contains("[ZZ] gcCode=ZZ | gcDescription=Added | gcEffectiveDate=2024-01-01 | gcExpireDate=\n", host.Run("click OnSearch", "show"));
+        }
+
+        [Theory, MemberData(nameof(Kinds))]
+        public void FC5_ChangedCodeIsSaved_UnknownCodeIsRefused(string grouped, string ungrouped, string linked, string other, string expired) {
+            var host = Open(ungrouped);
+            host.Run("row gFilterCodePopup update " + other + " gcDescription=Changed gcExpireDate=2099-12-31");
+            string shown = host.Run("click OnSearch", "show");
+            Assert.Contains("[" + other + "] gcCode=" + other + " | gcDescription=Changed", shown);
+            Assert.Contains("gcExpireDate=2099-12-31", shown);
+            Assert.Contains("Validation grid!gcCode: Cannot find updating code.", host.Run("row gFilterCodePopup update " + other + " gcCode=XX"));
+        }
+
+        [Theory, MemberData(nameof(Kinds))]
+        public void FC6_DeletedCodeIsGone_CodeInAGroupIsKept(string grouped, string ungrouped, string linked, string other, string expired) {
+            var host = Open(ungrouped);
+            Assert.Contains("is listed in filter group", host.Run("row gFilterCodePopup delete " + linked));
+            string shown = host.Run("row gFilterCodePopup delete " + other, "show");
+            Assert.Contains("gFilterCodePopup: 1 rows", shown);
+            Assert.Contains("[" + linked + "]", shown);
+        }
+    }
+}

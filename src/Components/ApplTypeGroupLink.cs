@@ -14,40 +14,12 @@ namespace Welririx.CDR.Use {
     }
 
     /// <summary>An application type in a work group (AW); on Add the type may be given by its code alone. Unique per group.</summary>
-    public class ApplTypeGroupLink : Component, IApplTypeGroupLink {
-        private IFilterGroup m_FilterGroup;
-        private IApplicationType m_ApplicationType;
-
-        public ApplTypeGroupLink() : base("ApplTypeGroupLinkKey", "FilterGroup", "ApplicationType") { }
+    public class ApplTypeGroupLink : FilterGroupLink<IApplicationType>, IApplTypeGroupLink {
+        public ApplTypeGroupLink() : base("ApplTypeGroupLinkKey", "ApplicationType", CDRFilterCodeGroupType.AW, "Invalid application type.") { }
 
         public int ApplTypeGroupLinkKey { get; set; }
-        public IFilterGroup FilterGroup { get { return Ref(ref m_FilterGroup); } set { m_FilterGroup = value; } }
-        public IApplicationType ApplicationType { get { return Ref(ref m_ApplicationType); } set { m_ApplicationType = value; } }
-
-        /// <summary>Finds the link by its group and ApplicationType (NoDataFound unless both are known).</summary>
-        public override Result LoadByID() {
-            return FilterLinks.HasKey(FilterGroup) && FilterLinks.HasKey(ApplicationType) ? base.LoadByID() : Result.NoDataFound;
-        }
-
-        public override Result Add() {
-            Result result = Check(0);
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = Check(Key);
-            return result.IsSuccess ? base.Update() : result;
-        }
-
-        /// <summary>The rules before a save; ownKey is the row itself (0 for a new row).</summary>
-        private Result Check(int ownKey) {
-            return FilterLinks.Check(TableName, ownKey, FilterGroup, CDRFilterCodeGroupType.AW, "ApplicationType", ApplicationType, "Invalid application type.");
-        }
+        public IApplicationType ApplicationType { get { return Item; } set { Item = value; } }
     }
 
-    public class ApplTypeGroupLinkCollection : ComponentCollection<IApplTypeGroupLink>, IApplTypeGroupLinkCollection {
-        public ApplTypeGroupLinkCollection() : base("FilterGroup") { }
-
-        public int FilterGroup { get; set; }
-    }
+    public class ApplTypeGroupLinkCollection : FilterGroupLinkCollection<IApplTypeGroupLink>, IApplTypeGroupLinkCollection { }
 }

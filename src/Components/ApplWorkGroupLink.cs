@@ -16,7 +16,7 @@ namespace Welririx.CDR.Use {
     }
 
     /// <summary>A work group (AW) in an occupancy group (WO); the work group may be given by its name alone. Unique per group.</summary>
-    public class ApplWorkGroupLink : Component, IApplWorkGroupLink {
+    public class ApplWorkGroupLink : CheckedComponent, IApplWorkGroupLink {
         private IFilterGroup m_WorkOccGroup;
         private IFilterGroup m_ApplWorkGroup;
 
@@ -31,18 +31,8 @@ namespace Welririx.CDR.Use {
             return FilterLinks.HasKey(WorkOccGroup) && FilterLinks.HasKey(ApplWorkGroup) ? base.LoadByID() : Result.NoDataFound;
         }
 
-        public override Result Add() {
-            Result result = Check(0);
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = Check(Key);
-            return result.IsSuccess ? base.Update() : result;
-        }
-
-        /// <summary>The rules before a save; ownKey is the row itself (0 for a new row).</summary>
-        private Result Check(int ownKey) {
+        protected override Result CheckBeforeSave(bool adding) {
+            int ownKey = adding ? 0 : Key;
             Result result = FilterLinks.CheckGroup(WorkOccGroup, CDRFilterCodeGroupType.WO);
             if (!result.IsSuccess) return result;
             if (!FilterLinks.Resolve(ApplWorkGroup)) return FilterLinks.Error("Invalid group link.");

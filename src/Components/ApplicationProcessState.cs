@@ -39,7 +39,7 @@ namespace Welririx.CDR.Use {
     }
 
     /// <summary>A milestone of an application type (natural ID: application type and code).</summary>
-    public class ApplicationProcessState : Component, IApplicationProcessState {
+    public class ApplicationProcessState : CheckedComponent, IApplicationProcessState {
         /// <summary>Delete refused: the milestone is another milestone's default next milestone.</summary>
         public const long DefaultNextStateInUse = 6012;
         /// <summary>Delete refused: other records refer to the milestone.</summary>
@@ -119,20 +119,10 @@ namespace Welririx.CDR.Use {
         // The callers give no constraint rows to create for a new milestone.
         public Result AddConstraints() { return Result.Success; }
 
-        public override Result Add() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Update() : result;
-        }
-
         /// <summary>A milestone needs its application type and a code unique within it; the status and
         /// the default next milestone, typed as codes, are found by them (the next milestone within the
         /// same application type).</summary>
-        private Result Prepare() {
+        protected override Result CheckBeforeSave(bool adding) {
             if (ApplicationType.ApplicationTypeKey <= 1)
                 return new Result(1, ResultSeverity.Error, "A milestone needs its application type.");
             if (Code.Trim().Length == 0)

@@ -60,7 +60,7 @@ namespace Welririx.CDR.Use {
     }
 
     /// <summary>An application type: the root of the permit setup (natural ID: its code).</summary>
-    public class ApplicationType : Component, IApplicationType {
+    public class ApplicationType : CheckedComponent, IApplicationType {
         private string m_Name;
         private string m_Description;
         private IApplicationTypeCategory m_ApplicationTypeCategory;
@@ -188,18 +188,8 @@ namespace Welririx.CDR.Use {
             return newAppType != null ? Result.Success : new Result(1, ResultSeverity.Error, "Failed to clone application type " + Name + ".");
         }
 
-        public override Result Add() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Update() : result;
-        }
-
         /// <summary>A type needs a code no other type has; a category typed by its name is found by it.</summary>
-        private Result Prepare() {
+        protected override Result CheckBeforeSave(bool adding) {
             if (Name.Trim().Length == 0)
                 return new Result(1, ResultSeverity.Error, "An application type needs a code.");
             var other = new ApplicationType();

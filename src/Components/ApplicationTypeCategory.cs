@@ -17,7 +17,7 @@ namespace Welririx.CDR.Use {
     }
 
     /// <summary>A folder of application types in the process manager tree (natural ID: its name).</summary>
-    public class ApplicationTypeCategory : Component, IApplicationTypeCategory {
+    public class ApplicationTypeCategory : CheckedComponent, IApplicationTypeCategory {
         private string m_CategoryName;
         private IApplicationTypeCategory m_ParentCategory;
         private bool m_clearing;
@@ -45,17 +45,7 @@ namespace Welririx.CDR.Use {
         }
 
         /// <summary>Category names are unique.</summary>
-        public override Result Add() {
-            Result result = CheckName();
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = CheckName();
-            return result.IsSuccess ? base.Update() : result;
-        }
-
-        private Result CheckName() {
+        protected override Result CheckBeforeSave(bool adding) {
             if (CategoryName.Trim().Length == 0)
                 return new Result(1, ResultSeverity.Error, "A category needs a name.");
             var other = new ApplicationTypeCategory();

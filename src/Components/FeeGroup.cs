@@ -12,7 +12,7 @@ namespace Welririx.CDR.Use {
     }
 
     /// <summary>A fee group of the (legacy) fee schedule tree (natural ID: code).</summary>
-    public class FeeGroup : Component, IFeeGroup {
+    public class FeeGroup : CheckedComponent, IFeeGroup {
         private string m_Code, m_Description;
 
         public FeeGroup() : base("FeeGroupKey", "Code") { }
@@ -38,17 +38,7 @@ namespace Welririx.CDR.Use {
         }
 
         /// <summary>Refuses a group without a code and a second group of the same code.</summary>
-        public override Result Add() {
-            Result result = CheckUnique();
-            return result.HasFailed ? result : base.Add();
-        }
-
-        public override Result Update() {
-            Result result = CheckUnique();
-            return result.HasFailed ? result : base.Update();
-        }
-
-        private Result CheckUnique() {
+        protected override Result CheckBeforeSave(bool adding) {
             if (Code.Trim().Length == 0) return new Result(1, ResultSeverity.Error, "A fee group needs a code.");
             var other = new FeeGroup { Code = Code };
             if (other.LoadByID().IsSuccess && other.IsLoaded && other.FeeGroupKey != FeeGroupKey)

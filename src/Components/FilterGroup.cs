@@ -45,7 +45,7 @@ namespace Welririx.CDR.Use {
     public interface IFilterGroupCollection : IComponentCollection { }
 
     /// <summary>A filter group: a named list of codes (or application/inspection/review types) of one kind.</summary>
-    public class FilterGroup : Component, IFilterGroup {
+    public class FilterGroup : CheckedComponent, IFilterGroup {
         public FilterGroup() : base("FilterGroupKey", "Name") { }
 
         public int FilterGroupKey { get; set; }
@@ -94,16 +94,6 @@ namespace Welririx.CDR.Use {
             return base.LoadByKey();
         }
 
-        public override Result Add() {
-            Result result = Check(0);
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = Check(FilterGroupKey);
-            return result.IsSuccess ? base.Update() : result;
-        }
-
         /// <summary>
         /// Refused while a work-occupancy link uses the group on either side (the manager's messages);
         /// the group's own links to application types, codes, inspection and review types go with it.
@@ -137,9 +127,9 @@ namespace Welririx.CDR.Use {
             return links;
         }
 
-        /// <summary>A group needs a kind and a name unique among the groups of that kind (ownKey: the row
-        /// itself, 0 for a new row).</summary>
-        private Result Check(int ownKey) {
+        /// <summary>A group needs a kind and a name unique among the groups of that kind.</summary>
+        protected override Result CheckBeforeSave(bool adding) {
+            int ownKey = adding ? 0 : FilterGroupKey;
             if (GroupType == CDRFilterCodeGroupType.None || GroupType == CDRFilterCodeGroupType.FilterCodeGroupType)
                 return new Result(1, ResultSeverity.Error, "A filter group must be a Work, Occupancy, Inspection - Result or Review - Result group.");
             string name = (Name ?? "").Trim();

@@ -10,45 +10,13 @@ namespace Welririx.CDR.Use {
         DateTime ExpireDate { get; set; }
     }
 
-    /// <summary>An inspection result code (filter code of inspection-result groups). Its code is unique; it cannot be
-    /// deleted while a filter group lists it.</summary>
-    public class InspectionResult : Component, IInspectionResult {
-        public InspectionResult() : base("InspectionResultKey", "Code") { }
+    /// <summary>An inspection result code (filter code of inspection-result groups).</summary>
+    public class InspectionResult : FilterCode, IInspectionResult {
+        public InspectionResult() : base("InspectionResultKey", "Inspection result", typeof(InspectionResultGroupLink), "InspectionResult") { }
 
         public int InspectionResultKey { get; set; }
-        public string Code { get; set; }
-        public string Description { get; set; }
-        public DateTime EffectiveDate { get; set; }
-        public DateTime ExpireDate { get; set; }
-
-        /// <summary>The callers key the table by its code: with a code set, the row is found by it.</summary>
-        public override Result LoadByKey() {
-            return string.IsNullOrWhiteSpace(Code) ? base.LoadByKey() : LoadByID();
-        }
-
-        public override Result Add() {
-            Result result = FilterLinks.CheckCode(TableName, 0, Code, "Inspection result");
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = FilterLinks.CheckCode(TableName, InspectionResultKey, Code, "Inspection result");
-            return result.IsSuccess ? base.Update() : result;
-        }
-
-        public override Result Delete() {
-            string group;
-            if (InspectionResultKey > 1 && FilterLinks.IsLinked(typeof(InspectionResultGroupLink).FullName, "InspectionResult", InspectionResultKey, out group))
-                return FilterLinks.Error("Inspection result " + Code + " is listed in filter group " + group + ". Remove it from the group first.");
-            return base.Delete();
-        }
     }
 
-    /// <summary>The inspection results the filter-code popup lists; FindByKey takes a code as well as a key.</summary>
-    public class InspectionResultCollection : ComponentCollection<IInspectionResult>, IComponentCollection {
-        public new Result FindByKey(object key, ref IComponent found) {
-            found = key is string ? FilterLinks.ByCode(this, (string)key) : null;
-            return found != null ? Result.Success : base.FindByKey(key, ref found);
-        }
-    }
+    /// <summary>The inspection results the filter-code popup lists.</summary>
+    public class InspectionResultCollection : FilterCodeCollection<IInspectionResult> { }
 }

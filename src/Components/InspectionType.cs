@@ -35,24 +35,13 @@ namespace Welririx.CDR.Use {
     }
 
     /// <summary>An inspection type of an application type (natural ID: application type and code).</summary>
-    public class InspectionType : Component, IInspectionType {
-        private string m_Code, m_Description;
-        private IApplicationType m_ApplicationType;
-        private IApplicationProcessState m_AddOnProcessState;
-        private IEventHandler m_AddOnConditionFormula, m_AssignmentGroupFormula, m_ScheduleConditionFormula, m_MaximumInspectionFormula, m_ReInspectionFeeFormula;
+    public class InspectionType : ApplicationCheckType, IInspectionType {
+        private IEventHandler m_AssignmentGroupFormula, m_ScheduleConditionFormula, m_MaximumInspectionFormula, m_ReInspectionFeeFormula;
         private IFeeType m_MaximumInspectionFee, m_ReInspectionFee;
-        private IInspectionTypeGroupLinkCollection m_FilterGroupLinks;
-        private int m_FilterGroupLinksOwner;
 
-        public InspectionType() : base("InspectionTypeKey", "ApplicationType", "Code") { }
+        public InspectionType() : base("InspectionTypeKey", "Inspection") { }
 
         public int InspectionTypeKey { get; set; }
-        public string Code { get { return m_Code ?? ""; } set { m_Code = value; } }
-        public string Description { get { return m_Description ?? ""; } set { m_Description = value; } }
-        public DateTime ExpireDate { get; set; }
-        public IApplicationType ApplicationType { get { return Ref(ref m_ApplicationType); } set { m_ApplicationType = value; } }
-        public IApplicationProcessState AddOnProcessState { get { return Ref(ref m_AddOnProcessState); } set { m_AddOnProcessState = value; } }
-        public IEventHandler AddOnConditionFormula { get { return Ref(ref m_AddOnConditionFormula); } set { m_AddOnConditionFormula = value; } }
         public IEventHandler AssignmentGroupFormula { get { return Ref(ref m_AssignmentGroupFormula); } set { m_AssignmentGroupFormula = value; } }
         public IEventHandler ScheduleConditionFormula { get { return Ref(ref m_ScheduleConditionFormula); } set { m_ScheduleConditionFormula = value; } }
         public IEventHandler MaximumInspectionFormula { get { return Ref(ref m_MaximumInspectionFormula); } set { m_MaximumInspectionFormula = value; } }
@@ -66,30 +55,18 @@ namespace Welririx.CDR.Use {
 
         /// <summary>The inspection-result filter groups this type is linked to (loaded by this type's key).</summary>
         public IInspectionTypeGroupLinkCollection FilterGroupLinks {
-            get {
-                if (m_FilterGroupLinks == null || m_FilterGroupLinksOwner != InspectionTypeKey) {
-                    m_FilterGroupLinks = ServerApplication.NewComponent<IInspectionTypeGroupLinkCollection>();
-                    m_FilterGroupLinksOwner = InspectionTypeKey;
-                    if (m_FilterGroupLinks != null && InspectionTypeKey > 1)
-                        m_FilterGroupLinks.Load(References.Where("InspectionTypeGroupLink.InspectionType.InspectionTypeKey", InspectionTypeKey));
-                }
-                return m_FilterGroupLinks;
-            }
+            get { return FilterGroupLinksBy<IInspectionTypeGroupLinkCollection>("InspectionTypeGroupLink.InspectionType.InspectionTypeKey"); }
         }
 
-        /// <summary>Finds the effective type of this Code in this ApplicationType and takes its key:
-        /// NoDataFound when there is none or it has expired.</summary>
-        public Result ValidateInspectionType() {
-            InspectionType found = Find(ApplicationType.ApplicationTypeKey, Code);
-            if (found == null || !found.IsEffective) return Result.NoDataFound;
-            InspectionTypeKey = found.InspectionTypeKey;
-            return Result.Success;
+        public Result ValidateInspectionType() { return Validate(); }
+
+        public string CheckCollectionConstraints() { return UsedBy(); }
+
+        protected override IComponentCollection TypesOf(int applicationTypeKey) {
+            return new InspectionTypeCollection { ApplicationType = applicationTypeKey };
         }
 
-        /// <summary>Why this type cannot be deleted (the records that use it); "" when it can.</summary>
-        public string CheckCollectionConstraints() {
-            var users = new List<string>();
-            int key = InspectionTypeKey;
+        protected override void ListUsers(List<string> users, int key) {
             if (References.Exist("Welririx.CDR.Use.ProcessStateInspectionStatusCheck", "InspectionType", key)) users.Add("milestone status checks");
             if (References.Exist(typeof(PeriodicInspectionScheduleSetup).FullName, "InspectionType", key)) users.Add("periodic inspection schedules");
             if (References.Exist(typeof(PeriodicInspectionBatchConfiguration).FullName, "InspectionType", key)) users.Add("periodic inspection batch configurations");
@@ -97,39 +74,11 @@ namespace Welririx.CDR.Use {
             if (References.Exist(typeof(InspectionTypeCodeViolationGroup).FullName, "InspectionType", key)) users.Add("code violation groups");
             if (References.Exist(typeof(InspectionDetailType).FullName, "InspectionType", key)) users.Add("inspection detail types");
             if (References.Exist("Welririx.CDR.Use.InspectionTypeGroupLink", "InspectionType", key)) users.Add("inspection result filter groups");
-            return References.Message("Inspection type " + Code, users);
-        }
-
-        /// <summary>Refuses a type without a code and a second type of the same code in the application type.</summary>
-        public override Result Add() {
-            if (Code.Trim().Length == 0) return new Result(1, ResultSeverity.Error, "An inspection type needs a code.");
-            if (Find(ApplicationType.ApplicationTypeKey, Code) != null)
-                return new Result(1, ResultSeverity.Error, "Inspection type " + Code + " with Application type " + ApplicationType.ApplicationType + " already exists.");
-            return base.Add();
-        }
-
-        public override Result Update() {
-            if (Code.Trim().Length == 0) return new Result(1, ResultSeverity.Error, "An inspection type needs a code.");
-            InspectionType other = Find(ApplicationType.ApplicationTypeKey, Code);
-            if (other != null && other.InspectionTypeKey != InspectionTypeKey) return new Result(1, ResultSeverity.Error, "Inspection Type already exists");
-            return base.Update();
-        }
-
-        /// <summary>Refused while other records use the type (see CheckCollectionConstraints).</summary>
-        public override Result Delete() {
-            string inUse = CheckCollectionConstraints();
-            if (inUse.Trim().Length > 0) return new Result(1, ResultSeverity.Error, inUse);
-            return base.Delete();
         }
 
         /// <summary>The type of the code (compared without case) in the application type; null when none.</summary>
         internal static InspectionType Find(int applicationTypeKey, string code) {
-            if (applicationTypeKey <= 1 || code == null || code.Trim().Length == 0) return null;
-            var types = new InspectionTypeCollection { ApplicationType = applicationTypeKey };
-            types.Load();
-            foreach (InspectionType type in types)
-                if (string.Equals(type.Code.Trim(), code.Trim(), StringComparison.OrdinalIgnoreCase)) return type;
-            return null;
+            return (InspectionType)new InspectionType().FindByCode(applicationTypeKey, code);
         }
     }
 

@@ -18,7 +18,7 @@ namespace Welririx.CDR.Use {
     public interface ILicenseGroupTypeCollection : IComponentCollection { }
 
     /// <summary>A licence type of a licence group: one contractor licence type per group number.</summary>
-    public class LicenseGroupType : Component, ILicenseGroupType {
+    public class LicenseGroupType : CheckedComponent, ILicenseGroupType {
         private IContractorLicenseType m_ContractorLicenseType;
         private ILicenseGroup m_LicenseGroup;
 
@@ -29,19 +29,9 @@ namespace Welririx.CDR.Use {
         public short GroupNumber { get; set; }
         public ILicenseGroup LicenseGroup { get { return Ref(ref m_LicenseGroup); } set { m_LicenseGroup = value; } }
 
-        public override Result Add() {
-            Result result = Check();
-            return result.HasFailed ? result : base.Add();
-        }
-
-        public override Result Update() {
-            Result result = Check();
-            return result.HasFailed ? result : base.Update();
-        }
-
         /// <summary>The contractor licence type is typed as a code: it is found by it. A licence type may
         /// appear once per group number in a licence group.</summary>
-        private Result Check() {
+        protected override Result CheckBeforeSave(bool adding) {
             string code = (ContractorLicenseType.Code ?? "").Trim();
             if (code.Length > 0) {
                 IContractorLicenseType type = ServerApplication.NewComponent<IContractorLicenseType>();

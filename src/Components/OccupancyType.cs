@@ -10,45 +10,13 @@ namespace Welririx.CDR.Use {
         DateTime ExpireDate { get; set; }
     }
 
-    /// <summary>An occupancy type code (filter code of occupancy groups). Its code is unique; it cannot be
-    /// deleted while a filter group lists it.</summary>
-    public class OccupancyType : Component, IOccupancyType {
-        public OccupancyType() : base("OccupancyTypeKey", "Code") { }
+    /// <summary>An occupancy type code (filter code of occupancy groups).</summary>
+    public class OccupancyType : FilterCode, IOccupancyType {
+        public OccupancyType() : base("OccupancyTypeKey", "Occupancy type", typeof(OccupancyTypeGroupLink), "OccupancyType") { }
 
         public int OccupancyTypeKey { get; set; }
-        public string Code { get; set; }
-        public string Description { get; set; }
-        public DateTime EffectiveDate { get; set; }
-        public DateTime ExpireDate { get; set; }
-
-        /// <summary>The callers key the table by its code: with a code set, the row is found by it.</summary>
-        public override Result LoadByKey() {
-            return string.IsNullOrWhiteSpace(Code) ? base.LoadByKey() : LoadByID();
-        }
-
-        public override Result Add() {
-            Result result = FilterLinks.CheckCode(TableName, 0, Code, "Occupancy type");
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = FilterLinks.CheckCode(TableName, OccupancyTypeKey, Code, "Occupancy type");
-            return result.IsSuccess ? base.Update() : result;
-        }
-
-        public override Result Delete() {
-            string group;
-            if (OccupancyTypeKey > 1 && FilterLinks.IsLinked(typeof(OccupancyTypeGroupLink).FullName, "OccupancyType", OccupancyTypeKey, out group))
-                return FilterLinks.Error("Occupancy type " + Code + " is listed in filter group " + group + ". Remove it from the group first.");
-            return base.Delete();
-        }
     }
 
-    /// <summary>The occupancy types the filter-code popup lists; FindByKey takes a code as well as a key.</summary>
-    public class OccupancyTypeCollection : ComponentCollection<IOccupancyType>, IComponentCollection {
-        public new Result FindByKey(object key, ref IComponent found) {
-            found = key is string ? FilterLinks.ByCode(this, (string)key) : null;
-            return found != null ? Result.Success : base.FindByKey(key, ref found);
-        }
-    }
+    /// <summary>The occupancy types the filter-code popup lists.</summary>
+    public class OccupancyTypeCollection : FilterCodeCollection<IOccupancyType> { }
 }

@@ -20,7 +20,7 @@ namespace Welririx.CDR.Use {
     public interface IPeriodicInspectionBatchConfigurationCollection : IComponentCollection { }
 
     /// <summary>A batch run that generates periodic inspections of one inspection type.</summary>
-    public class PeriodicInspectionBatchConfiguration : Component, IPeriodicInspectionBatchConfiguration {
+    public class PeriodicInspectionBatchConfiguration : CheckedComponent, IPeriodicInspectionBatchConfiguration {
         private IApplicationType m_ApplicationType;
         private IInspectionType m_InspectionType;
         private ITimeSchedule m_TimeSchedule;
@@ -37,19 +37,9 @@ namespace Welririx.CDR.Use {
         public string LogPath { get; set; }
         public string Comments { get; set; }
 
-        public override Result Add() {
-            Result result = ResolveReferences();
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = ResolveReferences();
-            return result.IsSuccess ? base.Update() : result;
-        }
-
         /// <summary>The application type and inspection type are typed as codes: they are found by them
         /// (the inspection type within the application type) before the keys are stored.</summary>
-        private Result ResolveReferences() {
+        protected override Result CheckBeforeSave(bool adding) {
             if (ApplicationType.LoadByID().IsNoDataFound)
                 return new Result(1, ResultSeverity.Error, "Invalid application type " + ApplicationType.ApplicationType + ".");
             InspectionType.ApplicationType.ApplicationTypeKey = ApplicationType.ApplicationTypeKey;

@@ -60,161 +60,118 @@ namespace Welririx.CDR.Use {
 
     public interface IProcessStateCaseStatusCheckCollection : IComponentCollection { }
 
-    /// <summary>Rules shared by the status check rows.</summary>
-    internal static class StatusCheckRow {
-        /// <summary>A row cannot be stored without its status check.</summary>
-        internal static Result CheckParent(IProcessStateStatusCheck parent) {
-            if (parent.ProcessStateStatusCheckKey <= 1)
-                return new Result(1, ResultSeverity.Error, "A status check row needs the status check it belongs to.");
-            return Result.Success;
+    /// <summary>A status check row. It cannot be stored without its status check; a code typed into the
+    /// grid (CodeReference) is stored as the key of the row it names: found by the code before saving; an
+    /// empty code stores none.</summary>
+    public abstract class StatusCheckRow : CheckedComponent {
+        private readonly string m_codeName;
+
+        /// <param name="keyProperty">the key property</param>
+        /// <param name="codeName">the typed code's name in the message ("Approval Code"); null when the row has none</param>
+        protected StatusCheckRow(string keyProperty, string codeName) : base(keyProperty) {
+            m_codeName = codeName;
         }
 
-        /// <summary>A code typed into the grid is stored as the key of the row it names: found by the
-        /// code before saving; an empty code stores none.</summary>
-        internal static Result ResolveCode(IComponent reference, string code, string what) {
-            if (code == null || code.Trim().Length == 0) return reference.Clear();
-            Result result = reference.LoadByID();
+        /// <summary>The status check the row belongs to.</summary>
+        protected abstract IProcessStateStatusCheck Parent { get; }
+
+        /// <summary>The reference typed into the grid as a code; null when the row has none.</summary>
+        protected virtual IComponentCode CodeReference { get { return null; } }
+
+        protected override Result CheckBeforeSave(bool adding) {
+            if (Parent.ProcessStateStatusCheckKey <= 1)
+                return new Result(1, ResultSeverity.Error, "A status check row needs the status check it belongs to.");
+            IComponentCode reference = CodeReference;
+            if (reference == null) return Result.Success;
+            string code = reference.Code;
+            if (code == null || code.Trim().Length == 0) return ((IComponent)reference).Clear();
+            Result result = ((IComponent)reference).LoadByID();
             if (result.HasFailed || result.IsNoDataFound)
-                return new Result(1, ResultSeverity.Error, "Invalid value for " + what + " " + code + ".");
+                return new Result(1, ResultSeverity.Error, "Invalid value for " + m_codeName + " " + code + ".");
             return Result.Success;
         }
     }
 
     /// <summary>A condition row: the application's conditions of a type (with an approval code, if
     /// given) must be approved.</summary>
-    public class ProcessStateConditionStatusCheck : Component, IProcessStateConditionStatusCheck {
+    public class ProcessStateConditionStatusCheck : StatusCheckRow, IProcessStateConditionStatusCheck {
         private IProcessStateStatusCheck m_ProcessStateStatusCheck;
         private IConditionType m_ConditionType;
         private IStatusCode m_ApprovalCode;
 
-        public ProcessStateConditionStatusCheck() : base("ProcessStateConditionStatusCheckKey") { }
+        public ProcessStateConditionStatusCheck() : base("ProcessStateConditionStatusCheckKey", "Approval Code") { }
 
         public int ProcessStateConditionStatusCheckKey { get; set; }
         public IProcessStateStatusCheck ProcessStateStatusCheck { get { return Ref(ref m_ProcessStateStatusCheck); } set { m_ProcessStateStatusCheck = value; } }
         public IConditionType ConditionType { get { return Ref(ref m_ConditionType); } set { m_ConditionType = value; } }
         public IStatusCode ApprovalCode { get { return Ref(ref m_ApprovalCode); } set { m_ApprovalCode = value; } }
 
-        public override Result Add() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Update() : result;
-        }
-
-        private Result Prepare() {
-            Result result = StatusCheckRow.CheckParent(ProcessStateStatusCheck);
-            if (result.IsSuccess) result = StatusCheckRow.ResolveCode(ApprovalCode, ApprovalCode.Code, "Approval Code");
-            return result;
-        }
+        protected override IProcessStateStatusCheck Parent { get { return ProcessStateStatusCheck; } }
+        protected override IComponentCode CodeReference { get { return ApprovalCode; } }
     }
 
     /// <summary>A fee row: the application's fees of a fee type must have a fee status.</summary>
-    public class ProcessStateFeeStatusCheck : Component, IProcessStateFeeStatusCheck {
+    public class ProcessStateFeeStatusCheck : StatusCheckRow, IProcessStateFeeStatusCheck {
         private IProcessStateStatusCheck m_ProcessStateStatusCheck;
         private IFeeType m_FeeType;
 
-        public ProcessStateFeeStatusCheck() : base("ProcessStateFeeStatusCheckKey") { }
+        public ProcessStateFeeStatusCheck() : base("ProcessStateFeeStatusCheckKey", null) { }
 
         public int ProcessStateFeeStatusCheckKey { get; set; }
         public IProcessStateStatusCheck ProcessStateStatusCheck { get { return Ref(ref m_ProcessStateStatusCheck); } set { m_ProcessStateStatusCheck = value; } }
         public IFeeType FeeType { get { return Ref(ref m_FeeType); } set { m_FeeType = value; } }
         public FeeStatus FeeStatus { get; set; }
 
-        public override Result Add() {
-            Result result = StatusCheckRow.CheckParent(ProcessStateStatusCheck);
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = StatusCheckRow.CheckParent(ProcessStateStatusCheck);
-            return result.IsSuccess ? base.Update() : result;
-        }
+        protected override IProcessStateStatusCheck Parent { get { return ProcessStateStatusCheck; } }
     }
 
     /// <summary>An inspection row: the application's inspections of a type must have a result (any
     /// result when none is given).</summary>
-    public class ProcessStateInspectionStatusCheck : Component, IProcessStateInspectionStatusCheck {
+    public class ProcessStateInspectionStatusCheck : StatusCheckRow, IProcessStateInspectionStatusCheck {
         private IProcessStateStatusCheck m_ProcessStateStatusCheck;
         private IInspectionType m_InspectionType;
         private IInspectionResult m_InspectionResult;
 
-        public ProcessStateInspectionStatusCheck() : base("ProcessStateInspectionStatusCheckKey") { }
+        public ProcessStateInspectionStatusCheck() : base("ProcessStateInspectionStatusCheckKey", "Inspection Result") { }
 
         public int ProcessStateInspectionStatusCheckKey { get; set; }
         public IProcessStateStatusCheck ProcessStateStatusCheck { get { return Ref(ref m_ProcessStateStatusCheck); } set { m_ProcessStateStatusCheck = value; } }
         public IInspectionType InspectionType { get { return Ref(ref m_InspectionType); } set { m_InspectionType = value; } }
         public IInspectionResult InspectionResult { get { return Ref(ref m_InspectionResult); } set { m_InspectionResult = value; } }
 
-        public override Result Add() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Update() : result;
-        }
-
-        private Result Prepare() {
-            Result result = StatusCheckRow.CheckParent(ProcessStateStatusCheck);
-            if (result.IsSuccess) result = StatusCheckRow.ResolveCode(InspectionResult, InspectionResult.Code, "Inspection Result");
-            return result;
-        }
+        protected override IProcessStateStatusCheck Parent { get { return ProcessStateStatusCheck; } }
+        protected override IComponentCode CodeReference { get { return InspectionResult; } }
     }
 
     /// <summary>A review row: the application's reviews of a type must have a result (any result when
     /// none is given).</summary>
-    public class ProcessStateReviewStatusCheck : Component, IProcessStateReviewStatusCheck {
+    public class ProcessStateReviewStatusCheck : StatusCheckRow, IProcessStateReviewStatusCheck {
         private IProcessStateStatusCheck m_ProcessStateStatusCheck;
         private IReviewType m_ReviewType;
         private IReviewResult m_ReviewResult;
 
-        public ProcessStateReviewStatusCheck() : base("ProcessStateReviewStatusCheckKey") { }
+        public ProcessStateReviewStatusCheck() : base("ProcessStateReviewStatusCheckKey", "Review Result") { }
 
         public int ProcessStateReviewStatusCheckKey { get; set; }
         public IProcessStateStatusCheck ProcessStateStatusCheck { get { return Ref(ref m_ProcessStateStatusCheck); } set { m_ProcessStateStatusCheck = value; } }
         public IReviewType ReviewType { get { return Ref(ref m_ReviewType); } set { m_ReviewType = value; } }
         public IReviewResult ReviewResult { get { return Ref(ref m_ReviewResult); } set { m_ReviewResult = value; } }
 
-        public override Result Add() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = Prepare();
-            return result.IsSuccess ? base.Update() : result;
-        }
-
-        private Result Prepare() {
-            Result result = StatusCheckRow.CheckParent(ProcessStateStatusCheck);
-            if (result.IsSuccess) result = StatusCheckRow.ResolveCode(ReviewResult, ReviewResult.Code, "Review Result");
-            return result;
-        }
+        protected override IProcessStateStatusCheck Parent { get { return ProcessStateStatusCheck; } }
+        protected override IComponentCode CodeReference { get { return ReviewResult; } }
     }
 
     /// <summary>An open-case row: the application may have no open code-enforcement case in a status.</summary>
-    public class ProcessStateCaseStatusCheck : Component, IProcessStateCaseStatusCheck {
+    public class ProcessStateCaseStatusCheck : StatusCheckRow, IProcessStateCaseStatusCheck {
         private IProcessStateStatusCheck m_ProcessStateStatusCheckKey;
 
-        public ProcessStateCaseStatusCheck() : base("ProcessStateCaseStatusCheckKey") { }
+        public ProcessStateCaseStatusCheck() : base("ProcessStateCaseStatusCheckKey", null) { }
 
         public int ProcessStateCaseStatusCheckKey { get; set; }
         public IProcessStateStatusCheck ProcessStateStatusCheckKey { get { return Ref(ref m_ProcessStateStatusCheckKey); } set { m_ProcessStateStatusCheckKey = value; } }
         public string CaseInfoStatus { get; set; }
 
-        public override Result Add() {
-            Result result = StatusCheckRow.CheckParent(ProcessStateStatusCheckKey);
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = StatusCheckRow.CheckParent(ProcessStateStatusCheckKey);
-            return result.IsSuccess ? base.Update() : result;
-        }
+        protected override IProcessStateStatusCheck Parent { get { return ProcessStateStatusCheckKey; } }
     }
 
     public class ProcessStateConditionStatusCheckCollection : ComponentCollection<IProcessStateConditionStatusCheck>, IProcessStateConditionStatusCheckCollection {

@@ -10,45 +10,13 @@ namespace Welririx.CDR.Use {
         DateTime ExpireDate { get; set; }
     }
 
-    /// <summary>A review result code (filter code of review-result groups). Its code is unique; it cannot be
-    /// deleted while a filter group lists it.</summary>
-    public class ReviewResult : Component, IReviewResult {
-        public ReviewResult() : base("ReviewResultKey", "Code") { }
+    /// <summary>A review result code (filter code of review-result groups).</summary>
+    public class ReviewResult : FilterCode, IReviewResult {
+        public ReviewResult() : base("ReviewResultKey", "Review result", typeof(ReviewResultGroupLink), "ReviewResult") { }
 
         public int ReviewResultKey { get; set; }
-        public string Code { get; set; }
-        public string Description { get; set; }
-        public DateTime EffectiveDate { get; set; }
-        public DateTime ExpireDate { get; set; }
-
-        /// <summary>The callers key the table by its code: with a code set, the row is found by it.</summary>
-        public override Result LoadByKey() {
-            return string.IsNullOrWhiteSpace(Code) ? base.LoadByKey() : LoadByID();
-        }
-
-        public override Result Add() {
-            Result result = FilterLinks.CheckCode(TableName, 0, Code, "Review result");
-            return result.IsSuccess ? base.Add() : result;
-        }
-
-        public override Result Update() {
-            Result result = FilterLinks.CheckCode(TableName, ReviewResultKey, Code, "Review result");
-            return result.IsSuccess ? base.Update() : result;
-        }
-
-        public override Result Delete() {
-            string group;
-            if (ReviewResultKey > 1 && FilterLinks.IsLinked(typeof(ReviewResultGroupLink).FullName, "ReviewResult", ReviewResultKey, out group))
-                return FilterLinks.Error("Review result " + Code + " is listed in filter group " + group + ". Remove it from the group first.");
-            return base.Delete();
-        }
     }
 
-    /// <summary>The review results the filter-code popup lists; FindByKey takes a code as well as a key.</summary>
-    public class ReviewResultCollection : ComponentCollection<IReviewResult>, IComponentCollection {
-        public new Result FindByKey(object key, ref IComponent found) {
-            found = key is string ? FilterLinks.ByCode(this, (string)key) : null;
-            return found != null ? Result.Success : base.FindByKey(key, ref found);
-        }
-    }
+    /// <summary>The review results the filter-code popup lists.</summary>
+    public class ReviewResultCollection : FilterCodeCollection<IReviewResult> { }
 }

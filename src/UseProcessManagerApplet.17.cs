@@ -643,7 +643,13 @@ namespace Welririx.CDR.Use
         private Result LoadFeeSchedules(String NodeId)
         {
             Result result = Result.Success;
-
+            DataSet ds = null;
+            Page.AddCommand(new CmdResetNode(m_PROCESSMANAGER_TREE_ID, NodeId));
+            IFeeGroup feeGroup = (IFeeGroup)NewComponent("Welririx.CDR.Use.FeeGroup");
+            result = feeGroup.GetFeeGroupsByApplicationType(ref ds, "");
+            if (result.IsSuccess && result != Result.NoDataFound)
+                foreach (DataRow dr in ds.Tables[0].Rows)
+                    AddFeeGroupTreeCommands(((string)dr[1]).Length > 0 ? dr[0] + " - " + dr[1] : (string)dr[0], (string)dr[0]);
             return result;
         }
 
@@ -669,6 +675,7 @@ namespace Welririx.CDR.Use
                 }
 
                 // Extract the Fee Schedule Data
+                feeType.FeeGroup = sGroupCode.EndsWith("@FS") ? sGroupCode.Substring(0, sGroupCode.Length - 3) : sGroupCode;
                 result = feeType.Load();
 
                 if (result.IsSuccess && result != Result.NoDataFound)

@@ -462,6 +462,10 @@ namespace Welririx.CDR.Use
                     // populate Fee Schedules
                     res = GetFeeScheduleChildNodes(strNodeId);
                 }
+                else if (strNodeId == m_FEESCHEDULES_ID)
+                {
+                    res = LoadFeeSchedules(strNodeId);
+                }
                 else if (strNodeId.StartsWith("GRP_"))
                 {
                     // populate Code Violation Groups

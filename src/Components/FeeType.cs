@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Welririx.Core;
 using Welririx.Core.Business;
 
@@ -22,6 +23,10 @@ namespace Welririx.CDR.Use {
         FeeTypeUsedFor UsedFor { get; set; }
         DateTime ExpireDate { get; set; }
         decimal Value { get; set; }
+        decimal Quantity { get; set; }
+        decimal MinimumBalance { get; set; }
+        /// <summary>The code of the fee group the fee type is in (empty: none).</summary>
+        string FeeGroup { get; set; }
         IApplicationType ApplicationType { get; set; }
         IApplicationProcessState AdditionalDepositMilestone { get; set; }
         IApplicationProcessState PayFeeMilestone { get; set; }
@@ -45,6 +50,8 @@ namespace Welririx.CDR.Use {
     public interface IFeeTypeCollection : IFeeTypeCollectionBase {
         /// <summary>The application type key the items are filtered by.</summary>
         int ApplicationType { get; set; }
+        /// <summary>The fee group code the items are filtered by.</summary>
+        string FeeGroup { get; set; }
     }
 
     /// <summary>
@@ -69,6 +76,9 @@ namespace Welririx.CDR.Use {
         public FeeTypeUsedFor UsedFor { get; set; }
         public DateTime ExpireDate { get; set; }
         public decimal Value { get; set; }
+        public decimal Quantity { get; set; }
+        public decimal MinimumBalance { get; set; }
+        public string FeeGroup { get; set; }
         public IApplicationType ApplicationType { get { return Ref(ref m_ApplicationType); } set { m_ApplicationType = value; } }
         public IApplicationProcessState AddOnProcessState { get { return Ref(ref m_AddOnProcessState); } set { m_AddOnProcessState = value; } }
         public IApplicationProcessState AdditionalDepositMilestone { get { return Ref(ref m_AdditionalDepositMilestone); } set { m_AdditionalDepositMilestone = value; } }
@@ -183,10 +193,22 @@ namespace Welririx.CDR.Use {
         }
     }
 
+    /// <summary>The fee types of an application type; the fee grids of one kind bind to the items of
+    /// that fee class (StandardFees, InitialDepositFees, AdditionalDeposits, AtCostFees).</summary>
     public class FeeTypeCollection : ComponentCollection<IFeeType>, IFeeTypeCollection {
-        public FeeTypeCollection() : base("ApplicationType", "AddOnProcessState") { }
+        public FeeTypeCollection() : base("ApplicationType", "AddOnProcessState", "FeeGroup") { }
 
         public int ApplicationType { get; set; }
         public int AddOnProcessState { get; set; }
+        public string FeeGroup { get; set; }
+
+        public List<IFeeType> StandardFees { get { return OfClass(ApplicationFeeType.Standard); } }
+        public List<IFeeType> InitialDepositFees { get { return OfClass(ApplicationFeeType.InitialDeposit); } }
+        public List<IFeeType> AdditionalDeposits { get { return OfClass(ApplicationFeeType.AdditionalDeposit); } }
+        public List<IFeeType> AtCostFees { get { return OfClass(ApplicationFeeType.AtCost); } }
+
+        private List<IFeeType> OfClass(ApplicationFeeType feeClass) {
+            return this.Cast<IFeeType>().Where(f => f.FeeClass == feeClass).ToList();
+        }
     }
 }

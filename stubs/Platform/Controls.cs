@@ -77,7 +77,9 @@ namespace Welririx.UI.Web.Controls {
         /// <summary>The applet method a change of the choice runs.</summary>
         public string Method { get; set; }
         public string DefaultValue { get { return Converter.CastToString(Value); } set { Value = value; } }
-        public object Value { get; set; }
+        private string m_value;
+        /// <summary>The chosen value, posted as its text (as a web form posts it).</summary>
+        public object Value { get { return m_value; } set { m_value = value == null ? null : Converter.CastToString(value); } }
         public IEnumerable<DropDownItem> Items { get { return Controls.OfType<DropDownItem>(); } }
         public void AddItem(DropDownItem item) { Controls.Add(item); }
     }

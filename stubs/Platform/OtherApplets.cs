@@ -32,4 +32,35 @@ namespace Welririx.CDR {
             return CloseModalView(grid);
         }
     }
+
+    /// <summary>The fee library's popup: lists the library fee types of a product family and fee class (those
+    /// whose code and description begin with the ones typed); the chosen row's key is the fee type key.</summary>
+    public class FeeLibraryPopupApplet : ChildVisualApplet {
+        private const string m_Library = "FeeLibrary";
+
+        public Result InitView(CDRProductFamily family, ApplicationFeeType feeClass, string code, string description) {
+            var wheres = new DBOperativeCollection();
+            wheres.Add(new IDOperativeByCommonID(null, "FeeType.CDRProductFamily", ComparisonOperator.Equal, family));
+            wheres.Add(new IDOperativeByCommonID(null, "FeeType.FeeClass", ComparisonOperator.Equal, feeClass));
+            wheres.Add(new IDOperativeByCommonID(null, "FeeType.FeeCode", ComparisonOperator.IsLike, (code ?? "").Trim() + "%"));
+            wheres.Add(new IDOperativeByCommonID(null, "FeeType.FeeDescription", ComparisonOperator.IsLike, (description ?? "").Trim() + "%"));
+            var library = new LibraryRows();
+            library.Load(wheres);
+            CompList.Add(library, m_Library);
+            var page = new Page();
+            var grid = new Grid { ID = "gFeeLibrary", Bind = m_Library, DataKey = "FeeTypeKey", SelectMethod = "OnSelect" };
+            grid.Controls.Add(new GridColumn { ID = "gcFeeCode", Bind = "FeeCode", Text = "Code" });
+            grid.Controls.Add(new GridColumn { ID = "gcFeeDescription", Bind = "FeeDescription", Text = "Description" });
+            page.Controls.Add(grid);
+            return Portal.ShowBuiltView(this, "FeeLibraryPopup", page, true, "Fee Library");
+        }
+
+        public Result OnSelect(params object[] val) {
+            var grid = (GridState)GetControlValue("gFeeLibrary");
+            if (grid.SelectedKey == null) return SetValidationMessage("gFeeLibrary", "Select a fee type.");
+            return CloseModalView(grid);
+        }
+
+        private class LibraryRows : ComponentCollection<IFeeType> { }
+    }
 }

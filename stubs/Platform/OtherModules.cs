@@ -31,7 +31,9 @@ namespace Welririx.CDR {
 
     public enum DefaultProcessStates { Parent = 1 }
 
-    /// <summary>A fee type of the fee library (another module), by product family.</summary>
+    /// <summary>A fee type of the fee library (another module), listed by product family. Its natural ID is
+    /// its code and description: callers set the family to Use, CDRUse, Application or ApplicationFeeSchedule
+    /// for the same library fee type before LoadByID.</summary>
     public interface IFeeType : IComponent {
         int FeeTypeKey { get; set; }
         string FeeCode { get; set; }
@@ -42,13 +44,21 @@ namespace Welririx.CDR {
     }
 
     public class FeeType : Component, IFeeType {
-        public FeeType() : base("FeeTypeKey", "CDRProductFamily", "FeeCode", "FeeDescription") { }
+        public FeeType() : base("FeeTypeKey", "FeeCode", "FeeDescription") { }
         public int FeeTypeKey { get; set; }
         public string FeeCode { get; set; }
         public string FeeDescription { get; set; }
         public bool AutoLoad { get; set; }
         public CDRProductFamily CDRProductFamily { get; set; }
         public ApplicationFeeType FeeClass { get; set; }
+    }
+
+    /// <summary>A fee group of the fee library (another module): what the fee form's group lookup searches.</summary>
+    public class FeeGroup : Component {
+        public FeeGroup() : base("FeeGroupKey", "Code") { }
+        public int FeeGroupKey { get; set; }
+        public string Code { get; set; }
+        public string Description { get; set; }
     }
 
     /// <summary>The fees (another module's rows) charged with a fee type.</summary>

@@ -1,0 +1,23 @@
+<%@ Page Language="C#" Inherits="Welririx.CDR.Use.UseFeeAdditionalDeposit" %>
+<html><body><form runat="server">
+<wx:EditBox id="ebFeeCode" runat="server" Bind="FeeType.FeeLibraryType.FeeCode" Required="true" Method="OnFeeLibraryPopup" />
+<wx:EditBox id="ebFeeDescription" runat="server" Bind="FeeType.FeeLibraryType.FeeDescription" Method="OnFeeLibraryPopup" />
+<wx:EditBox id="ebProcessState" runat="server" Bind="FeeType.AddOnProcessState.Code" Method="ProcessStatePopup" />
+<wx:EditBox id="ebConditionFormula" runat="server" Bind="FeeType.AddOnConditionFormula.HandlerDisplayName" Method="OnFeeConditionFormulaPopup" />
+<wx:EditBox id="ebFeeGroup" runat="server" Bind="FeeType.FeeGroup" Method="OnFeeGroupPopup" />
+<wx:EditBox id="ebInitialDeposit" runat="server" Bind="FeeType.InitialDepositFeeLibraryType.FeeDescription" Method="OnInitialDepositFeeTypePopup" />
+<wx:DropDownBox id="ddbFeeValue" runat="server" Method="OnAdditionalDepositQtyValueSwap">
+  <wx:DropDownItem runat="server" Text="Value" Value="ValDecimalValue" />
+  <wx:DropDownItem runat="server" Text="Formula" Value="ValCalculationID" />
+</wx:DropDownBox>
+<wx:UserControlContainer id="uccValueSwap" runat="server" />
+<wx:DropDownBox id="ddbFeeQty" runat="server" Method="OnAdditionalDepositQtyValueSwap">
+  <wx:DropDownItem runat="server" Text="Value" Value="QtyDecimalValue" />
+  <wx:DropDownItem runat="server" Text="Formula" Value="QtyCalculationID" />
+</wx:DropDownBox>
+<wx:UserControlContainer id="uccQtySwap" runat="server" />
+<wx:CheckBox id="cbDelinquencyExempt" runat="server" Visible="false" />
+<wx:NavigationBar id="nbFeeSetup" runat="server">
+  <wx:Button id="btnSave" runat="server" Text="Save" PredefinedType="Save" Method="OnSaveFeeType" />
+</wx:NavigationBar>
+</form></body></html>

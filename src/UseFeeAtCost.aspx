@@ -1,0 +1,28 @@
+<%@ Page Language="C#" Inherits="Welririx.UI.Web.Controls.Page" %>
+<html><body><form runat="server">
+<wx:EditBox id="ebFeeCode" runat="server" Bind="FeeType.FeeLibraryType.FeeCode" Required="true" Method="OnFeeLibraryPopup" />
+<wx:EditBox id="ebFeeDescription" runat="server" Bind="FeeType.FeeLibraryType.FeeDescription" Method="OnFeeLibraryPopup" />
+<wx:EditBox id="ebProcessState" runat="server" Bind="FeeType.AddOnProcessState.Code" Method="ProcessStatePopup" />
+<wx:EditBox id="ebConditionFormula" runat="server" Bind="FeeType.AddOnConditionFormula.HandlerDisplayName" Method="OnFeeConditionFormulaPopup" />
+<wx:EditBox id="ebFeeGroup" runat="server" Bind="FeeType.FeeGroup" Method="OnFeeGroupPopup" />
+<wx:EditBox id="ebInitialDeposit" runat="server" Bind="FeeType.InitialDepositFeeLibraryType.FeeDescription" Method="OnAtCostFeeTypePopup" />
+<wx:DropDownBox id="ddbTestUsedFor" runat="server" Bind="FeeType.UsedFor" Method="OnAtCostFeeQtyValueSwap">
+  <wx:DropDownItem runat="server" Text="Inspection" Value="Inspection" />
+  <wx:DropDownItem runat="server" Text="Review" Value="Review" />
+</wx:DropDownBox>
+<wx:EditBox id="ebUsedFor" runat="server" Visible="false" />
+<wx:DropDownBox id="ddbFeeValue" runat="server" Method="OnAtCostFeeQtyValueSwap">
+  <wx:DropDownItem runat="server" Text="Value" Value="ValDecimalValue" />
+  <wx:DropDownItem runat="server" Text="Formula" Value="ValCalculationID" />
+</wx:DropDownBox>
+<wx:UserControlContainer id="uccValueSwap" runat="server" />
+<wx:DropDownBox id="ddbFeeQty" runat="server" Method="OnAtCostFeeQtyValueSwap">
+  <wx:DropDownItem runat="server" Text="Value" Value="QtyDecimalValue" />
+  <wx:DropDownItem runat="server" Text="Formula" Value="QtyCalculationID" />
+</wx:DropDownBox>
+<wx:UserControlContainer id="uccQtySwap" runat="server" />
+<wx:UserControlContainer id="uccSwapInspectionReview" runat="server" />
+<wx:NavigationBar id="nbFeeSetup" runat="server">
+  <wx:Button id="btnSave" runat="server" Text="Save" PredefinedType="Save" Method="OnSaveFeeType" />
+</wx:NavigationBar>
+</form></body></html>

@@ -158,6 +158,13 @@ namespace Welririx.UI.Web.Controls {
 
         public void ClearData() { m_rows.Clear(); SelectedRows.Clear(); SelectedKey = null; }
 
+        /// <summary>The selected key and the cells of the first selected row (what the host prints for a popup that closes with it).</summary>
+        public override string ToString() {
+            if (SelectedKey == null) return "";
+            string cells = SelectedRows.Count == 0 ? "" : string.Join(" | ", SelectedRows[0].Cells.Cast<GridCell>().Select(c => c.Column.ID + "=" + Converter.CastToString(c.Value)));
+            return Converter.CastToString(SelectedKey) + " (" + cells + ")";
+        }
+
         /// <summary>Rows from a query result: the first column is the key; cells by column ID, Bind or data column name.</summary>
         public Result AddData(DataTablePager data) {
             foreach (DataRow r in data.Rows) {

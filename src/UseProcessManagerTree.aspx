@@ -5,12 +5,9 @@
     <wx:MenuItem runat="server" Text="Create Application Type" Method="OnCreateApplicationType" ViewAccessId="6799" />
     <wx:MenuItem runat="server" Text="Create Category" Method="OnAddCategory" ViewAccessId="6807" />
   </wx:TreeNode>
-  <wx:TreeNode id="treeNodeProcessStates" runat="server" Text="Milestones" />
   <wx:TreeNode id="treeNodeFeeSchedules" runat="server" Text="Fee Groups">
     <wx:MenuItem runat="server" Text="Create Fee Group" Method="OnAddFeeGroup" ViewAccessId="6851" />
   </wx:TreeNode>
-  <wx:TreeNode id="treeNodePermitsSystem" runat="server" Text="Permits System" />
-  <wx:TreeNode id="treeNodeContractorLicenses" runat="server" Text="Contractor Licenses" />
 </wx:Tree>
 <wx:UserControlContainer id="uccTypes" runat="server" />
 <wx:NavigationBar id="nbProcessManager" runat="server">

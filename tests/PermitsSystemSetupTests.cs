@@ -23,10 +23,13 @@ namespace Welririx.CDR.Use.Tests {
             string shown = host.Run(Start, "show");
             Assert.DoesNotContain("Asset=Assets", shown);
             Assert.Contains("cbEnableAsset = False [hidden]", shown);
-            host.Run("set dbPropertyOption Parcels", "click dbPropertyOption", "click OnPermitsSetupSave");
+            host.Run("set dbPropertyOption Parcel", "click dbPropertyOption", "click OnPermitsSetupSave");
             Assert.Contains("dbPropertyOption = Parcels", host.Run(Start, "show"));
-            host.Run("set dbPropertyOption Unknown", "click dbPropertyOption", "click OnPermitsSetupSave");
-            Assert.Contains("dbPropertyOption = Parcels", host.Run(Start, "show"));
+            Assert.Contains("\"Assets\" is not an entry of dbPropertyOption; nothing was changed.", host.Run("set dbPropertyOption Assets"));
+            host.Run("click dbPropertyOption", "click OnPermitsSetupSave");
+            shown = host.Run(Start, "show");
+            Assert.Contains("dbPropertyOption = Parcels", shown);
+            Assert.Contains("cbEnableAsset = False [hidden]", shown);
         }
     }
 }

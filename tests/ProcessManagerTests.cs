@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
@@ -8,8 +9,11 @@ namespace Welririx.CDR.Use.Tests {
         [Fact]
         public void P1_TheTreeListsCategoriesTypesAndTheirGroups_AndASelectionSwapsTheDetailView() {
             var host = new HostSession("processmanager.tsv");
-            host.Run("start Welririx.CDR.Use.UseProcessManagerApplet", Tree + "treeNodeApplicationTypes expand");
-            string shown = host.Run("show");
+            string shown = host.Run("start Welririx.CDR.Use.UseProcessManagerApplet", "show");
+            Assert.Equal(new[] { "treeNodeApplicationTypes", "treeNodeFeeSchedules" },
+                shown.Split('\n').Where(l => l.StartsWith("    ") && l[4] != ' ').Select(l => l.Trim().Split(' ')[0]));
+            host.Run(Tree + "treeNodeApplicationTypes expand");
+            shown = host.Run("show");
             Assert.Contains("2@AT \"Residential\"", shown);
             Assert.Contains("TYPE_3@AT \"ELE - Electrical permit\"", shown);
             Assert.DoesNotContain("TYPE_2@AT", shown);

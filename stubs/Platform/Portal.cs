@@ -113,6 +113,9 @@ namespace Welririx.UI.Web {
         public static Result Set(string controlId, string value) {
             VisualApplet a = Current;
             GridState.GridCell cell = a == null ? null : EditorCell(a, controlId);
+            List<KeyValuePair<string, string>> entries = Entries(cell != null ? (object)cell.Options : a == null ? null : a.FindControl(controlId));
+            string typed = value;
+            if (entries != null && (value = Chosen(entries, typed)) == null) return NotAnEntry(controlId, typed);
             if (cell != null) { cell.Value = value; return Result.Success; }
             var c = a == null ? null : a.FindControl(controlId) as IValueControl;
             if (c == null) return new Result(1, ResultSeverity.Error, "No control " + controlId + " in the shown view.");
@@ -164,13 +167,18 @@ namespace Welririx.UI.Web {
             if (grid == null) return new Result(1, ResultSeverity.Error, "No grid " + gridId + " in the shown view.");
             GridState state = grid.State;
             GridState.GridRow row;
+            GridState.GridRow shown = add ? state.Editor : key == null ? (state.SelectedRows.Count > 0 ? state.SelectedRows[0] : null) : state.Rows.FirstOrDefault(r => Converter.CastToString(r.Key) == key);
+            if (shown == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
+            foreach (var cell in cells) {
+                GridState.GridCell c = shown.Cells[cell.Key];
+                List<KeyValuePair<string, string>> entries = c == null ? null : Entries(c.Options);
+                if (entries != null && Chosen(entries, cell.Value) == null) return NotAnEntry(gridId + "!" + cell.Key, cell.Value);
+            }
             if (add) {
                 row = state.Editor;
                 state.CloseEditor();
                 state.AddedRows.Add(row);
             } else {
-                GridState.GridRow shown = key == null ? (state.SelectedRows.Count > 0 ? state.SelectedRows[0] : null) : state.Rows.FirstOrDefault(r => Converter.CastToString(r.Key) == key);
-                if (shown == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
                 row = state.NewRow(shown.Key);
                 foreach (GridState.GridCell c in shown.Cells) row.Cells[c.Column.ID].Value = c.Value;
                 state.UpdatedRows.Add(row);
@@ -178,13 +186,35 @@ namespace Welririx.UI.Web {
             foreach (var cell in cells) {
                 GridState.GridCell c = row.Cells[cell.Key];
                 if (c == null) return new Result(1, ResultSeverity.Error, "No column " + cell.Key + " in " + gridId + ".");
-                c.Value = CellValue(state, c.Column, cell.Value);
+                List<KeyValuePair<string, string>> entries = Entries(shown.Cells[cell.Key].Options);
+                c.Value = entries != null ? Chosen(entries, cell.Value) : CellValue(state, c.Column, cell.Value);
             }
             s_source = ViewTree.Decorated(grid);
             string handler = add ? grid.AddMethod : grid.UpdateMethod;
             Result result = Request(a, () => handler != null ? Invoke(a, handler, new object[0]) : add ? a.RunBindAddedRows(state) : a.RunBindUpdatedRows(state));
             state.AcceptEdits();
             return result;
+        }
+
+        /// <summary>The entries (text, value) of a list the user chooses in: a drop-down's items (as left after the
+        /// applet removed some) or a grid cell's options; null for other controls.</summary>
+        private static List<KeyValuePair<string, string>> Entries(object list) {
+            var box = list as DropDownBox;
+            if (box != null) return box.Items.Select(i => new KeyValuePair<string, string>(i.Text, i.Value ?? i.Text)).ToList();
+            var options = list as System.Collections.Specialized.ListDictionary;
+            if (options == null) return null;
+            return options.Cast<DictionaryEntry>().Select(e => new KeyValuePair<string, string>(Converter.CastToString(e.Key), Converter.CastToString(e.Value))).ToList();
+        }
+
+        /// <summary>The value a typed text chooses: the entry with that value, else the one with that text; null when none.</summary>
+        private static string Chosen(List<KeyValuePair<string, string>> entries, string typed) {
+            foreach (var e in entries) if (e.Value == typed) return e.Value;
+            foreach (var e in entries) if (e.Key == typed) return e.Value;
+            return null;
+        }
+
+        private static Result NotAnEntry(string controlId, string typed) {
+            return new Result(1, ResultSeverity.Error, "\"" + typed + "\" is not an entry of " + controlId + "; nothing was changed.");
         }
 
         /// <summary>A typed cell value in the type of the item property its column binds (text where unknown).</summary>

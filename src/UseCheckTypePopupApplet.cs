@@ -42,6 +42,12 @@ namespace Welririx.CDR.Use {
                     }
                     CompList.Add(types, m_Types);
                     result = OpenModalWindow(PageUrl, 500, 400, Title);
+                    // The status-check caller finds the code column by its ID as the bound path
+                    // ("InspectionType.Code"), which a markup ID cannot hold.
+                    Grid grid = FindControl<Grid>(m_Grid);
+                    if (grid != null) {
+                        foreach (GridColumn column in grid.Columns) column.ID = column.Bind;
+                    }
                 }
             } catch (Exception err) {
                 OpenErrorBox(err);

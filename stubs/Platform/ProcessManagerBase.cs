@@ -67,14 +67,15 @@ namespace CDRCommonApplet {
             return Result.Success;
         }
 
-        /// <summary>The generic search of the platform comes with the job that opens it.</summary>
+        /// <summary>Opens the platform's search popup (Welririx.Search.SystemSearchApplet) over the stored rows of
+        /// the moniker's component; it closes with the grid state keyed by resultField.</summary>
         public Result SystemPopupSearch(string moniker, string resultField, EventDelegate onClose) {
-            return new Result(1, ResultSeverity.Error, "The system search for " + moniker + " is not available yet.");
+            return OpenGenericSearchWindow(onClose, true, true, moniker, resultField);
         }
 
-        /// <summary>The generic search of the platform comes with the job that opens it.</summary>
+        /// <summary>The same search popup; with initialLoad it lists the rows when it opens.</summary>
         public Result OpenGenericSearchWindow(EventDelegate onClose, bool modal, bool initialLoad, string moniker, string field) {
-            return SystemPopupSearch(moniker, field, onClose);
+            return CallChildApplet("Welririx.Search.SystemSearchApplet", onClose, modal, initialLoad, moniker, field);
         }
 
         #region Local strings

@@ -23,8 +23,8 @@ namespace Welririx.CDR.Use {
 
         /// <summary>
         /// The fee groups for the fee schedule tree of an application type, as a table of code (column 0)
-        /// and description (column 1), ordered by code; NoDataFound when there are none. Fee types name no
-        /// group here, so every group is listed whatever the application type.
+        /// and description (column 1), ordered by code; NoDataFound when there are none. A group is not tied
+        /// to an application type, so every group is listed whatever the application type.
         /// </summary>
         public Result GetFeeGroupsByApplicationType(ref DataSet ds, string appTypeId) {
             var table = new DataTable("FeeGroup");

@@ -470,11 +470,14 @@ namespace Welririx.UI.Web {
             return url.StartsWith("~") ? url : "~/" + url.TrimStart('/');
         }
 
-        /// <summary>Builds a page through ASP.NET (null: only sets up the request context).</summary>
+        /// <summary>Builds a page through ASP.NET (null: only sets up the request context); a "?query" goes to the request.</summary>
         public static Welririx.UI.Web.Controls.Page LoadPage(string url) {
             string path = VirtualPath(url ?? "~/");
+            int q = path.IndexOf('?');
+            string query = q < 0 ? "" : path.Substring(q + 1);
+            if (q >= 0) path = path.Substring(0, q);
             var writer = new StringWriter();
-            HttpContext.Current = new HttpContext(new SimpleWorkerRequest(path.Substring(2), "", writer));
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest(path.Substring(2), query, writer));
             if (url == null) return null;
             var page = BuildManager.CreateInstanceFromVirtualPath(path, typeof(System.Web.UI.Page)) as Welririx.UI.Web.Controls.Page;
             if (page == null) throw new InvalidOperationException(url + " is not a page of the applet platform.");

@@ -35,8 +35,8 @@ namespace Welririx.Security {
 
         public bool HasAccess(string[] pathSegments) { return true; }
 
-        /// <summary>The access id of the item a path names ("CDR/Use/Application Types/BLD/Inspection/FRM": the
-        /// item of that name in the group of that name). 0 when not found: code 2934001 when a group above it is
+        /// <summary>The access id of the item a path names ("CDR/Use/Application Types/BLD/BLD": the item named
+        /// last in the group the names before it give). 0 when not found: code 2934001 when a group above it is
         /// missing, 2934002 when the item itself is.</summary>
         public int GetAccessId(string path, ref Result result) {
             string[] names = (path ?? "").Split('/');
@@ -44,7 +44,7 @@ namespace Welririx.Security {
                 result = new Result(2934001, ResultSeverity.Error, "The access path " + path + " does not exist.");
                 return 0;
             }
-            AccessGroup group = AccessGroup.AtPath(names);
+            AccessGroup group = AccessGroup.AtPath(names.Take(names.Length - 1).ToList());
             AccessItem item = group == null ? null : AccessGroup.Items(group.AccessGroupKey).FirstOrDefault(i => i.AccessName == names.Last());
             if (item == null) {
                 result = new Result(2934002, ResultSeverity.Error, "The access item " + path + " does not exist.");

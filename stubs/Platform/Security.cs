@@ -36,7 +36,7 @@ namespace Welririx.Security {
         public bool HasAccess(string[] pathSegments) { return true; }
 
         /// <summary>The access id of the item a path names ("CDR/Use/Application Types/BLD/BLD": the item named
-        /// last in the group the names before it give). 0 when not found: code 2934001 when a group above it is
+        /// last in the group the names before it give); the result is set by each call. 0 when not found: code 2934001 when a group above it is
         /// missing, 2934002 when the item itself is.</summary>
         public int GetAccessId(string path, ref Result result) {
             string[] names = (path ?? "").Split('/');
@@ -50,6 +50,7 @@ namespace Welririx.Security {
                 result = new Result(2934002, ResultSeverity.Error, "The access item " + path + " does not exist.");
                 return 0;
             }
+            result = Result.Success;
             return item.AccessId;
         }
 
@@ -60,6 +61,7 @@ namespace Welririx.Security {
                 result = new Result(2934001, ResultSeverity.Error, "The access group " + path + " does not exist.");
                 return 0;
             }
+            result = Result.Success;
             return group.AccessGroupKey;
         }
 

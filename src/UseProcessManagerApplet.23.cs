@@ -694,7 +694,7 @@ namespace Welririx.CDR.Use
 
                 if (res.IsSuccess && res.IsNoDataFound == false)
                 {
-                    foreach (IProcessStateCaseStatusCheck chk in obj.ProcessStateConditionStatusChecks)
+                    foreach (IProcessStateCaseStatusCheck chk in obj.ProcessStateCaseStatusChecks)
                     {
                         // On edit, the row being edited is excluded from the duplicate scan; on
                         // add, every existing row is compared.

@@ -49,7 +49,16 @@ namespace Welririx.CDR.Use {
         public ProcessStateStatusCheck() : base("ProcessStateStatusCheckKey") { }
 
         public int ProcessStateStatusCheckKey { get; set; }
-        public IApplicationProcessState ProcessState { get { return Ref(ref m_ProcessState); } set { m_ProcessState = value; } }
+        /// <summary>The milestone; given by its key only, it is loaded when read (its application type
+        /// goes to the check's rows).</summary>
+        public IApplicationProcessState ProcessState {
+            get {
+                IApplicationProcessState state = Ref(ref m_ProcessState);
+                if (!state.IsLoaded && state.ProcessStateKey > 1) state.LoadByKey();
+                return state;
+            }
+            set { m_ProcessState = value; }
+        }
         public UseProcessStateCheckType CheckType { get; set; }
         public IEventHandler CheckFormula { get { return Ref(ref m_CheckFormula); } set { m_CheckFormula = value; } }
 

@@ -114,11 +114,12 @@ namespace Welririx.UI.Web.Controls {
             return Result.Success;
         }
 
-        /// <summary>The pending added, changed and deleted rows are taken into the grid.</summary>
+        /// <summary>The pending added, changed and deleted rows are taken into the grid (new empty lists, so a
+        /// handler that accepts the edits while it walks the posted rows walks on).</summary>
         public Result AcceptEdits() {
-            AddedRows.Clear();
-            UpdatedRows.Clear();
-            DeletedKeys.Clear();
+            AddedRows = new GridRowCollection();
+            UpdatedRows = new GridRowCollection();
+            DeletedKeys = new ArrayList();
             return Result.Success;
         }
 

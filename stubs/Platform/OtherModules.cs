@@ -6,7 +6,8 @@ using Welririx.UI.Web;
 
 namespace Welririx.CDR {
 
-    public enum CDRProductFamily { Use, CDRUse, Billing, Application, ApplicationFeeSchedule }
+    /// <summary>Application is the same family as Use (the module's applications), under its other name.</summary>
+    public enum CDRProductFamily { Use, CDRUse, Billing, ApplicationFeeSchedule = 4, Application = Use }
 
     public enum ApplicationSiteOption { Address, Parcel, Property, Asset }
 
@@ -22,7 +23,7 @@ namespace Welririx.CDR {
 
     public enum FeeTypeUsedFor { Inspection, Review }
 
-    public enum FeeStatus { None }
+    public enum FeeStatus { None, Paid }
 
     public enum DPLevel { None, All }
 

@@ -135,7 +135,8 @@ namespace Welririx.UI.Web {
                     if (row == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
                     state.DeletedKeys.Clear(); // a post carries its own deleted keys only
                     state.DeletedKeys.Add(row.Key);
-                    return Request(a, () => grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0]));
+                    // the grid then shows the rows its collection still holds (as the client drops a deleted row)
+                    return Request(a, () => (grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0])) + state.Refresh(true));
             }
             return new Result(1, ResultSeverity.Error, "Unknown row action " + action + ".");
         }

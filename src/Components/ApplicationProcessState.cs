@@ -56,7 +56,14 @@ namespace Welririx.CDR.Use {
         public ApplicationProcessState() : base("ProcessStateKey", "ApplicationType", "Code") { }
 
         public int ProcessStateKey { get; set; }
-        public string Code { get { return m_Code ?? ""; } set { m_Code = value; } }
+        /// <summary>The code; a milestone given only its key loads its stored row when the code is first read.</summary>
+        public string Code {
+            get {
+                if (string.IsNullOrEmpty(m_Code) && ProcessStateKey > 1 && !IsLoaded && !m_clearing) LoadByKey();
+                return m_Code ?? "";
+            }
+            set { m_Code = value; }
+        }
         public string Description { get { return m_Description ?? ""; } set { m_Description = value; } }
         public int DisplayOrder { get; set; }
         public bool IsInitialProcessState { get; set; }
@@ -114,6 +121,12 @@ namespace Welririx.CDR.Use {
             } finally {
                 m_clearing = false;
             }
+        }
+
+        /// <summary>Loads by the natural ID (application type and code) when both are given, else as any component.</summary>
+        public override Result Load() {
+            if (Code.Trim().Length > 0 && ApplicationType.ApplicationTypeKey > 1) return LoadByID();
+            return base.Load();
         }
 
         // The callers give no constraint rows to create for a new milestone.

@@ -119,7 +119,7 @@ namespace Welririx.UI.Web {
             return Request(a, () => SetValue(a, c, value));
         }
 
-        /// <summary>A grid posts a selected row (its select handler runs with the key) or a deleted key (its delete handler runs).</summary>
+        /// <summary>A grid posts a selected row (its select handler runs with the key) or a deleted key (the row leaves the grid, its delete handler runs).</summary>
         public static Result Row(string gridId, string action, string key) {
             VisualApplet a = Current;
             var grid = a == null ? null : a.FindControl(gridId) as Grid;
@@ -135,6 +135,7 @@ namespace Welririx.UI.Web {
                     if (row == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
                     state.DeletedKeys.Clear(); // a post carries its own deleted keys only
                     state.DeletedKeys.Add(row.Key);
+                    state.Rows.Remove(row); // the grid drops the row at once; a refused delete redraws it (Refresh)
                     return Request(a, () => grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0]));
             }
             return new Result(1, ResultSeverity.Error, "Unknown row action " + action + ".");
@@ -180,6 +181,7 @@ namespace Welririx.UI.Web {
                 if (c == null) return new Result(1, ResultSeverity.Error, "No column " + cell.Key + " in " + gridId + ".");
                 c.Value = CellValue(state, c.Column, cell.Value);
             }
+            if (add) foreach (GridState.GridCell c in row.Cells) if (c.Value == null) c.Value = ""; // an empty cell posts as ""
             s_source = ViewTree.Decorated(grid);
             string handler = add ? grid.AddMethod : grid.UpdateMethod;
             Result result = Request(a, () => handler != null ? Invoke(a, handler, new object[0]) : add ? a.RunBindAddedRows(state) : a.RunBindUpdatedRows(state));
@@ -217,7 +219,7 @@ namespace Welririx.UI.Web {
                 }
                 row.Item = item;
                 foreach (GridState.GridCell c in row.Cells)
-                    if (c.Column.Bind != null && c.Value != null) {
+                    if (c.Column.Bind != null && c.Value != null && !(added && "".Equals(c.Value))) {
                         string bind = c.Column.Bind;
                         if (bind.StartsWith(list.ItemType.Name + ".") && Component.GetPath(item, bind.Split('.')[0]) == null) bind = bind.Substring(list.ItemType.Name.Length + 1);
                         result += item.SetProperty(bind, c.Value);

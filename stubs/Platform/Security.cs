@@ -35,31 +35,33 @@ namespace Welririx.Security {
 
         public bool HasAccess(string[] pathSegments) { return true; }
 
-        /// <summary>The access id of the item a path names ("CDR/Use/Application Types/BLD/Inspection/FRM": the
-        /// item of that name in the group of that name). 0 when not found: code 2934001 when a group above it is
-        /// missing, 2934002 when the item itself is.</summary>
+        /// <summary>The access id of the item a path names ("CDR/Use/Application Types/BLD/Inspection/FRM/FRM": the
+        /// item FRM in the group the path before it names), with result Success. 0 when not found: code 2934001 when a
+        /// group above it is missing, 2934002 when the item itself is.</summary>
         public int GetAccessId(string path, ref Result result) {
             string[] names = (path ?? "").Split('/');
-            if (AccessGroup.AtPath(names.Take(names.Length - 1).ToList()) == null) {
+            AccessGroup group = AccessGroup.AtPath(names.Take(names.Length - 1).ToList());
+            if (group == null) {
                 result = new Result(2934001, ResultSeverity.Error, "The access path " + path + " does not exist.");
                 return 0;
             }
-            AccessGroup group = AccessGroup.AtPath(names);
-            AccessItem item = group == null ? null : AccessGroup.Items(group.AccessGroupKey).FirstOrDefault(i => i.AccessName == names.Last());
+            AccessItem item = AccessGroup.Items(group.AccessGroupKey).FirstOrDefault(i => i.AccessName == names.Last());
             if (item == null) {
                 result = new Result(2934002, ResultSeverity.Error, "The access item " + path + " does not exist.");
                 return 0;
             }
+            result = Result.Success;
             return item.AccessId;
         }
 
-        /// <summary>The key of the group a path names; 0 (and an error) when it does not exist.</summary>
+        /// <summary>The key of the group a path names (result Success); 0 (and an error) when it does not exist.</summary>
         public int GetGroupId(string path, ref Result result) {
             AccessGroup group = AccessGroup.AtPath((path ?? "").Split('/'));
             if (group == null) {
                 result = new Result(2934001, ResultSeverity.Error, "The access group " + path + " does not exist.");
                 return 0;
             }
+            result = Result.Success;
             return group.AccessGroupKey;
         }
 

@@ -74,10 +74,8 @@ namespace Welririx.CDR.Use
                 // "SSL_42@17" yields 42; an ID with no "@" makes Substring throw.
                 apTypeKey = int.Parse(actionNodeID.Substring(4, actionNodeID.LastIndexOf("@") - 4));
 
-                // The process state key is read only when more than two characters follow the last
-                // "@"; for "SSL_42@17" only two follow, so subTypeKey stays 1, while "SSL_42@170"
-                // yields 170.
-                if (actionNodeID.LastIndexOf("@") < actionNodeID.Length - 3)
+                // The process state key follows the last "@"; "SSL_42@17" yields 17.
+                if (actionNodeID.LastIndexOf("@") < actionNodeID.Length - 1)
                 {
                     subTypeKey = int.Parse(actionNodeID.Substring(actionNodeID.LastIndexOf("@") + 1));
                 }
@@ -279,10 +277,9 @@ namespace Welririx.CDR.Use
 					{
 						SaveStateValue("PROCESSSTATE", m_InspectionScheduleSetupCompId);
 
-						// Same "more than two characters after the last @" rule as in
-						// OnCreateInspectionSchedule; shorter suffixes fall back to the parent
-						// process state.
-						if (nodeID.LastIndexOf("@") < nodeID.Length - 3)
+						// Same "key after the last @" rule as in OnCreateInspectionSchedule; with
+						// nothing after it, the parent process state is used.
+						if (nodeID.LastIndexOf("@") < nodeID.Length - 1)
 						{
 							collection.AddOnProcessState = int.Parse(nodeID.Substring(nodeID.LastIndexOf("@") + 1));
 						}

@@ -661,9 +661,8 @@ namespace Welririx.CDR.Use
           {
             this.SaveStateValue("PROCESSSTATE", (object) "Licenses");
             ((ILicenseGroupCollectionBase) byId2).ApplicationType = int.Parse(nodeID.Substring(4, nodeID.LastIndexOf("@") - 4));
-            // The state is parsed only when at least three characters follow the '@'; with fewer,
-            // state 1 is used. So "@7" and "@42" both give 1, while "@100" gives 100.
-            if (nodeID.LastIndexOf("@") < nodeID.Length - 3)
+            // The state follows the '@'; with nothing after it, state 1 is used.
+            if (nodeID.LastIndexOf("@") < nodeID.Length - 1)
               ((ILicenseGroupCollectionBase) byId2).AddOnProcessState = int.Parse(nodeID.Substring(nodeID.LastIndexOf("@") + 1));
             else
               ((ILicenseGroupCollectionBase) byId2).AddOnProcessState = 1;

@@ -114,7 +114,10 @@ namespace Welririx.Host {
                       .Append(string.Join(", ", d.Items.Select(i => i.Text + "=" + i.Value))).Append('}').Append(flags).Append('\n');
                 } else if (c is UserControlContainer) {
                     var uc = c.Controls.OfType<TemplateControl>().FirstOrDefault();
-                    sb.Append("  ").Append(id).Append(": ").Append(uc == null ? "(empty)" : uc.AppRelativeVirtualPath).Append(flags).Append('\n');
+                    VisualApplet hosted = Portal.Current == null ? null : Portal.Hosted(Portal.Current, c.ID);
+                    object key = hosted == null || hosted.GetType().GetProperty("PrimaryKey") == null ? null : hosted.GetType().GetProperty("PrimaryKey").GetValue(hosted, null);
+                    string held = uc != null ? uc.AppRelativeVirtualPath : hosted != null ? hosted.GetType().FullName + (key == null ? "" : " (key " + key + ")") : "(empty)";
+                    sb.Append("  ").Append(id).Append(": ").Append(held).Append(flags).Append('\n');
                 } else if (c is Tree) {
                     sb.Append("  ").Append(id).Append(':').Append(flags).Append('\n');
                     DescribeNodes(((Tree)c).Roots, "    ", sb);

@@ -81,8 +81,10 @@ namespace Welririx.UI.Web.Controls {
         public GridRowCollection UpdatedRows { get; private set; }
         public IList DeletedKeys { get; private set; }
 
-        /// <summary>Redraws the rows from the bound collection.</summary>
+        /// <summary>Redraws the rows from the bound collection, and again when the view is next drawn (the
+        /// collection may be loaded after the call).</summary>
         public Result Refresh(bool reload) {
+            DrawnSource = null;
             if (Source == null) return Result.Success;
             IEnumerable items = Source();
             m_rows.Clear();
@@ -114,11 +116,12 @@ namespace Welririx.UI.Web.Controls {
             return Result.Success;
         }
 
-        /// <summary>The pending added, changed and deleted rows are taken into the grid.</summary>
+        /// <summary>The pending added, changed and deleted rows are taken into the grid (also while a caller
+        /// goes through them).</summary>
         public Result AcceptEdits() {
-            AddedRows.Clear();
-            UpdatedRows.Clear();
-            DeletedKeys.Clear();
+            AddedRows = new GridRowCollection();
+            UpdatedRows = new GridRowCollection();
+            DeletedKeys = new ArrayList();
             return Result.Success;
         }
 

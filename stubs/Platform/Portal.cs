@@ -135,7 +135,9 @@ namespace Welririx.UI.Web {
                     if (row == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
                     state.DeletedKeys.Clear(); // a post carries its own deleted keys only
                     state.DeletedKeys.Add(row.Key);
-                    return Request(a, () => grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0]));
+                    Result deleted = Request(a, () => grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0]));
+                    if (deleted.IsSuccess) state.Rows.Remove(row); // the grid drops the row it posted
+                    return deleted;
             }
             return new Result(1, ResultSeverity.Error, "Unknown row action " + action + ".");
         }
@@ -425,6 +427,11 @@ namespace Welririx.UI.Web {
             return result;
         }
 
+        /// <summary>The child applet hosted in a container of the applet's pages (null when none).</summary>
+        public static VisualApplet Hosted(VisualApplet applet, string containerId) {
+            return applet.HostedChildren.FirstOrDefault(h => h.HostContainer == containerId);
+        }
+
         /// <summary>Loads a user control into a container of the shown page (null empties it).</summary>
         internal static Result Swap(VisualApplet applet, string containerId, string ascx) {
             var container = applet.FindControl(containerId) as UserControlContainer;
@@ -545,8 +552,8 @@ namespace Welririx.UI.Web {
                         };
                         IEnumerable items = state.Source();
                         if (!ReferenceEquals(items, state.DrawnSource)) {
-                            state.DrawnSource = items;
                             state.Refresh(true);
+                            state.DrawnSource = items;
                         }
                     }
                     var vc = c as IValueControl;

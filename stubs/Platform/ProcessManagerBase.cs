@@ -31,13 +31,19 @@ namespace CDRCommonApplet {
         /// <summary>True while an application type is being cloned (state "IsCloningApplication").</summary>
         public bool IsCloningApplication { get { return GetStateValue<bool>("IsCloningApplication"); } }
 
-        /// <summary>Binds and saves the edits the shown grids posted.</summary>
+        /// <summary>Takes the edits the shown grids posted into their bound collections (added rows become new
+        /// items, changed rows are set on theirs, deleted keys are taken out); they are stored with their parent.</summary>
         public Result SaveGridData() {
             Result result = Result.Success;
             foreach (Grid grid in ViewTree.All(Page).OfType<Grid>()) {
                 GridState state = grid.State;
-                if (state.AddedRows.Count > 0) result += RunBindAddedRows(state);
-                if (state.UpdatedRows.Count > 0) result += RunBindUpdatedRows(state);
+                var list = state.Source == null ? null : state.Source() as IComponentCollection;
+                if (list == null) continue;
+                result += Portal.BindRows(this, state, state.AddedRows, true) + Portal.BindRows(this, state, state.UpdatedRows, false);
+                foreach (GridState.GridRow row in state.AddedRows) if (row.Item != null) list.Add(row.Item);
+                foreach (object key in state.DeletedKeys) list.RemoveByKey(key);
+                state.AcceptEdits();
+                state.Refresh(true);
             }
             return result;
         }

@@ -1,0 +1,113 @@
+using Xunit;
+
+namespace Welririx.CDR.Use.Tests {
+
+    /// <summary>Issue 11: the required licence groups of an application type and of a milestone (P25-P30).</summary>
+    public class RequiredLicenseTests {
+        private const string Tree = "node trProcessManagerTree ";
+
+        /// <summary>The Process Manager on licences.tsv with the application type BLD opened in the tree.</summary>
+        private static HostSession OpenBuildingType() {
+            var host = new HostSession("licences.tsv");
+            host.Run("start Welririx.CDR.Use.UseProcessManagerApplet", Tree + "treeNodeApplicationTypes expand", Tree + "2@AT expand",
+                Tree + "TYPE_2@AT expand");
+            return host;
+        }
+
+        /// <summary>The application type's licence groups shown, and group 2 (Builders: GC in group 1, EL in group 2) opened.</summary>
+        private static HostSession OpenBuilders() {
+            HostSession host = OpenBuildingType();
+            host.Run(Tree + "LCAT_2@AT select", "row gContractorLicenseGrid select 2");
+            return host;
+        }
+
+        [Fact]
+        public void P25_TheGroupsOfTheApplicationTypeAndOfAMilestoneAreShown() {
+            HostSession host = OpenBuildingType();
+            host.Run(Tree + "LCAT_2@AT select");
+            string shown = host.Run("show");
+            Assert.Contains("uccTypes: ~/UseContractorLicensesGridAddOn.ascx", shown);
+            Assert.Contains("[2] gcDescription=Builders | gcProcessState= ", shown);
+            Assert.Contains("[3] gcDescription=Finishers | gcProcessState=ISSUED", shown);
+
+            host.Run(Tree + "IPS_2@PS expand", Tree + "PS@3 expand", Tree + "PSL_2@3 select");
+            shown = host.Run("show");
+            Assert.Contains("uccTypes: ~/UseContractorLicensesGrid.ascx", shown);
+            Assert.Contains("uccTypes_gContractorLicenseGrid: 1 rows", shown);
+            Assert.Contains("[3] gcDescription=Finishers", shown);
+        }
+
+        [Fact]
+        public void P26_AGroupAddedWithItsLicenceTypesIsSavedAndListed() {
+            HostSession host = OpenBuildingType();
+            host.Run(Tree + "LCAT_2@AT select", "click OnContractorLicensesAdd");
+            Assert.Contains("view: ~/UseContractorLicenseGroupAddOn.aspx", host.Run("show"));
+            host.Run("set EBDescription Electrical", "row gLicenseGroupTypes add GDColContractorLicenseType=EL GDColGroupNumber=1",
+                "row gLicenseGroupTypes add GDColContractorLicenseType=GC GDColGroupNumber=2");
+            Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("click OnSaveLicenseGroup"));
+            Assert.Contains("[4] gcDescription=Electrical | gcProcessState= ", host.Run("show"));
+
+            host.Run("row gContractorLicenseGrid select 4");
+            string group = host.Run("show");
+            Assert.Contains("GDColContractorLicenseType=EL | GDColGroupNumber=1", group);
+            Assert.Contains("GDColContractorLicenseType=GC | GDColGroupNumber=2", group);
+        }
+
+        [Fact]
+        public void P27_AnOpenedGroupIsChangedAndSaved() {
+            HostSession host = OpenBuilders();
+            Assert.Contains("EBDescription = Builders", host.Run("show"));
+            host.Run("set EBDescription \"Builders and framers\"", "click OnSaveLicenseGroup");
+            Assert.Contains("[2] gcDescription=Builders and framers", host.Run("show"));
+        }
+
+        [Fact]
+        public void P28_ADeletedGroupLeavesTheGridAndTheStoreWithItsLicenceTypes() {
+            HostSession host = OpenBuildingType();
+            host.Run(Tree + "LCAT_2@AT select", "row gContractorLicenseGrid delete 2");
+            Assert.Contains("uccTypes_gContractorLicenseGrid: 1 rows", host.Run("show"));
+            host.Run(Tree + "TYPE_2@AT select", Tree + "LCAT_2@AT select");
+            Assert.DoesNotContain("Builders", host.Run("show"));
+        }
+
+        [Fact]
+        public void P29_LicenceTypesAreAddedChangedAndDeletedInsideTheGroup() {
+            HostSession host = OpenBuilders();
+            host.Run("row gLicenseGroupTypes add GDColContractorLicenseType=PL GDColGroupNumber=1",
+                "row gLicenseGroupTypes update 3 GDColGroupNumber=3", "row gLicenseGroupTypes delete 2", "click OnLicenseGroupClose",
+                "row gContractorLicenseGrid select 2");
+            string group = host.Run("show");
+            Assert.Contains("gLicenseGroupTypes: 2 rows", group);
+            Assert.Contains("[3] gcKey=3 | GDColContractorLicenseType=EL | GDColGroupNumber=3", group);
+            Assert.Contains("GDColContractorLicenseType=PL | GDColGroupNumber=1", group);
+        }
+
+        [Fact]
+        public void P30_ClosingTheDialogKeepsTheStoredGroup() {
+            HostSession host = OpenBuilders();
+            host.Run("set EBDescription Renamed");
+            Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("click OnLicenseGroupClose"));
+            string shown = host.Run("show");
+            Assert.Contains("[2] gcDescription=Builders |", shown);
+            Assert.DoesNotContain("Renamed", shown);
+        }
+
+        [Theory]
+        [InlineData("GC", "1", "Validation gLicenseGroupTypes: GC already present for group 1.")]
+        [InlineData("XX", "1", "Validation gLicenseGroupTypes!GDColContractorLicenseType: Invalid value for Required License Type")]
+        public void ALicenceTypeTwiceInAGroupNumberOrUnknownIsRefused(string code, string group, string message) {
+            HostSession host = OpenBuilders();
+            string output = host.Run("row gLicenseGroupTypes add GDColContractorLicenseType=" + code + " GDColGroupNumber=" + group);
+            Assert.Contains(message, output);
+            Assert.Contains("gLicenseGroupTypes: 2 rows", host.Run("show"));
+        }
+
+        [Fact]
+        public void ASecondGroupOfTheSameDescriptionIsRefused() {
+            HostSession host = OpenBuildingType();
+            host.Run(Tree + "LCAT_2@AT select", "click OnContractorLicensesAdd", "set EBDescription Builders");
+            Assert.Contains("License Group Builders with Application type", host.Run("click OnSaveLicenseGroup"));
+            Assert.Contains("view: ~/UseContractorLicenseGroupAddOn.aspx", host.Run("show"));
+        }
+    }
+}

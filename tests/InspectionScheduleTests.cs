@@ -66,6 +66,19 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
+        public void IS3_IS5_TheMilestoneAndTheConditionFormulaArePicked() {
+            HostSession host = ShowSchedules(false);
+            host.Run("click OnCreateInspectionSchedule", "set ebInspectionType FRM", "click ebAddOn");
+            Assert.Contains("gProcessStates: 2 rows", host.Run("show"));
+            host.Run("row gProcessStates select APPLIED", "click ebCondFormula", "row CalcGrid select 2");
+            string edit = host.Run("show");
+            Assert.Contains("ebAddOn = APPLIED", edit);
+            Assert.Contains("ebCondFormula = Has basement", edit);
+            host.Run("click OnSaveInspectionSchedule");
+            Assert.Contains("[4] gcInspectionType=FRM | gcProcessState=APPLIED | gcCondition=Has basement", host.Run("show"));
+        }
+
+        [Fact]
         public void IS4_TheInspectionTypePickerListsTheTypesOfTheApplicationType() {
             HostSession host = ShowSchedules(false);
             host.Run("click OnCreateInspectionSchedule", "click ebInspectionType");

@@ -42,15 +42,31 @@ namespace Welririx.CDR.Use.Tests {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "LCAT_2@AT select", "click OnContractorLicensesAdd");
             Assert.Contains("view: ~/UseContractorLicenseGroupAddOn.aspx", host.Run("show"));
-            host.Run("set EBDescription Electrical", "row gLicenseGroupTypes add GDColContractorLicenseType=EL GDColGroupNumber=1",
+            host.Run("set EBDescription Electrical", "click EBAddOnProcessState");
+            Assert.Contains("gProcessStates: 2 rows", host.Run("show"));
+            host.Run("row gProcessStates select ISSUED", "click EBAddOnConditionFormula", "row CalcGrid select 3",
+                "row gLicenseGroupTypes add GDColContractorLicenseType=EL GDColGroupNumber=1",
                 "row gLicenseGroupTypes add GDColContractorLicenseType=GC GDColGroupNumber=2");
             Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("click OnSaveLicenseGroup"));
-            Assert.Contains("[4] gcDescription=Electrical | gcProcessState= ", host.Run("show"));
+            Assert.Contains("[4] gcDescription=Electrical | gcProcessState=ISSUED | gcCondition=Over three storeys", host.Run("show"));
 
             host.Run("row gContractorLicenseGrid select 4");
             string group = host.Run("show");
             Assert.Contains("GDColContractorLicenseType=EL | GDColGroupNumber=1", group);
             Assert.Contains("GDColContractorLicenseType=GC | GDColGroupNumber=2", group);
+        }
+
+        [Fact]
+        public void P26_AGroupAddedAtAMilestoneBelongsToIt() {
+            HostSession host = OpenBuildingType();
+            host.Run(Tree + "IPS_2@PS expand", Tree + "PS@2 expand", Tree + "PSL_2@2 select", "click OnContractorLicensesAdd");
+            string dialog = host.Run("show");
+            Assert.Contains("view: ~/UseContractorLicenseGroup.aspx", dialog);
+            Assert.Contains("EBAddOnProcessState = APPLIED", dialog);
+            host.Run("set EBDescription Applicants", "click OnSaveLicenseGroup");
+            string shown = host.Run("show");
+            Assert.Contains("uccTypes_gContractorLicenseGrid: 1 rows", shown);
+            Assert.Contains("[4] gcDescription=Applicants | gcProcessState=APPLIED", shown);
         }
 
         [Fact]

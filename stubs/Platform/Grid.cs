@@ -81,8 +81,10 @@ namespace Welririx.UI.Web.Controls {
         public GridRowCollection UpdatedRows { get; private set; }
         public IList DeletedKeys { get; private set; }
 
-        /// <summary>Redraws the rows from the bound collection.</summary>
+        /// <summary>Redraws the rows from the bound collection, and again when the view is next drawn (the
+        /// collection may be loaded after the call).</summary>
         public Result Refresh(bool reload) {
+            DrawnSource = null;
             if (Source == null) return Result.Success;
             IEnumerable items = Source();
             m_rows.Clear();

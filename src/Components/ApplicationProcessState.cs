@@ -116,8 +116,17 @@ namespace Welririx.CDR.Use {
             }
         }
 
-        // The callers give no constraint rows to create for a new milestone.
-        public Result AddConstraints() { return Result.Success; }
+        /// <summary>Gives the new milestone a copy of each constraint of its application type; the copies
+        /// are stored with the milestone.</summary>
+        public Result AddConstraints() {
+            if (ApplicationType.ApplicationTypeKey <= 1) return Result.Success;
+            var typeRows = new ConstraintCollection { ApplicationTypeKey = ApplicationType.ApplicationTypeKey, Milestone = 1 };
+            Result result = typeRows.Load();
+            if (result.HasFailed) return result;
+            foreach (IConstraint row in typeRows)
+                Constraints.Add(new Constraint { ConstraintName = row.ConstraintName, ConstraintControlType = row.ConstraintControlType, Setting = row.Setting, Milestone = this });
+            return Result.Success;
+        }
 
         /// <summary>A milestone needs its application type and a code unique within it; the status and
         /// the default next milestone, typed as codes, are found by them (the next milestone within the

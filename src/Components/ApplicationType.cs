@@ -156,11 +156,26 @@ namespace Welririx.CDR.Use {
             return base.Clear();
         }
 
-        // The callers give no status code links to create for a new type.
-        public Result AddStatusCodes() { return Result.Success; }
+        /// <summary>Links the new type to each status code in effect today; the links are stored with the type.</summary>
+        public Result AddStatusCodes() {
+            var codes = new StatusCodeCollection();
+            Result result = codes.Load();
+            if (result.HasFailed) return result;
+            foreach (IStatusCode code in codes)
+                if (code.IsEffective) StatusCodes.Add(new StatusCodeLink { UseTypeKey = this, StatusCode = code });
+            return Result.Success;
+        }
 
-        // The callers give no constraint rows to create for a new type.
-        public Result AddConstraints() { return Result.Success; }
+        /// <summary>Gives the new type a copy of each constraint of the module's list (the rows of no
+        /// application type and no milestone); the copies are stored with the type.</summary>
+        public Result AddConstraints() {
+            var list = new ConstraintCollection { ApplicationTypeKey = 1, Milestone = 1 };
+            Result result = list.Load();
+            if (result.HasFailed) return result;
+            foreach (IConstraint row in list)
+                Constraints.Add(new Constraint { ConstraintName = row.ConstraintName, ConstraintControlType = row.ConstraintControlType, Setting = row.Setting, ApplicationTypeKey = this });
+            return Result.Success;
+        }
 
         public Result ValidateStatusCode(IStatusCode statusCode) {
             if (statusCode == null || statusCode.Code.Trim().Length == 0)

@@ -24,4 +24,7 @@ namespace Welririx.CDR.Use {
         public DateTime EffectiveDate { get; set; }
         public DateTime ExpireDate { get; set; }
     }
+
+    /// <summary>The stored status codes (for the links of a new application type).</summary>
+    public class StatusCodeCollection : ComponentCollection<IStatusCode> { }
 }

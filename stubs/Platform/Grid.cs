@@ -74,7 +74,15 @@ namespace Welririx.UI.Web.Controls {
         public string Bind { get { return m_grid.Bind; } }
         public Grid Grid { get { return m_grid; } }
         public GridColumnCollection Columns { get; private set; }
-        public IList<GridRow> Rows { get { return m_rows; } }
+        /// <summary>The rows as the grid shows them: by the cells of its sort column when one is set.</summary>
+        public IList<GridRow> Rows {
+            get {
+                if (m_grid.SortColumn == null) return m_rows;
+                Func<GridRow, object> by = r => r.Cells[m_grid.SortColumn] == null ? null : r.Cells[m_grid.SortColumn].Value;
+                var cmp = Comparer<object>.Create((a, b) => Welririx.Core.Data.IDOperativeByCommonID.Compare(a, b));
+                return (m_grid.SortAscending ? m_rows.OrderBy(by, cmp) : m_rows.OrderByDescending(by, cmp)).ToList();
+            }
+        }
         public object SelectedKey { get; set; }
         public GridRowCollection SelectedRows { get; private set; }
         public GridRowCollection AddedRows { get; private set; }

@@ -1,3 +1,6 @@
+using System;
+using System.Linq;
+using Welririx.Core.Business;
 using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
@@ -129,6 +132,35 @@ namespace Welririx.CDR.Use.Tests {
             string shown = host.Run("show");
             Assert.Contains("uccTypes_" + grid + ": 1 rows", shown);
             Assert.Contains("gcCVGrp=NOISE", shown);
+        }
+
+        /// <summary>The saves of P5 and P10 (SaveApplicationType, AddProcessState) on the components: the
+        /// type gets the status codes in effect and the module's constraints, the milestone the type's.</summary>
+        [Fact]
+        public void ANewTypeAndMilestoneGetTheirStatusCodesAndConstraints() {
+            Store.Clear();
+            new Constraint { ConstraintName = "Valuation", ConstraintControlType = CDRConstraintControlEnum.TextBox, Setting = CDRConstraintsEnum.Required }.Add();
+            new Constraint { ConstraintName = "Start Date", ConstraintControlType = CDRConstraintControlEnum.Date }.Add();
+            new StatusCode { Code = "OPEN", EffectiveDate = new DateTime(2000, 1, 1) }.Add();
+            new StatusCode { Code = "OLD", EffectiveDate = new DateTime(2000, 1, 1), ExpireDate = new DateTime(2020, 1, 1) }.Add();
+            new StatusCode { Code = "NEXT", EffectiveDate = new DateTime(2099, 1, 1) }.Add();
+
+            var bld = new ApplicationType { Name = "BLD", ProcessCollectionsRecursively = true };
+            Assert.True((bld.AddStatusCodes() + bld.AddConstraints() + bld.Add()).IsSuccess);
+            var links = new StatusCodeLinkCollection { UseTypeKey = bld.ApplicationTypeKey };
+            links.Load();
+            Assert.Equal(new[] { "OPEN" }, links.Cast<IStatusCodeLink>().Select(l => l.StatusCode.Code).ToArray());
+            var typeRows = new ConstraintCollection { ApplicationTypeKey = bld.ApplicationTypeKey, Milestone = 1 };
+            typeRows.Load();
+            Assert.Equal(new[] { "Valuation Required", "Start Date Default" }, typeRows.Cast<IConstraint>().Select(c => c.ConstraintName + " " + c.Setting).ToArray());
+
+            var applied = new ApplicationProcessState { Code = "APPLIED", ProcessCollectionsRecursively = true };
+            applied.ApplicationType.ApplicationTypeKey = bld.ApplicationTypeKey;
+            Assert.True((applied.AddConstraints() + applied.Add()).IsSuccess);
+            var milestoneRows = new ConstraintCollection { ApplicationTypeKey = 1, Milestone = applied.ProcessStateKey };
+            milestoneRows.Load();
+            Assert.Equal(new[] { "Valuation TextBox Required", "Start Date Date Default" },
+                milestoneRows.Cast<IConstraint>().Select(c => c.ConstraintName + " " + c.ConstraintControlType + " " + c.Setting).ToArray());
         }
     }
 }

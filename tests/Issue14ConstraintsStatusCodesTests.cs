@@ -64,9 +64,10 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P66_AStatusCodeIsLinked() {
+        public void P66_AStatusCodePickedInTheSearchIsLinked() {
             var host = Select("CSAT_2@AT");
-            host.Run("set gStatusCodes!gcCode HOLD", "row gStatusCodes add", Tree + "CSAT_2@AT select");
+            host.Run("source gStatusCodes!gcCode", "click OnStatusCodePopup", "set ebSearch H", "click OnSearch", "row gSearchResults select HOLD",
+                "row gStatusCodes add", Tree + "CSAT_2@AT select");
             string shown = host.Run("show");
             Assert.Contains("uccTypes_gStatusCodes: 2 rows", shown);
             Assert.Contains("[HOLD] gcCode=HOLD | gcDescription=On hold", shown);

@@ -549,6 +549,7 @@ namespace Welririx.CDR.Use
 				Result res = Result.Success;
 				// The path is built the same way as in CreateApplicationDetailTypeAccessGroup. If
 				// the two differ, the duplicate check here stops matching what is created there.
+				applDetailType.ApplicationType.LoadByKey();
 				detailAccessID= CurrentUser.GetAccessId("CDR/Use/Application Types/" + applDetailType.ApplicationType.ApplicationType +
 					"/Application Detail/" + applDetailType.AccessItem.AccessName + 
 					"/" + applDetailType.AccessItem.AccessName, ref res);

@@ -42,6 +42,24 @@ namespace Welririx.CDR.Use
 		public UseApplicationDetailsPopupApplet():base()
 		{
 		}
+
+		/// <summary>
+		/// The detail type listed: its component name, which the query's table and column paths start
+		/// with (its key is the name + "Key"). The other detail kinds' popups list their own. The
+		/// component registered in SetDefaultValues only carries the application type key.
+		/// </summary>
+		protected virtual string Detail { get { return m_DETAIL; } }
+
+		/// <summary>The path from the detail type to its application type.</summary>
+		protected virtual string ApplicationTypePath { get { return "ApplicationType"; } }
+
+		/// <summary>The database column of the detail type's key, as the access filter reads the rows.</summary>
+		protected virtual string DetailKeyColumn { get { return "APUSEAPPLDTLTYPEKEY"; } }
+
+		/// <summary>The detail kind's name in the status-code access path.</summary>
+		protected virtual string DetailAccessName { get { return "Application Detail"; } }
+
+		protected virtual string PopupTitle { get { return POPUPTITLE; } }
 		protected override string PageUrl
 		{
 			get
@@ -142,7 +160,7 @@ namespace Welririx.CDR.Use
 			Result myResult = Result.Success;
 			try
 			{
-				myResult = OpenModalWindow(PageUrl, 625, 296, POPUPTITLE);
+				myResult = OpenModalWindow(PageUrl, 625, 296, PopupTitle);
 			}
 			catch(Exception ex)
 			{
@@ -172,7 +190,7 @@ namespace Welririx.CDR.Use
 					m_detail.ApplicationType.ApplicationTypeKey = (int)key;
 				}
 				
-				myResult = OpenModalWindow(this.PageUrl, 625, 296, POPUPTITLE);
+				myResult = OpenModalWindow(this.PageUrl, 625, 296, PopupTitle);
 			}
 			catch(Exception ex)
 			{
@@ -242,7 +260,7 @@ namespace Welririx.CDR.Use
 
 			if(CurrentGridState.SelectedRows.Count >0 )
 			{
-				string packageCls = CurrentGridState.SelectedRows[0].Cells["ApplicationDetailType.ClassName"].Value.ToString();
+				string packageCls = CurrentGridState.SelectedRows[0].Cells[Detail + ".ClassName"].Value.ToString();
 				if (packageCls.Length>0)
 				{
 					// For example, "A.B.Page" gives "A.B" and "Page". A non-empty class name with
@@ -278,7 +296,7 @@ namespace Welririx.CDR.Use
 
 			if(CurrentGridState.SelectedRows.Count >0 )
 			{
-				string packageCls = CurrentGridState.SelectedRows[0].Cells["ApplicationDetailType.ClassName"].Value.ToString();
+				string packageCls = CurrentGridState.SelectedRows[0].Cells[Detail + ".ClassName"].Value.ToString();
 				if (packageCls.Length>0)
 				{
 					returnData[0] = packageCls.Substring(0, packageCls.LastIndexOf("."));
@@ -312,7 +330,7 @@ namespace Welririx.CDR.Use
 			{
 				dtlWhereClause.Add(new IDOperativeByCommonID(
 					"CDR.Use",
-					"ApplicationDetailType.ApplicationType",
+					Detail + "." + ApplicationTypePath,
 					ComparisonOperator.Equal,
 					dtlType.ApplicationType.ApplicationTypeKey)
 					);
@@ -322,7 +340,7 @@ namespace Welririx.CDR.Use
 			{
 				dtlWhereClause.Add(new IDOperativeByCommonID(
 					"CDR.Use",
-					"ApplicationDetailType.ClassName",
+					Detail + ".ClassName",
 					ComparisonOperator.IsNotNull,
 					"null")
 					);
@@ -334,13 +352,13 @@ namespace Welririx.CDR.Use
 			// GetDateNow.
 			dtlWhereClauseEx.Add(new IDOperativeByCommonID(
 				"CDR.Use",
-				"ApplicationDetailType.EffectiveDate",
+				Detail + ".EffectiveDate",
 				ComparisonOperator.IsNull,
 				"null"));
 
 			dtlWhereClauseEx.Add(new IDOperativeByCommonID(
 				"CDR.Use",
-				"ApplicationDetailType.EffectiveDate",
+				Detail + ".EffectiveDate",
 				ComparisonOperator.LessThanOrEqual,
 				ServerApplication.GetDateNow()),
 				Concatinator.Or);
@@ -357,7 +375,7 @@ namespace Welririx.CDR.Use
 			DBOperativeCollection dtlWhereClauseExp = new DBOperativeCollection();
 			dtlWhereClauseExp.Add(new IDOperativeByCommonID(
 				"CDR.Use",
-				"ApplicationDetailType.ExpireDate",
+				Detail + ".ExpireDate",
 				ComparisonOperator.IsNull,
 				"null"));
 
@@ -365,7 +383,7 @@ namespace Welririx.CDR.Use
 			// already excluded.
 			dtlWhereClauseExp.Add(new IDOperativeByCommonID(
 				"CDR.Use",
-				"ApplicationDetailType.ExpireDate",
+				Detail + ".ExpireDate",
 				ComparisonOperator.GreaterThan,
 				ServerApplication.GetDateToday()),
 				Concatinator.Or);
@@ -385,24 +403,24 @@ namespace Welririx.CDR.Use
 
 
 			// ADD the tables
-			sb.AddTableToQuery("CDR.Use", m_DETAIL);
-            sb.AddTableToQuery("CDR.Use", "ApplicationDetailType.ApplicationType");
-            sb.AddTableToQuery("CDR.Use", "ApplicationDetailType.AddOnConditionFormula");
-			sb.AddTableToQuery("CDR.Use", "ApplicationDetailType.AddOnProcessState");
+			sb.AddTableToQuery("CDR.Use", Detail);
+            sb.AddTableToQuery("CDR.Use", Detail + "." + ApplicationTypePath);
+            sb.AddTableToQuery("CDR.Use", Detail + ".AddOnConditionFormula");
+			sb.AddTableToQuery("CDR.Use", Detail + ".AddOnProcessState");
 
 			// Add the columns to be selected
-            sb.AddSelectColumn("CDR.Use", "ApplicationDetailType.ApplicationDetailTypeKey");
-			sb.AddSelectColumn("CDR.Use", "ApplicationDetailType.Description");
-			sb.AddSelectColumn("CDR.Use", "ApplicationDetailType.AddOnConditionFormula.HandlerDisplayName");
-			sb.AddSelectColumn("CDR.Use", "ApplicationDetailType.AddOnProcessState.Code");
-			sb.AddSelectColumn("CDR.Use", "ApplicationDetailType.IsShownInStartApplication");
-			sb.AddSelectColumn("CDR.Use", "ApplicationDetailType.DisplayOrder");
-            sb.AddSelectColumn("CDR.Use", "ApplicationDetailType.PagePath");
-			sb.AddSelectColumn("CDR.Use", "ApplicationDetailType.ClassName");
-			sb.AddSelectColumn("CDR.Use", "ApplicationDetailType.AccessItem");
+            sb.AddSelectColumn("CDR.Use", Detail + "." + Detail + "Key");
+			sb.AddSelectColumn("CDR.Use", Detail + ".Description");
+			sb.AddSelectColumn("CDR.Use", Detail + ".AddOnConditionFormula.HandlerDisplayName");
+			sb.AddSelectColumn("CDR.Use", Detail + ".AddOnProcessState.Code");
+			sb.AddSelectColumn("CDR.Use", Detail + ".IsShownInStartApplication");
+			sb.AddSelectColumn("CDR.Use", Detail + ".DisplayOrder");
+            sb.AddSelectColumn("CDR.Use", Detail + ".PagePath");
+			sb.AddSelectColumn("CDR.Use", Detail + ".ClassName");
+			sb.AddSelectColumn("CDR.Use", Detail + ".AccessItem");
 
 			// Add any order bys
-			sb.AddOrderBy("CDR.Use", "ApplicationDetailType.Description");
+			sb.AddOrderBy("CDR.Use", Detail + ".Description");
 
 
 			// Execute the query.
@@ -418,7 +436,7 @@ namespace Welririx.CDR.Use
 				{
 					// Raw column names are used here, so the DataRow names must match the columns
 					// that the select list maps to.
-					int detailTypeKey = Converter.CastToInt(dr["APUSEAPPLDTLTYPEKEY"]);
+					int detailTypeKey = Converter.CastToInt(dr[DetailKeyColumn]);
 					
 					// Access IDs 0 and 1 are the "everywhere" settings. Rows with them are hidden
 					// whenever results are restricted.
@@ -446,7 +464,7 @@ namespace Welririx.CDR.Use
 								{
 									string ApplStatusCode = this.GetStateValue("ApplStatusCode").ToString();
 
-									decision = CurrentUser.HasAccess(accessPath) && CurrentUser.HasAccess(new string[] { "CDR", "Use", "Status Codes", "Application Detail", "Add", "Status", ApplStatusCode });
+									decision = CurrentUser.HasAccess(accessPath) && CurrentUser.HasAccess(new string[] { "CDR", "Use", "Status Codes", DetailAccessName, "Add", "Status", ApplStatusCode });
 								}
 								else
 								{
@@ -480,7 +498,7 @@ namespace Welririx.CDR.Use
 				{
 					dtlWhereClause.Add(new IDOperativeByCommonID(
 						"CDR.Use",
-						"ApplicationDetailType.ApplicationDetailTypeKey",
+						Detail + "." + Detail + "Key",
 						ComparisonOperator.NotInList,
 						DetailTypeKeys)
 						);

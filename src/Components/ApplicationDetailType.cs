@@ -1,6 +1,7 @@
 using System;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.CDR.Use {
 
@@ -28,7 +29,12 @@ namespace Welririx.CDR.Use {
         int AddOnProcessState { get; set; }
     }
 
-    public class ApplicationDetailType : Component, IApplicationDetailType {
+    /// <summary>
+    /// An application detail type. Its add-on milestone is typed as a code and found within its
+    /// application type (a blank one keeps the milestone it holds by key); its condition formula is
+    /// typed as a display name and found by it unless the formula popup gave its key.
+    /// </summary>
+    public class ApplicationDetailType : CheckedComponent, IApplicationDetailType {
         private string m_Description, m_ClassName, m_PagePath;
         private IApplicationType m_ApplicationType;
         private IApplicationProcessState m_AddOnProcessState;
@@ -37,6 +43,7 @@ namespace Welririx.CDR.Use {
 
         public ApplicationDetailType() : base("ApplicationDetailTypeKey") { }
 
+        [DBColumn("APUSEAPPLDTLTYPEKEY")]
         public int ApplicationDetailTypeKey { get; set; }
         public string Description { get { return m_Description ?? ""; } set { m_Description = value; } }
         public string ClassName { get { return m_ClassName ?? ""; } set { m_ClassName = value; } }
@@ -48,7 +55,18 @@ namespace Welririx.CDR.Use {
         public IApplicationType ApplicationType { get { return Ref(ref m_ApplicationType); } set { m_ApplicationType = value; } }
         public IApplicationProcessState AddOnProcessState { get { return Ref(ref m_AddOnProcessState); } set { m_AddOnProcessState = value; } }
         public IEventHandler AddOnConditionFormula { get { return Ref(ref m_AddOnConditionFormula); } set { m_AddOnConditionFormula = value; } }
+        [DBColumn("ACCESSID")]
         public Welririx.Core.AccessControl.IAccessItem AccessItem { get { return Ref(ref m_AccessItem); } set { m_AccessItem = value; } }
+
+        protected override Result CheckBeforeSave(bool adding) {
+            string code = AddOnProcessState.Code.Trim();
+            if (code.Length > 0) {
+                IApplicationProcessState state = References.Milestone(ApplicationType.ApplicationTypeKey, code);
+                if (state == null) return new Result(1, ResultSeverity.Error, "Invalid milestone " + code + ".");
+                AddOnProcessState = state;
+            }
+            return DetailTypeRules.Formula(AddOnConditionFormula);
+        }
     }
 
     public class ApplicationDetailTypeCollection : ComponentCollection<IApplicationDetailType>, IApplicationDetailTypeCollection {

@@ -1,6 +1,7 @@
 using System;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.CDR.Use {
 
@@ -19,22 +20,18 @@ namespace Welririx.CDR.Use {
 
     public interface IInspectionDetailTypeCollection : IComponentCollection { }
 
-    public class InspectionDetailType : Component, IInspectionDetailType {
-        private string m_Description, m_ClassName;
+    public class InspectionDetailType : CheckTypeDetail, IInspectionDetailType {
         private IInspectionType m_InspectionType;
-        private IEventHandler m_AddOnConditionFormula;
-        private Welririx.Core.AccessControl.IAccessItem m_AccessItem;
 
         public InspectionDetailType() : base("InspectionDetailTypeKey") { }
 
+        [DBColumn("APUSEINSPDTLTYPEKEY")]
         public int InspectionDetailTypeKey { get; set; }
-        public string Description { get { return m_Description ?? ""; } set { m_Description = value; } }
-        public string ClassName { get { return m_ClassName ?? ""; } set { m_ClassName = value; } }
-        public DateTime EffectiveDate { get; set; }
-        public DateTime ExpireDate { get; set; }
         public IInspectionType InspectionType { get { return Ref(ref m_InspectionType); } set { m_InspectionType = value; } }
-        public IEventHandler AddOnConditionFormula { get { return Ref(ref m_AddOnConditionFormula); } set { m_AddOnConditionFormula = value; } }
-        public Welririx.Core.AccessControl.IAccessItem AccessItem { get { return Ref(ref m_AccessItem); } set { m_AccessItem = value; } }
+
+        protected override ApplicationCheckType OwnType { get { return (ApplicationCheckType)InspectionType; } set { InspectionType = (IInspectionType)value; } }
+
+        protected override string Kind { get { return "Inspection"; } }
     }
 
     public class InspectionDetailTypeCollection : ComponentCollection<IInspectionDetailType>, IInspectionDetailTypeCollection {

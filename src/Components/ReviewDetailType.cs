@@ -1,6 +1,7 @@
 using System;
 using Welririx.Core;
 using Welririx.Core.Business;
+using Welririx.Core.Data;
 
 namespace Welririx.CDR.Use {
 
@@ -19,22 +20,18 @@ namespace Welririx.CDR.Use {
 
     public interface IReviewDetailTypeCollection : IComponentCollection { }
 
-    public class ReviewDetailType : Component, IReviewDetailType {
-        private string m_Description, m_ClassName;
+    public class ReviewDetailType : CheckTypeDetail, IReviewDetailType {
         private IReviewType m_ReviewType;
-        private IEventHandler m_AddOnConditionFormula;
-        private Welririx.Core.AccessControl.IAccessItem m_AccessItem;
 
         public ReviewDetailType() : base("ReviewDetailTypeKey") { }
 
+        [DBColumn("APUSEREVDTLTYPEKEY")]
         public int ReviewDetailTypeKey { get; set; }
-        public string Description { get { return m_Description ?? ""; } set { m_Description = value; } }
-        public string ClassName { get { return m_ClassName ?? ""; } set { m_ClassName = value; } }
-        public DateTime EffectiveDate { get; set; }
-        public DateTime ExpireDate { get; set; }
         public IReviewType ReviewType { get { return Ref(ref m_ReviewType); } set { m_ReviewType = value; } }
-        public IEventHandler AddOnConditionFormula { get { return Ref(ref m_AddOnConditionFormula); } set { m_AddOnConditionFormula = value; } }
-        public Welririx.Core.AccessControl.IAccessItem AccessItem { get { return Ref(ref m_AccessItem); } set { m_AccessItem = value; } }
+
+        protected override ApplicationCheckType OwnType { get { return (ApplicationCheckType)ReviewType; } set { ReviewType = (IReviewType)value; } }
+
+        protected override string Kind { get { return "Review"; } }
     }
 
     public class ReviewDetailTypeCollection : ComponentCollection<IReviewDetailType>, IReviewDetailTypeCollection {

@@ -60,12 +60,13 @@ namespace Welririx.Core.AccessControl {
         public int SourceGroupKey { get; set; }
         public bool Display { get; set; }
 
-        /// <summary>Adds the group with its access item of the same name; gives the new key.</summary>
+        /// <summary>Adds the group with its access item of the same name; gives the new item's access id.</summary>
         public Result addAccessGrp(ref int newKey) {
             if (string.IsNullOrEmpty(AccessGroupName)) return new Result(1, ResultSeverity.Error, "The access group has no name.");
             Result result = Add();
-            if (result.IsSuccess) result += new AccessItem { AccessName = AccessGroupName, AccessGroup = this }.Add();
-            newKey = AccessGroupKey;
+            var item = new AccessItem { AccessName = AccessGroupName, AccessGroup = this };
+            if (result.IsSuccess) result += item.Add();
+            newKey = item.AccessId;
             return result;
         }
 
@@ -120,7 +121,7 @@ namespace Welririx.Core.AccessControl {
                 int key = 0;
                 result += copy.addAccessGrp(ref key);
                 count++;
-                result += CopyGroups(child.AccessGroupKey, key, ref count);
+                result += CopyGroups(child.AccessGroupKey, copy.AccessGroupKey, ref count);
             }
             return result;
         }

@@ -87,6 +87,9 @@ namespace Welririx.UI.Web.Controls {
         public string Value { get; set; }
     }
 
+    /// <summary>A group of radio buttons (its items as DropDownItem children); the value is the chosen item's.</summary>
+    public class RadioButtonArray : DropDownBox { }
+
     public class Button : WebControl, IEventControl {
         public enum PredefinedButtons { None, Save, Cancel, Close, Add, Delete, Search, Select, Clear, Next, Edit, Create }
         public string Text { get; set; }

@@ -100,11 +100,17 @@ namespace Welririx.Core.Data {
             Type type = m_tables.Count == 0 || !s_datasets.TryGetValue(m_dataset ?? "", out prefix) ? null : ServerApplication.FindType(prefix + m_tables[0]);
             if (type == null) return new Result(1, ResultSeverity.Error, "Unknown table " + (m_tables.Count > 0 ? m_tables[0] : "") + ".");
             foreach (string c in m_columns) table.Columns.Add(c, typeof(object));
+            var aliases = m_columns.Select(c => new { Path = c, Column = DBColumnAttribute.Of(type, c) }).Where(a => a.Column != null && !table.Columns.Contains(a.Column)).ToList();
+            foreach (var a in aliases) table.Columns.Add(a.Column, typeof(object));
             var list = (ComponentCollectionBase)Activator.CreateInstance(typeof(StoredRows<>).MakeGenericType(type));
             list.Load(null, m_wheres, m_orderBy);
             foreach (object item in list) {
                 DataRow row = table.NewRow();
                 foreach (string c in m_columns) row[c] = IDOperativeByCommonID.PathValues(item, c).FirstOrDefault() ?? DBNull.Value;
+                foreach (var a in aliases) {
+                    object v = row[a.Path];
+                    row[a.Column] = v is IComponent ? ((IComponent)v).PrimaryKey : v;
+                }
                 table.Rows.Add(row);
             }
             return table.Rows.Count == 0 ? Result.NoDataFound : Result.Success;
@@ -112,6 +118,25 @@ namespace Welririx.Core.Data {
 
         private class StoredRows<T> : ComponentCollectionBase where T : IComponent {
             public StoredRows() : base(typeof(T)) { }
+        }
+    }
+
+    /// <summary>The database column a component property is kept in, where code reads query rows by it
+    /// (a reference property's column holds the referenced key).</summary>
+    [AttributeUsage(AttributeTargets.Property)]
+    public class DBColumnAttribute : Attribute {
+        public DBColumnAttribute(string name) { Name = name; }
+        public string Name { get; private set; }
+
+        /// <summary>The column of the property a selected path ("Entity.Prop") ends on; null when it names none.</summary>
+        internal static string Of(Type type, string path) {
+            System.Reflection.PropertyInfo p = null;
+            foreach (string part in path.Split('.').Skip(1)) {
+                p = type == null ? null : Component.FindProperty(type, part);
+                type = p == null ? null : p.PropertyType;
+            }
+            var a = p == null ? null : (DBColumnAttribute)GetCustomAttribute(p, typeof(DBColumnAttribute));
+            return a == null ? null : a.Name;
         }
     }
 }

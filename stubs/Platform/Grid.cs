@@ -33,6 +33,8 @@ namespace Welririx.UI.Web.Controls {
         /// <summary>In a search view: the collection class the search loads.</summary>
         public string Moniker { get; set; }
         public string SelectMethod { get; set; }
+        /// <summary>The applet method a double-click on a row runs.</summary>
+        public string DoubleClickMethod { get; set; }
         public string AddMethod { get; set; }
         public string UpdateMethod { get; set; }
         public string DeleteMethod { get; set; }

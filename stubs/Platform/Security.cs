@@ -35,21 +35,22 @@ namespace Welririx.Security {
 
         public bool HasAccess(string[] pathSegments) { return true; }
 
-        /// <summary>The access id of the item a path names ("CDR/Use/Application Types/BLD/Inspection/FRM": the
-        /// item of that name in the group of that name). 0 when not found: code 2934001 when a group above it is
-        /// missing, 2934002 when the item itself is.</summary>
+        /// <summary>The access id of the item a path names: the groups' names, then the item's ("CDR/Use/Application
+        /// Types/BLD/Inspection/FRM/FRM": the item FRM in the group FRM). 0 when not found: code 2934001 when a
+        /// group is missing, 2934002 when the item itself is; the result is set either way.</summary>
         public int GetAccessId(string path, ref Result result) {
             string[] names = (path ?? "").Split('/');
-            if (AccessGroup.AtPath(names.Take(names.Length - 1).ToList()) == null) {
+            AccessGroup group = AccessGroup.AtPath(names.Take(names.Length - 1).ToList());
+            if (group == null) {
                 result = new Result(2934001, ResultSeverity.Error, "The access path " + path + " does not exist.");
                 return 0;
             }
-            AccessGroup group = AccessGroup.AtPath(names);
-            AccessItem item = group == null ? null : AccessGroup.Items(group.AccessGroupKey).FirstOrDefault(i => i.AccessName == names.Last());
+            AccessItem item = AccessGroup.Items(group.AccessGroupKey).FirstOrDefault(i => i.AccessName == names.Last());
             if (item == null) {
                 result = new Result(2934002, ResultSeverity.Error, "The access item " + path + " does not exist.");
                 return 0;
             }
+            result = Result.Success;
             return item.AccessId;
         }
 
@@ -66,7 +67,7 @@ namespace Welririx.Security {
         /// <summary>The names of the groups from the root down to the item's group.</summary>
         public Result GetAccessPath(int accessId, ref IList<string> segments) {
             var item = new AccessItem { AccessId = accessId };
-            if (item.LoadByKey().IsNoDataFound) return Result.NoDataFound;
+            if (item.LoadByKey().IsNoDataFound) return new Result(2934002, ResultSeverity.Error, "The access item " + accessId + " does not exist.");
             var names = new List<string>();
             for (int key = Converter.CastToInt(item.AccessGroup.PrimaryKey); key > 1; ) {
                 var group = new AccessGroup { AccessGroupKey = key };

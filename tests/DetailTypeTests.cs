@@ -69,10 +69,24 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("[7] gridColumn1=7 | gridColumn2=Milestone notes | gridColumn3= | gridColumn4=0 | gridColumn5=APPLIED", host.Run("show"));
         }
 
+        [Fact]
+        public void AD4_AD5_TheMilestoneAndTheConditionFormulaArePickedInTheirPopups() {
+            var host = Node("APPLICATIONDETAILS_2@APPLICATIONTYPE");
+            host.Run("row gridApplicationDetails add", "set ebDescription Foundation", "click ebProcessState");
+            Assert.Contains("gProcessStates: 2 rows", host.Run("show"));
+            host.Run("row gProcessStates select ISSUED", "click ebConditionFormula");
+            Assert.Contains("CalcGrid: 2 rows", host.Run("show"));
+            string form = host.Run("row CalcGrid select 3", "show");
+            Assert.Contains("ebProcessState = ISSUED", form);
+            Assert.Contains("ebConditionFormula = Is commercial", form);
+            host.Run("click OnSaveDetailType", "click OnSaveDetailAccessGroup");
+            Assert.Contains("gridColumn2=Foundation | gridColumn3= | gridColumn4=0 | gridColumn5=ISSUED | gcCondition=Is commercial | gcConditionKey=3", host.Run("show"));
+        }
+
         [Theory]
         [InlineData("Has basement", "gcCondition=Has basement | gcConditionKey=2")]
         [InlineData("Unknown", "Invalid condition formula Unknown.")]
-        public void AD5_AConditionFormulaTypedByNameIsFoundByIt(string formula, string expected) {
+        public void AConditionFormulaTypedByNameIsFoundByIt(string formula, string expected) {
             var host = Node("APPLICATIONDETAILS_2@APPLICATIONTYPE");
             host.Run("row gridApplicationDetails add", "set ebDescription Basement", "set ebConditionFormula " + formula, "click OnSaveDetailType");
             Assert.Contains(expected, host.Run("click OnSaveDetailAccessGroup") + host.Run("show"));
@@ -104,10 +118,13 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("Review", "FIRE", "gridColumn2=FIRE | gridColumn3=Final notes")]
         public void P73_P76_AnEditedInspectionOrReviewDetailTypeIsUpdatedAndGetsItsAccessGroup(string kind, string type, string row) {
             var host = Node(kind.ToUpperInvariant() + "DETAILS_2@APPLICATIONTYPE");
-            host.Run("row " + Grid(kind) + " select 2", "set ebDescription Final notes", "set " + kind + "TypeEditBox " + type);
+            host.Run("row " + Grid(kind) + " select 2", "set ebDescription Final notes", "set " + kind + "TypeEditBox " + type,
+                "click ebConditionFormula", "row CalcGrid select 2");
             Assert.Contains("ebAccessGroupName = Final notes", host.Run("click OnSaveDetailType", "show"));
             host.Run("click OnSaveDetailAccessGroup");
-            Assert.Contains("[2] gridColumn1=2 | " + row, host.Run(Tree + kind.ToUpperInvariant() + "DETAILS_2@APPLICATIONTYPE select", "show"));
+            string shown = host.Run(Tree + kind.ToUpperInvariant() + "DETAILS_2@APPLICATIONTYPE select", "show");
+            Assert.Contains("[2] gridColumn1=2 | " + row + " | gridColumn4=Welririx.CDR.Use." + kind + "Detail.", shown);
+            Assert.Contains("gcCondition=Has basement | gcConditionKey=2", shown);
         }
 
         [Theory]

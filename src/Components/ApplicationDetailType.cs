@@ -31,7 +31,7 @@ namespace Welririx.CDR.Use {
 
     /// <summary>
     /// An application detail type. Its add-on milestone is typed as a code and found within its
-    /// application type (a blank one keeps the milestone it holds by key); its condition formula is
+    /// application type (a blank one, or the code of the milestone it holds by key, keeps that one); its condition formula is
     /// typed as a display name and found by it unless the formula popup gave its key.
     /// </summary>
     public class ApplicationDetailType : CheckedComponent, IApplicationDetailType {
@@ -59,8 +59,11 @@ namespace Welririx.CDR.Use {
         public Welririx.Core.AccessControl.IAccessItem AccessItem { get { return Ref(ref m_AccessItem); } set { m_AccessItem = value; } }
 
         protected override Result CheckBeforeSave(bool adding) {
-            string code = AddOnProcessState.Code.Trim();
-            if (code.Length > 0) {
+            IApplicationProcessState held = AddOnProcessState;
+            string code = held.Code.Trim();
+            IApplicationProcessState same = held.ProcessStateKey > 1 ? References.Milestone(held.ApplicationType.ApplicationTypeKey, code) : null;
+            // a milestone held by key under its own code stays (a cloned type's, until it is pointed at the copy)
+            if (code.Length > 0 && (same == null || same.ProcessStateKey != held.ProcessStateKey)) {
                 IApplicationProcessState state = References.Milestone(ApplicationType.ApplicationTypeKey, code);
                 if (state == null) return new Result(1, ResultSeverity.Error, "Invalid milestone " + code + ".");
                 AddOnProcessState = state;

@@ -68,7 +68,7 @@ namespace Welririx.Security {
         /// <summary>The names of the groups from the root down to the item's group.</summary>
         public Result GetAccessPath(int accessId, ref IList<string> segments) {
             var item = new AccessItem { AccessId = accessId };
-            if (item.LoadByKey().IsNoDataFound) return Result.NoDataFound;
+            if (item.LoadByKey().IsNoDataFound) return new Result(2934002, ResultSeverity.Error, "The access item " + accessId + " does not exist.");
             var names = new List<string>();
             for (int key = Converter.CastToInt(item.AccessGroup.PrimaryKey); key > 1; ) {
                 var group = new AccessGroup { AccessGroupKey = key };

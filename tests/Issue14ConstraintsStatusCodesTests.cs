@@ -1,6 +1,3 @@
-using System;
-using System.Linq;
-using Welririx.Core.Business;
 using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
@@ -135,33 +132,28 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("gcCVGrp=NOISE", shown);
         }
 
-        /// <summary>The saves of P5 and P10 (SaveApplicationType, AddProcessState) on the components: the
-        /// type gets the status codes in effect and the module's constraints, the milestone the type's.</summary>
+        /// <summary>P5 and P10: the new type DEM (key 4) gets the status codes in effect and the module's
+        /// constraints, its new milestone (key 5) the type's constraints.</summary>
         [Fact]
         public void ANewTypeAndMilestoneGetTheirStatusCodesAndConstraints() {
-            Store.Clear();
-            new Constraint { ConstraintName = "Valuation", ConstraintControlType = CDRConstraintControlEnum.TextBox, Setting = CDRConstraintsEnum.Required }.Add();
-            new Constraint { ConstraintName = "Start Date", ConstraintControlType = CDRConstraintControlEnum.Date }.Add();
-            new StatusCode { Code = "OPEN", EffectiveDate = new DateTime(2000, 1, 1) }.Add();
-            new StatusCode { Code = "OLD", EffectiveDate = new DateTime(2000, 1, 1), ExpireDate = new DateTime(2020, 1, 1) }.Add();
-            new StatusCode { Code = "NEXT", EffectiveDate = new DateTime(2099, 1, 1) }.Add();
+            var host = new HostSession("constraints.tsv");
+            host.Run("start Welririx.CDR.Use.UseProcessManagerApplet", Tree + "treeNodeApplicationTypes expand", Tree + "2@AT select",
+                "click OnCreateApplicationType", "set ebApplicationType DEM", "click OnSaveApplicationType", Tree + "2@AT expand",
+                Tree + "TYPE_4@AT expand", Tree + "CSAT_4@AT select");
+            string shown = host.Run("show");
+            Assert.Contains("uccTypes_gStatusCodes: 2 rows", shown);
+            Assert.Contains("[OPEN] gcCode=OPEN", shown);
+            Assert.Contains("[HOLD] gcCode=HOLD", shown);
+            host.Run(Tree + "CSCAT_4@AT select");
+            shown = host.Run("show");
+            Assert.Contains("uccTypes_gConstraintsGrid: 3 rows", shown);
+            Assert.Contains("gcConstraint=Owner Signed | gcConstraintKey=16 | gcApplTypeKey=4 | gcMilestoneKey=1 | gcSetting=Default", shown);
 
-            var bld = new ApplicationType { Name = "BLD", ProcessCollectionsRecursively = true };
-            Assert.True((bld.AddStatusCodes() + bld.AddConstraints() + bld.Add()).IsSuccess);
-            var links = new StatusCodeLinkCollection { UseTypeKey = bld.ApplicationTypeKey };
-            links.Load();
-            Assert.Equal(new[] { "OPEN" }, links.Cast<IStatusCodeLink>().Select(l => l.StatusCode.Code).ToArray());
-            var typeRows = new ConstraintCollection { ApplicationTypeKey = bld.ApplicationTypeKey, Milestone = 1 };
-            typeRows.Load();
-            Assert.Equal(new[] { "Valuation Required", "Start Date Default" }, typeRows.Cast<IConstraint>().Select(c => c.ConstraintName + " " + c.Setting).ToArray());
-
-            var applied = new ApplicationProcessState { Code = "APPLIED", ProcessCollectionsRecursively = true };
-            applied.ApplicationType.ApplicationTypeKey = bld.ApplicationTypeKey;
-            Assert.True((applied.AddConstraints() + applied.Add()).IsSuccess);
-            var milestoneRows = new ConstraintCollection { ApplicationTypeKey = 1, Milestone = applied.ProcessStateKey };
-            milestoneRows.Load();
-            Assert.Equal(new[] { "Valuation TextBox Required", "Start Date Date Default" },
-                milestoneRows.Cast<IConstraint>().Select(c => c.ConstraintName + " " + c.ConstraintControlType + " " + c.Setting).ToArray());
+            host.Run(Tree + "IPS_4@PS select", "click OnCreateProcessState", "set ebProcessState DEMOLISHED", "click OnProcessStateSave",
+                Tree + "IPS_4@PS expand", Tree + "PS@5 expand", Tree + "PSCS_4@5 select");
+            shown = host.Run("show");
+            Assert.Contains("uccTypes_gConstraintsGrid: 3 rows", shown);
+            Assert.Contains("gcConstraint=Valuation | gcConstraintKey=17 | gcApplTypeKey=1 | gcMilestoneKey=5 | gcSetting=Default", shown);
         }
     }
 }

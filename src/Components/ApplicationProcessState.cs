@@ -56,7 +56,14 @@ namespace Welririx.CDR.Use {
         public ApplicationProcessState() : base("ProcessStateKey", "ApplicationType", "Code") { }
 
         public int ProcessStateKey { get; set; }
-        public string Code { get { return m_Code ?? ""; } set { m_Code = value; } }
+        /// <summary>The code; a milestone given only its key loads its stored row when the code is first read.</summary>
+        public string Code {
+            get {
+                if (string.IsNullOrEmpty(m_Code) && ProcessStateKey > 1 && !IsLoaded && !m_clearing) LoadByKey();
+                return m_Code ?? "";
+            }
+            set { m_Code = value; }
+        }
         public string Description { get { return m_Description ?? ""; } set { m_Description = value; } }
         public int DisplayOrder { get; set; }
         public bool IsInitialProcessState { get; set; }
@@ -116,8 +123,23 @@ namespace Welririx.CDR.Use {
             }
         }
 
-        // The callers give no constraint rows to create for a new milestone.
-        public Result AddConstraints() { return Result.Success; }
+        /// <summary>Loads by the natural ID (application type and code) when both are given, else as any component.</summary>
+        public override Result Load() {
+            if (Code.Trim().Length > 0 && ApplicationType.ApplicationTypeKey > 1) return LoadByID();
+            return base.Load();
+        }
+
+        /// <summary>Gives the new milestone a copy of each constraint of its application type; the copies
+        /// are stored with the milestone.</summary>
+        public Result AddConstraints() {
+            if (ApplicationType.ApplicationTypeKey <= 1) return Result.Success;
+            var typeRows = new ConstraintCollection { ApplicationTypeKey = ApplicationType.ApplicationTypeKey, Milestone = 1 };
+            Result result = typeRows.Load();
+            if (result.HasFailed) return result;
+            foreach (IConstraint row in typeRows)
+                Constraints.Add(new Constraint { ConstraintName = row.ConstraintName, ConstraintControlType = row.ConstraintControlType, Setting = row.Setting, Milestone = this });
+            return Result.Success;
+        }
 
         /// <summary>A milestone needs its application type and a code unique within it; the status and
         /// the default next milestone, typed as codes, are found by them (the next milestone within the

@@ -74,10 +74,9 @@ namespace Welririx.CDR.Use
 							oInspectionTypes.AddOnProcessState = int.Parse(nodeID.Substring(nodeID.LastIndexOf("@") + 3));
 						else
 							oInspectionTypes.AddOnProcessState = 1; //Default
-						// The shared application type component is given the chosen step key. This
-						// happens before Load so that other views in this request see the same
-						// step.
-						oApplType.ApplicationTypeKey = oInspectionTypes.AddOnProcessState;
+						// The shared application type component is given the node's application
+						// type, whose milestones the add-on milestone picker lists.
+						oApplType.ApplicationTypeKey = oInspectionTypes.ApplicationType;
 						oInspectionTypes.Load();
 						CmdSwapView csvInspectionTypes;
 						SwapView("uccTypes", PagePath + "/UseInspectionTypesGrid.ascx", out csvInspectionTypes);
@@ -127,7 +126,7 @@ namespace Welririx.CDR.Use
 							oReviewTypes.AddOnProcessState = int.Parse(nodeID.Substring(nodeID.LastIndexOf("@") + 1));
 						else
 							oReviewTypes.AddOnProcessState = 1; //Default
-						oApplType.ApplicationTypeKey = oReviewTypes.AddOnProcessState;
+						oApplType.ApplicationTypeKey = oReviewTypes.ApplicationType;
 						oReviewTypes.Load();
 						CmdSwapView csvReviewTypes;
 						SwapView("uccTypes", PagePath + "/UseReviewTypesGrid.ascx", out csvReviewTypes);
@@ -175,7 +174,7 @@ namespace Welririx.CDR.Use
 							oConditionTypes.AddOnProcessState = int.Parse(nodeID.Substring(nodeID.LastIndexOf("@") + 3));
 						else
 							oConditionTypes.AddOnProcessState = 1; //Default
-						oApplType.ApplicationTypeKey = oConditionTypes.AddOnProcessState;
+						oApplType.ApplicationTypeKey = oConditionTypes.ApplicationType;
 						oConditionTypes.Load();
 						CmdSwapView csvConditionTypes;
 						SwapView("uccTypes", PagePath + "/UseConditionTypesGrid.ascx", out csvConditionTypes);

@@ -112,11 +112,11 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P48_AConditionRowIsFilledThroughItsLookups() {
-            var host = Open("CCAT_2@AT");
+        public void P48_AConditionRowIsFilledThroughItsLookups_OnAMilestone() {
+            var host = Open("PSC_2@PS3");
             host.Run("source gridConditionTypes!gcCondition", "click OnConditionFormulaRule", "row CalcGrid select 2",
                 "source gridConditionTypes!gcProcessState", "click ProcessStatePopup", "row gProcessStates select ISSUED",
-                "row gridConditionTypes add gcType=POOL", Tree + "CCAT_2@AT select");
+                "row gridConditionTypes add gcType=POOL", Tree + "PSC_2@PS3 select");
             Assert.Contains("[6] gcKey=6 | gcType=POOL | gcDescription= | gcProcessState=ISSUED | gcProcessStateKey=3 | gcCondition=Has pool | gcConditionKey=2",
                 host.Run("show"));
         }

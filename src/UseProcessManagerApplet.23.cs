@@ -462,6 +462,10 @@ namespace Welririx.CDR.Use
                     // populate Fee Schedules
                     res = GetFeeScheduleChildNodes(strNodeId);
                 }
+                else if (strNodeId == m_FEESCHEDULES_ID)
+                {
+                    res = LoadFeeSchedules(strNodeId);
+                }
                 else if (strNodeId.StartsWith("GRP_"))
                 {
                     // populate Code Violation Groups
@@ -694,7 +698,7 @@ namespace Welririx.CDR.Use
 
                 if (res.IsSuccess && res.IsNoDataFound == false)
                 {
-                    foreach (IProcessStateCaseStatusCheck chk in obj.ProcessStateConditionStatusChecks)
+                    foreach (IProcessStateCaseStatusCheck chk in obj.ProcessStateCaseStatusChecks)
                     {
                         // On edit, the row being edited is excluded from the duplicate scan; on
                         // add, every existing row is compared.

@@ -76,15 +76,25 @@ namespace Welririx.UI.Web.Controls {
         public string Bind { get { return m_grid.Bind; } }
         public Grid Grid { get { return m_grid; } }
         public GridColumnCollection Columns { get; private set; }
-        public IList<GridRow> Rows { get { return m_rows; } }
+        /// <summary>The rows as the grid shows them: by the cells of its sort column when one is set.</summary>
+        public IList<GridRow> Rows {
+            get {
+                if (m_grid.SortColumn == null) return m_rows;
+                Func<GridRow, object> by = r => r.Cells[m_grid.SortColumn] == null ? null : r.Cells[m_grid.SortColumn].Value;
+                var cmp = Comparer<object>.Create((a, b) => Welririx.Core.Data.IDOperativeByCommonID.Compare(a, b));
+                return (m_grid.SortAscending ? m_rows.OrderBy(by, cmp) : m_rows.OrderByDescending(by, cmp)).ToList();
+            }
+        }
         public object SelectedKey { get; set; }
         public GridRowCollection SelectedRows { get; private set; }
         public GridRowCollection AddedRows { get; private set; }
         public GridRowCollection UpdatedRows { get; private set; }
         public IList DeletedKeys { get; private set; }
 
-        /// <summary>Redraws the rows from the bound collection.</summary>
+        /// <summary>Redraws the rows from the bound collection, and again when the view is next drawn (the
+        /// collection may be loaded after the call).</summary>
         public Result Refresh(bool reload) {
+            DrawnSource = null;
             if (Source == null) return Result.Success;
             IEnumerable items = Source();
             m_rows.Clear();
@@ -116,11 +126,12 @@ namespace Welririx.UI.Web.Controls {
             return Result.Success;
         }
 
-        /// <summary>The pending added, changed and deleted rows are taken into the grid.</summary>
+        /// <summary>The pending added, changed and deleted rows are taken into the grid (new empty lists, so a
+        /// handler that accepts the edits while it walks the posted rows walks on).</summary>
         public Result AcceptEdits() {
-            AddedRows.Clear();
-            UpdatedRows.Clear();
-            DeletedKeys.Clear();
+            AddedRows = new GridRowCollection();
+            UpdatedRows = new GridRowCollection();
+            DeletedKeys = new ArrayList();
             return Result.Success;
         }
 

@@ -122,7 +122,7 @@ namespace Welririx.UI.Web {
             return Request(a, () => SetValue(a, c, value));
         }
 
-        /// <summary>A grid posts a selected row (its select handler runs with the key) or a deleted key (its delete handler runs).</summary>
+        /// <summary>A grid posts a selected row (its select handler runs with the key) or a deleted key (the row leaves the grid, its delete handler runs).</summary>
         public static Result Row(string gridId, string action, string key) {
             VisualApplet a = Current;
             var grid = a == null ? null : a.FindControl(gridId) as Grid;
@@ -138,7 +138,9 @@ namespace Welririx.UI.Web {
                     if (row == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
                     state.DeletedKeys.Clear(); // a post carries its own deleted keys only
                     state.DeletedKeys.Add(row.Key);
-                    return Request(a, () => grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0]));
+                    Result deleted = Request(a, () => (grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0])) + state.Refresh(true));
+                    if (deleted.IsSuccess) state.Rows.Remove(row); // the grid drops the row it posted; a bound grid shows what its collection still holds
+                    return deleted;
             }
             return new Result(1, ResultSeverity.Error, "Unknown row action " + action + ".");
         }
@@ -189,6 +191,7 @@ namespace Welririx.UI.Web {
                 List<KeyValuePair<string, string>> entries = Entries(shown.Cells[cell.Key].Options);
                 c.Value = entries != null ? Chosen(entries, cell.Value) : CellValue(state, c.Column, cell.Value);
             }
+            if (add) foreach (GridState.GridCell c in row.Cells) if (c.Value == null) c.Value = ""; // an empty cell posts as ""
             s_source = ViewTree.Decorated(grid);
             string handler = add ? grid.AddMethod : grid.UpdateMethod;
             Result result = Request(a, () => handler != null ? Invoke(a, handler, new object[0]) : add ? a.RunBindAddedRows(state) : a.RunBindUpdatedRows(state));
@@ -247,7 +250,7 @@ namespace Welririx.UI.Web {
                 }
                 row.Item = item;
                 foreach (GridState.GridCell c in row.Cells)
-                    if (c.Column.Bind != null && c.Value != null) {
+                    if (c.Column.Bind != null && c.Value != null && !(added && "".Equals(c.Value))) {
                         string bind = c.Column.Bind;
                         if (bind.StartsWith(list.ItemType.Name + ".") && Component.GetPath(item, bind.Split('.')[0]) == null) bind = bind.Substring(list.ItemType.Name.Length + 1);
                         result += item.SetProperty(bind, c.Value);
@@ -455,6 +458,11 @@ namespace Welririx.UI.Web {
             return result;
         }
 
+        /// <summary>The child applet hosted in a container of the applet's pages (null when none).</summary>
+        public static VisualApplet Hosted(VisualApplet applet, string containerId) {
+            return applet.HostedChildren.FirstOrDefault(h => h.HostContainer == containerId);
+        }
+
         /// <summary>Loads a user control into a container of the shown page (null empties it).</summary>
         internal static Result Swap(VisualApplet applet, string containerId, string ascx) {
             var container = applet.FindControl(containerId) as UserControlContainer;
@@ -500,11 +508,14 @@ namespace Welririx.UI.Web {
             return url.StartsWith("~") ? url : "~/" + url.TrimStart('/');
         }
 
-        /// <summary>Builds a page through ASP.NET (null: only sets up the request context).</summary>
+        /// <summary>Builds a page through ASP.NET (null: only sets up the request context); a "?query" goes to the request.</summary>
         public static Welririx.UI.Web.Controls.Page LoadPage(string url) {
             string path = VirtualPath(url ?? "~/");
+            int q = path.IndexOf('?');
+            string query = q < 0 ? "" : path.Substring(q + 1);
+            if (q >= 0) path = path.Substring(0, q);
             var writer = new StringWriter();
-            HttpContext.Current = new HttpContext(new SimpleWorkerRequest(path.Substring(2), "", writer));
+            HttpContext.Current = new HttpContext(new SimpleWorkerRequest(path.Substring(2), query, writer));
             if (url == null) return null;
             var page = BuildManager.CreateInstanceFromVirtualPath(path, typeof(System.Web.UI.Page)) as Welririx.UI.Web.Controls.Page;
             if (page == null) throw new InvalidOperationException(url + " is not a page of the applet platform.");
@@ -575,8 +586,8 @@ namespace Welririx.UI.Web {
                         };
                         IEnumerable items = state.Source();
                         if (!ReferenceEquals(items, state.DrawnSource)) {
-                            state.DrawnSource = items;
                             state.Refresh(true);
+                            state.DrawnSource = items;
                         }
                     }
                     var vc = c as IValueControl;

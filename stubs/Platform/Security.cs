@@ -35,9 +35,9 @@ namespace Welririx.Security {
 
         public bool HasAccess(string[] pathSegments) { return true; }
 
-        /// <summary>The access id of the item a path names: the groups' names, then the item's ("CDR/Use/Application
-        /// Types/BLD/Inspection/FRM/FRM": the item FRM in the group FRM). 0 when not found: code 2934001 when a
-        /// group is missing, 2934002 when the item itself is; the result is set either way.</summary>
+        /// <summary>The access id of the item a path names ("CDR/Use/Application Types/BLD/Inspection/FRM/FRM": the
+        /// item FRM in the group the path before it names), with result Success. 0 when not found: code 2934001 when a
+        /// group above it is missing, 2934002 when the item itself is.</summary>
         public int GetAccessId(string path, ref Result result) {
             string[] names = (path ?? "").Split('/');
             AccessGroup group = AccessGroup.AtPath(names.Take(names.Length - 1).ToList());
@@ -54,13 +54,14 @@ namespace Welririx.Security {
             return item.AccessId;
         }
 
-        /// <summary>The key of the group a path names; 0 (and an error) when it does not exist.</summary>
+        /// <summary>The key of the group a path names (result Success); 0 (and an error) when it does not exist.</summary>
         public int GetGroupId(string path, ref Result result) {
             AccessGroup group = AccessGroup.AtPath((path ?? "").Split('/'));
             if (group == null) {
                 result = new Result(2934001, ResultSeverity.Error, "The access group " + path + " does not exist.");
                 return 0;
             }
+            result = Result.Success;
             return group.AccessGroupKey;
         }
 

@@ -138,8 +138,8 @@ namespace Welririx.UI.Web {
                     if (row == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
                     state.DeletedKeys.Clear(); // a post carries its own deleted keys only
                     state.DeletedKeys.Add(row.Key);
-                    Result deleted = Request(a, () => (grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0])) + state.Refresh(true));
-                    if (deleted.IsSuccess) state.Rows.Remove(row); // the grid drops the row it posted; a bound grid shows what its collection still holds
+                    Result deleted = Request(a, () => grid.DeleteMethod == null ? Result.Success : Invoke(a, grid.DeleteMethod, new object[0]));
+                    if (deleted.IsSuccess) state.Rows.Remove(row); // the grid drops the row it posted
                     return deleted;
             }
             return new Result(1, ResultSeverity.Error, "Unknown row action " + action + ".");

@@ -82,7 +82,10 @@ namespace Welririx.UI.Web.Controls {
                 if (m_grid.SortColumn == null) return m_rows;
                 Func<GridRow, object> by = r => r.Cells[m_grid.SortColumn] == null ? null : r.Cells[m_grid.SortColumn].Value;
                 var cmp = Comparer<object>.Create((a, b) => Welririx.Core.Data.IDOperativeByCommonID.Compare(a, b));
-                return (m_grid.SortAscending ? m_rows.OrderBy(by, cmp) : m_rows.OrderByDescending(by, cmp)).ToList();
+                List<GridRow> sorted = (m_grid.SortAscending ? m_rows.OrderBy(by, cmp) : m_rows.OrderByDescending(by, cmp)).ToList();
+                m_rows.Clear();
+                m_rows.AddRange(sorted);
+                return m_rows;
             }
         }
         public object SelectedKey { get; set; }

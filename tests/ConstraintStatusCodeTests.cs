@@ -4,7 +4,7 @@ namespace Welririx.CDR.Use.Tests {
 
     /// <summary>Process Manager jobs P63–P67 (constraints, status codes of a type) and P78–P83 (code-violation
     /// groups), on tests/data/constraints.tsv: BLD (key 2) with milestones APPLIED, REVIEWED, ISSUED (2–4).</summary>
-    public class Issue14ConstraintsStatusCodesTests {
+    public class ConstraintStatusCodeTests {
         private const string Tree = "node trProcessManagerTree ";
 
         /// <summary>Starts the Process Manager with BLD's groups shown, and selects the node.</summary>

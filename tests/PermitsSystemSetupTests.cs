@@ -26,6 +26,7 @@ namespace Welririx.CDR.Use.Tests {
             host.Run("set dbPropertyOption Parcel", "click dbPropertyOption", "click OnPermitsSetupSave");
             Assert.Contains("dbPropertyOption = Parcels", host.Run(Start, "show"));
             Assert.Contains("\"Assets\" is not an entry of dbPropertyOption; nothing was changed.", host.Run("set dbPropertyOption Assets"));
+            Assert.Contains("cbEnableAsset is hidden; nothing was changed.", host.Run("set cbEnableAsset true"));
             host.Run("click dbPropertyOption", "click OnPermitsSetupSave");
             shown = host.Run(Start, "show");
             Assert.Contains("dbPropertyOption = Parcels", shown);

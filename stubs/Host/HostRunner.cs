@@ -106,7 +106,7 @@ namespace Welririx.Host {
 
         private static void Describe(Control root, StringBuilder sb) {
             foreach (Control c in ViewTree.All(root).Where(c => c.ID != null)) {
-                string flags = (IsHidden(c) ? " [hidden]" : "") + (c is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)c).Enabled ? " [disabled]" : "");
+                string flags = (Portal.IsHidden(c) ? " [hidden]" : "") + (Portal.IsDisabled(c) ? " [disabled]" : "");
                 string id = ViewTree.Decorated(c);
                 if (c is DropDownBox) {
                     var d = (DropDownBox)c;
@@ -143,11 +143,6 @@ namespace Welririx.Host {
                 sb.Append('\n');
                 DescribeNodes(n.Children, indent + "  ", sb);
             }
-        }
-
-        private static bool IsHidden(Control c) {
-            for (; c != null; c = c.Parent) if (!c.Visible) return true;
-            return false;
         }
 
         /// <summary>Words of a command line; "quoted text" is one word ("" an empty one).</summary>

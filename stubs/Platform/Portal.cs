@@ -103,8 +103,12 @@ namespace Welririx.UI.Web {
             if (a == null) return new Result(1, ResultSeverity.Error, "No applet is running.");
             var named = a.FindControl(method) as IEventControl;
             if (named != null && !string.IsNullOrEmpty(named.Method)) {
+                if (OutOfReach((Control)named)) return Refused((Control)named);
                 if (s_source == null) s_source = ViewTree.Decorated((Control)named);
                 method = named.Method;
+            } else {
+                List<Control> naming = Naming(a, method).ToList(); // a method no control names stays open (applet events by name)
+                if (naming.Count > 0 && naming.All(OutOfReach)) return Refused(naming[0]);
             }
             return Request(a, () => Invoke(a, method, args));
         }
@@ -112,6 +116,8 @@ namespace Welririx.UI.Web {
         /// <summary>The user types into, ticks or chooses in a control of the shown view.</summary>
         public static Result Set(string controlId, string value) {
             VisualApplet a = Current;
+            Control target = a == null ? null : a.FindControl(controlId.Split('!')[0]);
+            if (target != null && OutOfReach(target)) return Refused(target);
             GridState.GridCell cell = a == null ? null : EditorCell(a, controlId);
             List<KeyValuePair<string, string>> entries = Entries(cell != null ? (object)cell.Options : a == null ? null : a.FindControl(controlId));
             string typed = value;
@@ -218,6 +224,40 @@ namespace Welririx.UI.Web {
 
         private static Result NotAnEntry(string controlId, string typed) {
             return new Result(1, ResultSeverity.Error, "\"" + typed + "\" is not an entry of " + controlId + "; nothing was changed.");
+        }
+
+        /// <summary>True when the control or a container of it is hidden.</summary>
+        public static bool IsHidden(Control c) {
+            for (; c != null; c = c.Parent) if (!c.Visible) return true;
+            return false;
+        }
+
+        /// <summary>True when the control is disabled.</summary>
+        public static bool IsDisabled(Control c) {
+            return c is System.Web.UI.WebControls.WebControl && !((System.Web.UI.WebControls.WebControl)c).Enabled;
+        }
+
+        /// <summary>True when the user cannot act on the control: it is hidden, sits in a hidden container, or is disabled.</summary>
+        private static bool OutOfReach(Control c) { return IsHidden(c) || IsDisabled(c); }
+
+        private static Result Refused(Control c) {
+            return new Result(1, ResultSeverity.Error, ViewTree.Decorated(c) + " is " + (IsHidden(c) ? "hidden" : "disabled") + "; nothing was changed.");
+        }
+
+        /// <summary>The controls of the shown view that name the method: buttons, boxes and lists, grid columns' lookups,
+        /// grids' row handlers, trees' handlers and their nodes' menu entries.</summary>
+        private static IEnumerable<Control> Naming(VisualApplet a, string method) {
+            return a.Page == null ? Enumerable.Empty<Control>() : ViewTree.All(a.Page).Where(c => Names(c).Contains(method));
+        }
+
+        private static IEnumerable<string> Names(Control c) {
+            if (c is IEventControl) return new[] { ((IEventControl)c).Method };
+            if (c is GridColumn) return new[] { ((GridColumn)c).Method };
+            var g = c as Grid;
+            if (g != null) return new[] { g.SelectMethod, g.DoubleClickMethod, g.AddMethod, g.UpdateMethod, g.DeleteMethod };
+            var t = c as Tree;
+            if (t != null) return new[] { t.SelectMethod, t.ExpandMethod }.Concat(Tree.All(t.Roots).SelectMany(n => n.ContextMenu.Select(m => m.Handler)));
+            return new string[0];
         }
 
         /// <summary>A typed cell value in the type of the item property its column binds (text where unknown).</summary>

@@ -122,11 +122,12 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Theory]
-        [InlineData("ICAT_2@AT", "gridInspectionTypes", "frm", "PLB", "Inspection type FRM with Application type BLD already exists.", "Inspection Type already exists")]
-        [InlineData("PCAT_2@AT", "gridReviewTypes", "pln", "ZON", "Review type PLN with Application type BLD already exists.", "Review Type already exists")]
-        [InlineData("CCAT_2@AT", "gridConditionTypes", "setb", "TREE", "Condition type SETB with Application type BLD already exists.", "Condition Type already exists")]
-        public void ASecondTypeOfACodeInTheApplicationTypeIsRefused_OnCreateAndEdit(string typeNode, string grid, string code, string row4, string onCreate, string onEdit) {
+        [InlineData("ICAT_2@AT", "gridInspectionTypes", "frm", "PLB", "Inspection type FRM with Application type BLD already exists.", "Inspection Type already exists", "An inspection type needs a code.")]
+        [InlineData("PCAT_2@AT", "gridReviewTypes", "pln", "ZON", "Review type PLN with Application type BLD already exists.", "Review Type already exists", "A review type needs a code.")]
+        [InlineData("CCAT_2@AT", "gridConditionTypes", "setb", "TREE", "Condition type SETB with Application type BLD already exists.", "Condition Type already exists", "A condition type needs a code.")]
+        public void ASecondTypeOfACodeInTheApplicationType_OrOneWithoutACode_IsRefused(string typeNode, string grid, string code, string row4, string onCreate, string onEdit, string noCode) {
             var host = Open(typeNode);
+            Assert.Contains(noCode, host.Run("row " + grid + " add \"gcDescription=No code given\""));
             Assert.Contains(onCreate, host.Run("row " + grid + " add gcType=" + code));
             Assert.Contains(onEdit, host.Run("row " + grid + " update 4 gcType=" + code.ToUpperInvariant()));
             host.Run(Tree + typeNode + " select");

@@ -93,7 +93,9 @@ namespace Welririx.CDR.Use.Tests {
             HostSession host = Open();
             host.Run(Tree + "IPS_2@PS select", "click OnCreateProcessState", "set ebProcessState FINAL", entry);
             Assert.Contains(message, host.Run("click OnProcessStateSave"));
-            Assert.Contains("view: ~/UseProcessManagerProcessState.aspx", host.Run("show"));
+            string form = host.Run("show");
+            Assert.Contains("view: ~/UseProcessManagerProcessState.aspx", form);
+            Assert.Contains("ebDefaultNextState = \n", form);
         }
 
         [Theory]

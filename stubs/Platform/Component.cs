@@ -217,31 +217,35 @@ namespace Welririx.Core.Business {
             return Result.Success;
         }
 
-        /// <summary>Loads by the natural ID properties that are set (an unset one matches any row).</summary>
+        /// <summary>Loads by the natural ID properties: an empty value matches only rows where it is empty too (an
+        /// empty code finds none); a reference not given (key 1 or less) matches any row.</summary>
         public virtual Result LoadByID() {
             if (IDProperties.Length == 0) return Key > 1 ? LoadByKey(0) : Result.NoDataFound;
-            var wanted = IDProperties.Select(n => IDValue(GetType().GetProperty(n))).ToArray();
+            PropertyInfo[] ps = IDProperties.Select(n => GetType().GetProperty(n)).ToArray();
+            var wanted = ps.Select(p => IDValue(p, p.GetValue(this, null))).ToArray();
             if (wanted.All(w => w == null)) return Result.NoDataFound;
             foreach (var r in Store.Table(TableName)) {
                 bool match = true;
                 for (int i = 0; i < IDProperties.Length && match; i++) {
-                    if (wanted[i] == null) continue;
+                    if (wanted[i] == null && IsReference(ps[i].PropertyType)) continue;
                     object stored;
                     r.Value.TryGetValue(IDProperties[i], out stored);
-                    match = IDOperativeByCommonID.Compare(stored, wanted[i]) == 0;
+                    stored = IDValue(ps[i], stored);
+                    match = wanted[i] == null || stored == null ? wanted[i] == stored : IDOperativeByCommonID.Compare(stored, wanted[i]) == 0;
                 }
                 if (match) { FromRow(r.Key, r.Value, 0); return Result.Success; }
             }
             return Result.NoDataFound;
         }
 
-        /// <summary>An ID field's value; null when it is unset (empty, 0, or a reference with key 1 or less).</summary>
-        private object IDValue(PropertyInfo p) {
-            object v = p.GetValue(this, null);
+        /// <summary>An ID field's value (a reference, held or stored, as its key); null when it is unset (empty, 0,
+        /// or a reference with key 1 or less).</summary>
+        private static object IDValue(PropertyInfo p, object v) {
             if (IsReference(p.PropertyType)) {
-                int key = v == null ? 0 : Converter.CastToInt(((IComponent)v).PrimaryKey);
+                int key = Converter.CastToInt(v is IComponent ? ((IComponent)v).PrimaryKey : v);
                 return key > 1 ? (object)key : null;
             }
+            v = Converter.ChangeType(v, p.PropertyType);
             if (v == null || (v is string && ((string)v).Trim().Length == 0) || (v.GetType().IsValueType && !(v is Enum) && v.Equals(Activator.CreateInstance(v.GetType())))) return null;
             return v;
         }

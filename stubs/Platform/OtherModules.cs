@@ -33,8 +33,8 @@ namespace Welririx.CDR {
     public enum DefaultProcessStates { Parent = 1 }
 
     /// <summary>A fee type of the fee library (another module), listed by product family. Its natural ID is
-    /// its code and description: callers set the family to Use, CDRUse, Application or ApplicationFeeSchedule
-    /// for the same library fee type before LoadByID.</summary>
+    /// its description (an initial deposit is found by it alone; other callers give the code too): callers set
+    /// the family to Use, CDRUse, Application or ApplicationFeeSchedule for the same library fee type before LoadByID.</summary>
     public interface IFeeType : IComponent {
         int FeeTypeKey { get; set; }
         string FeeCode { get; set; }
@@ -45,7 +45,7 @@ namespace Welririx.CDR {
     }
 
     public class FeeType : Component, IFeeType {
-        public FeeType() : base("FeeTypeKey", "FeeCode", "FeeDescription") { }
+        public FeeType() : base("FeeTypeKey", "FeeDescription") { }
         public int FeeTypeKey { get; set; }
         public string FeeCode { get; set; }
         public string FeeDescription { get; set; }

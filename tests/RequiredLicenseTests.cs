@@ -122,7 +122,7 @@ namespace Welririx.CDR.Use.Tests {
         public void ASecondGroupOfTheSameDescriptionIsRefused() {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "LCAT_2@AT select", "click OnContractorLicensesAdd", "set EBDescription Builders");
-            Assert.Contains("License Group Builders with Application type", host.Run("click OnSaveLicenseGroup"));
+            Assert.Contains("License Group Builders with Application type BLD already exists.", host.Run("click OnSaveLicenseGroup"));
             Assert.Contains("view: ~/UseContractorLicenseGroupAddOn.aspx", host.Run("show"));
         }
     }

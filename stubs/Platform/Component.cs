@@ -152,9 +152,12 @@ namespace Welririx.Core.Business {
             return c;
         }
 
-        /// <summary>Lazily creates the component of a reference property (for use in property getters).</summary>
+        /// <summary>Lazily creates the component of a reference property (for use in property getters); one set
+        /// by its key alone is loaded when read, so that its fields are those of its row.</summary>
         protected T Ref<T>(ref T field) where T : class {
             if (field == null) field = ServerApplication.NewComponent<T>();
+            var c = field as Component;
+            if (c != null && !c.IsLoaded && c.Key > 1) c.LoadByKey(0);
             return field;
         }
 

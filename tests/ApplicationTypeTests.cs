@@ -138,6 +138,9 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("ApplicationTypeCategory=3", s.Rows("Welririx.CDR.Use.ApplicationType", "Name=ADD").Single());
             Assert.Equal(new[] { "FRM" }, s.Rows("Welririx.CDR.Use.InspectionType", "ApplicationType=5\t").Select(r => r.Contains("Code=FRM") ? "FRM" : r).ToArray());
             Assert.Equal(2, s.Rows("Welririx.CDR.Use.InspectionType", "ApplicationType=2\t").Length);
+            string[] milestones = s.Rows("Welririx.CDR.Use.ApplicationProcessState", "ApplicationType=5\t");
+            string cleared = milestones.Single(r => r.Contains("Code=CLEARED")).Split('\t')[1];
+            Assert.Contains("DefaultNextState=" + cleared + "\t", milestones.Single(r => r.Contains("Code=FILED")) + "\t");
             Assert.True(s.HasGroup("ADD", "3174"));
             string add = s.Rows("Welririx.Core.AccessControl.AccessGroup", "AccessGroupName=ADD\t").Single().Split('\t')[1];
             Assert.True(s.HasGroup("Inspection", add));

@@ -199,8 +199,9 @@ namespace Welririx.CDR.Use {
         }
 
         public Result CloneApplicationType(CloningRule rule, ref IComponent newAppType) {
-            newAppType = Clone(rule);
-            return newAppType != null ? Result.Success : new Result(1, ResultSeverity.Error, "Failed to clone application type " + Name + ".");
+            Result result;
+            newAppType = Clone(rule, out result);
+            return newAppType != null ? Result.Success : new Result(1, ResultSeverity.Error, "Failed to clone application type " + Name + ".") + result;
         }
 
         /// <summary>A type needs a code no other type has; a category typed by its name is found by it.</summary>

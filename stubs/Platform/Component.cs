@@ -332,20 +332,28 @@ namespace Welririx.Core.Business {
         #region Cloning
         /// <summary>Copies the component as a new row, and below it the child collections the rule names
         /// (items passing its Filter). The reference properties a rule lists are pointed at the copies made
-        /// in the same cloning, once all are made.</summary>
+        /// in the same cloning, once all are made; one to a copy still to come of the copy's own class (a
+        /// milestone's later default next milestone) is left empty until then.</summary>
         public IComponent Clone(CloningRule rule) {
+            Result result;
+            return Clone(rule, out result);
+        }
+
+        /// <summary>Clone, with the result that tells why no copy was made.</summary>
+        public IComponent Clone(CloningRule rule, out Result result) {
             var copies = new Dictionary<string, IComponent>();
             var made = new List<KeyValuePair<IComponent, CloningRule>>();
-            Result result = CloneInto(rule, copies, made);
+            result = CloneInto(rule, copies, made);
             foreach (var m in made) {
-                if (!Repair(m.Key, m.Value, copies)) continue;
-                result += m.Key.Update();
+                IComponent copy = copies[Id(m.Key)];
+                if (Repair(copy, m.Key, m.Value, copies)) result += copy.Update();
             }
-            return result.IsSuccess && made.Count > 0 ? made[0].Key : null;
+            return result.IsSuccess && made.Count > 0 ? copies[Id(made[0].Key)] : null;
         }
 
         private static string Id(IComponent c) { return c.GetType().FullName + "#" + Converter.CastToInt(c.PrimaryKey); }
 
+        /// <summary>Copies this component (made lists the originals copied, with their rules).</summary>
         private Result CloneInto(CloningRule rule, Dictionary<string, IComponent> copies, List<KeyValuePair<IComponent, CloningRule>> made) {
             var copy = (Component)Activator.CreateInstance(GetType());
             foreach (PropertyInfo p in Columns(GetType())) {
@@ -358,11 +366,11 @@ namespace Welririx.Core.Business {
             }
             copy.AddedBy = null;
             copy.AddedDateTime = DateTime.MinValue;
-            Repair(copy, rule, copies);
+            Repair(copy, this, rule, copies);
             Result result = copy.Add();
             if (!result.IsSuccess) return result;
             copies[Id(this)] = copy;
-            made.Add(new KeyValuePair<IComponent, CloningRule>(copy, rule));
+            made.Add(new KeyValuePair<IComponent, CloningRule>(this, rule));
             foreach (CloningRule child in rule.Children) {
                 PropertyInfo p = FindProperty(GetType(), child.CollectionPropertyName);
                 var items = p == null ? null : p.GetValue(this, null) as IEnumerable;
@@ -373,15 +381,19 @@ namespace Welririx.Core.Business {
             return result;
         }
 
-        /// <summary>Points the reference properties the rule lists at their copies; true when one changed.</summary>
-        private static bool Repair(IComponent copy, CloningRule rule, Dictionary<string, IComponent> copies) {
+        /// <summary>Points the reference properties the rule lists at the copies of what the original refers
+        /// to; one to a copy of the same class not made yet is emptied. True when one was pointed at a copy.</summary>
+        private static bool Repair(IComponent copy, IComponent original, CloningRule rule, Dictionary<string, IComponent> copies) {
             bool changed = false;
             foreach (string name in rule.m_oReferenceRepairItems) {
                 PropertyInfo p = FindProperty(copy.GetType(), name);
                 if (p == null || !IsReference(p.PropertyType) || !p.CanWrite) continue;
-                var current = p.GetValue(copy, null) as IComponent;
+                var source = p.GetValue(original, null) as IComponent;
+                if (source == null || Converter.CastToInt(source.PrimaryKey) <= 1) continue;
                 IComponent target;
-                if (current != null && Converter.CastToInt(current.PrimaryKey) > 1 && copies.TryGetValue(Id(current), out target) && target != current) {
+                if (!copies.TryGetValue(Id(source), out target)) {
+                    if (source.GetType() == copy.GetType()) p.SetValue(copy, null, null);
+                } else if (target != p.GetValue(copy, null)) {
                     p.SetValue(copy, target, null);
                     changed = true;
                 }

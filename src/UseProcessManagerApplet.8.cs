@@ -593,15 +593,14 @@ namespace Welririx.CDR.Use
 				// A NoDataFound result is also treated as a failure to load.
 				if (res.IsSuccess && res != Result.NoDataFound)
 				{
+					IApplicationType appType = CompList.GetByID(m_AppTypeCompId) as IApplicationType;
+					if (appType == null)
+					{
+						appType = NewComponent(ApplicationTypeMoniker) as IApplicationType;
+						CompList.Add(appType, m_AppTypeCompId);
+					}
 					if (sActiveNodeId.StartsWith("LCAT_"))
 					{
-						IApplicationType appType = CompList.GetByID(m_AppTypeCompId) as IApplicationType;
-						if (appType == null)
-						{
-							appType = NewComponent(ApplicationTypeMoniker) as IApplicationType;
-							CompList.Add(appType, m_AppTypeCompId);
-						}
-
 						// Same "LCAT_<key>@AT" form as in OnContractorLicensesAdd.
 						appType.ApplicationTypeKey = Int32.Parse(treeInfo.ActionNodeId.Substring(5, treeInfo.ActionNodeId.LastIndexOf("@AT") - 5));
 						SaveStateValue("CurrentPage", "UseContractorLicenseGroupAddOn.aspx");
@@ -610,6 +609,8 @@ namespace Welririx.CDR.Use
 					}
 					else
 					{
+						// Same "PSL_<key>@<milestone key>" form as in OnContractorLicensesAdd.
+						appType.ApplicationTypeKey = Int32.Parse(treeInfo.ActionNodeId.Substring(4, treeInfo.ActionNodeId.LastIndexOf("@") - 4));
 						SaveStateValue("CurrentPage", "UseContractorLicenseGroup.aspx");
 						SaveStateValue("CurrentMode", "Update");
 						res = OpenModalWindow(PagePath + "/UseContractorLicenseGroup.aspx", 636, 636, "Required Licenses");

@@ -70,6 +70,16 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
+        public void P27_AGroupOpenedAtAMilestoneOffersTheMilestonesOfItsType() {
+            HostSession host = OpenBuildingType();
+            host.Run(Tree + "IPS_2@PS expand", Tree + "PS@3 expand", Tree + "PSL_2@3 select", "row gContractorLicenseGrid select 3",
+                "click EBAddOnProcessState");
+            string popup = host.Run("show");
+            Assert.Contains("gProcessStates: 2 rows", popup);
+            Assert.DoesNotContain("WIRED", popup);
+        }
+
+        [Fact]
         public void P27_AnOpenedGroupIsChangedAndSaved() {
             HostSession host = OpenBuilders();
             Assert.Contains("EBDescription = Builders", host.Run("show"));

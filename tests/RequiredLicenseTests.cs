@@ -70,6 +70,21 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
+        public void P26_P29_ARefusedNewGroupStaysUnsaved_AndLeavesNoLicenceTypeToTheNextGroup() {
+            HostSession host = OpenBuildingType();
+            host.Run(Tree + "LCAT_2@AT select", "click OnContractorLicensesAdd", "set EBDescription Glaziers",
+                "row gLicenseGroupTypes add GDColContractorLicenseType=GC GDColGroupNumber=1",
+                "row gLicenseGroupTypes add GDColContractorLicenseType=XY GDColGroupNumber=1");
+            Assert.Contains("Invalid value for Required License Type", host.Run("click OnSaveLicenseGroup"));
+            Assert.Contains("gLicenseGroupTypes: 2 rows", host.Run("show"));
+            host.Run("row gLicenseGroupTypes add GDColContractorLicenseType=PL GDColGroupNumber=1", "click OnLicenseGroupClose",
+                "click OnContractorLicensesAdd", "set EBDescription Painters", "click OnSaveLicenseGroup", "row gContractorLicenseGrid select 4");
+            string group = host.Run("show");
+            Assert.Contains("EBDescription = Painters", group);
+            Assert.Contains("gLicenseGroupTypes: 0 rows", group);
+        }
+
+        [Fact]
         public void P27_AGroupOpenedAtAMilestoneOffersTheMilestonesOfItsType() {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "IPS_2@PS expand", Tree + "PS@3 expand", Tree + "PSL_2@3 select", "row gContractorLicenseGrid select 3",

@@ -70,6 +70,12 @@ namespace Welririx.CDR.Use {
             if (result.HasFailed) return result;
             foreach (ILicenseGroupType type in types) type.LicenseGroup.LicenseGroupKey = LicenseGroupKey;
             result += types.Update();
+            if (result.HasFailed) {
+                // refused: the caller rolls the rows back, so the group and its licence types stay new
+                foreach (ILicenseGroupType type in types) type.LicenseGroupTypeKey = 0;
+                LicenseGroupKey = 0;
+                IsLoaded = false;
+            }
             return result;
         }
 

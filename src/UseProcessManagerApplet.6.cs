@@ -417,7 +417,7 @@ namespace Welririx.CDR.Use
 		public void OnFeeGroupPopup()	
 		{
 			VContext.Session[SessionPopupSource] = VContext.SourceID;
-			OpenGenericSearchWindow(new Welririx.UI.Web.Events.EventDelegate(FeeGroupPopupClosed), true, true, "Welririx.CDR.FeeGroup", "FeeGroup.Code");
+			OpenGenericSearchWindow(new Welririx.UI.Web.Events.EventDelegate(FeeGroupPopupClosed), true, true, "Welririx.CDR.Use.FeeGroup", "FeeGroup.Code");
 		}
 
 		public Result FeeGroupPopupClosed(params Object[] val)

@@ -122,18 +122,20 @@ namespace Welririx.CDR.Use.Tests {
 
         [Fact]
         public void P57_TheMilestoneFeeGroupAndInitialDepositLookupsFillTheFeeType() {
-            var host = Open(Tree + "INITIALDEPOSIT_2@APPLICATIONTYPE select", "click OnAddInitialFeeType", "click ebFeeCode", "row gFeeLibrary select 8",
+            var host = Open(Tree + "treeNodeFeeSchedules select", "click OnAddFeeGroup", "set ebFeeGroup GRP3", "set ebDescription Deposits", "click OnSaveFeeGroup",
+                Tree + "INITIALDEPOSIT_2@APPLICATIONTYPE select", "click OnAddInitialFeeType", "click ebFeeCode", "row gFeeLibrary select 8",
                 "click ebProcessState", "row gProcessStates select ISSUED", "click edAdditionalMilestone", "row gProcessStates select APPLIED",
-                "click ebPayFeeMilestone", "row gProcessStates select ISSUED", "click ebFeeGroup", "row gSearchResults select GRP2");
-            string shown = host.Run("show");
+                "click ebPayFeeMilestone", "row gProcessStates select ISSUED", "click ebFeeGroup");
+            Assert.Contains("[GRP3] gcField=GRP3 | gcDescription=Deposits", host.Run("show"));
+            string shown = host.Run("row gSearchResults select GRP3", "show");
             Assert.Contains("ebProcessState = ISSUED\n", shown);
-            Assert.Contains("ebFeeGroup = GRP2\n  edAdditionalMilestone = APPLIED\n  ebPayFeeMilestone = ISSUED\n", shown);
+            Assert.Contains("ebFeeGroup = GRP3\n  edAdditionalMilestone = APPLIED\n  ebPayFeeMilestone = ISSUED\n", shown);
             host.Run("click OnSaveFeeType", Tree + "ADDITIONALDEPOSIT_2@APPLICATIONTYPE select", "click OnAddAdditionalFeeType", "click ebFeeCode",
                 "row gFeeLibrary select 9", "click ebInitialDeposit", "row gFeeTypes select 8");
             Assert.Contains("ebInitialDeposit = Second deposit", host.Run("show"));
             host.Run("click OnSaveFeeType", Tree + "AF_2@AT select");
             Assert.Contains("[8] gcKey=8 | gcFeeCode=DEP2 | gcDescription=Second deposit | gcProcess1=ISSUED", host.Run("show"));
-            host.Run(Tree + "treeNodeFeeSchedules expand", Tree + "GRP2@FS select");
+            host.Run(Tree + "treeNodeFeeSchedules expand", Tree + "GRP3@FS select");
             Assert.Contains("The selected fee group has fee(s)", host.Run("click OnUpdateFeeGroup"));
             host.Run(Tree + "ADDITIONALDEPOSIT_2@APPLICATIONTYPE select", "row gridFeeTypes select 9");
             Assert.Contains("ebInitialDeposit = Second deposit", host.Run("show"));

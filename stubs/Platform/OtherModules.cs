@@ -54,14 +54,6 @@ namespace Welririx.CDR {
         public ApplicationFeeType FeeClass { get; set; }
     }
 
-    /// <summary>A fee group of the fee library (another module): what the fee form's group lookup searches.</summary>
-    public class FeeGroup : Component {
-        public FeeGroup() : base("FeeGroupKey", "Code") { }
-        public int FeeGroupKey { get; set; }
-        public string Code { get; set; }
-        public string Description { get; set; }
-    }
-
     /// <summary>The fees (another module's rows) charged with a fee type.</summary>
     public interface IFeeCollection : IComponentCollection {
         Result LoadByFeeType(int feeTypeKey, int productFamily);

@@ -21,7 +21,7 @@
     <wx:DropDownItem runat="server" Text="None" Value="None" />
     <wx:DropDownItem runat="server" Text="Parcel Access" Value="ParcelAccess" />
   </wx:DropDownBox>
-  <wx:DropDownBox id="ddbRespAccountHolder" runat="server" DefaultValue="Applicant">
+  <wx:DropDownBox id="ddbRespAccountHolder" runat="server" Bind="ApplType.RespAccountHolder" DefaultValue="Applicant">
     <wx:DropDownItem runat="server" Text="Applicant" Value="Applicant" />
     <wx:DropDownItem runat="server" Text="Owner" Value="Owner" />
     <wx:DropDownItem runat="server" Text="Contractor" Value="Contractor" />

@@ -189,7 +189,7 @@ namespace Welririx.CDR.Use
                                 }
                                 else
                                 {
-                                    crmAppType.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>(
+                                    appType.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>(
                                        ((string)GetControlValue(RespAccountHolderDDBCtrlId)));
 
                                     return CloseModalView("UpdateApplicationType");
@@ -210,7 +210,7 @@ namespace Welririx.CDR.Use
                             return res;
                         }
 
-                        crmAppType.RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>(
+                        ((IApplicationType)CompList.GetByID(m_AppTypeCompId)).RespAccountHolder = EnumerationUtil.GetValue<CDRRespAccountHolder>(
                                         ((string)GetControlValue(RespAccountHolderDDBCtrlId)));
 
                         res = CloseModalView("SaveApplicationType");

@@ -105,9 +105,10 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("Application type ELE already exists.", s.Run("click OnSaveApplicationType"));
             s.Run("set ebApplicationType DEM", "click ebExpireDateFormula", "row CalcGrid select 3");
             Assert.Contains("ebExpireDateFormula = Six months after issue", s.Run("show"));
-            s.Run("click OnSaveApplicationType");
+            s.Run("set ddbRespAccountHolder Owner", "click OnSaveApplicationType");
             Assert.Contains("TYPE_5@AT \"DEM - Demolition permit\"", s.Run("show"));
             Assert.Contains("ExpirationDateFormula=3", s.Rows("Welririx.CDR.Use.ApplicationType", "Name=DEM").Single());
+            Assert.Contains("RespAccountHolder=Owner", s.Rows("Welririx.CDR.Use.ApplicationType", "Name=DEM").Single());
             Assert.Contains("ApplicationTypeCategory=2", s.Rows("Welririx.CDR.Use.ApplicationType", "Name=DEM").Single());
             Assert.True(s.HasGroup("DEM", "3174"));
         }
@@ -119,11 +120,14 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("ebApplicationType = ELE", s.Run("show"));
             s.Run("set ebApplicationType BLD");
             Assert.Contains("Application type BLD already exists.", s.Run("click OnSaveApplicationType"));
-            s.Run("set ebApplicationType ELEC", "set ebDescription \"Electrical work\"", "click ebExpireDateFormula", "row CalcGrid select 2", "click OnSaveApplicationType");
+            s.Run("set ebApplicationType ELEC", "set ebDescription \"Electrical work\"", "click ebExpireDateFormula", "row CalcGrid select 2",
+                "set ddbRespAccountHolder Contractor", "click OnSaveApplicationType");
             Assert.Contains("TYPE_3@AT \"ELEC - Electrical work\"", s.Run("show"));
             Assert.Contains("ExpirationDateFormula=2", s.Rows("Welririx.CDR.Use.ApplicationType", "Name=ELEC").Single());
             Assert.True(s.HasGroup("ELEC", "3174"));
             Assert.False(s.HasGroup("ELE", "3174"));
+            s.Run(Tree + "TYPE_3@AT select", "click OnOpenApplicationType");
+            Assert.Contains("ddbRespAccountHolder = Contractor", s.Run("show"));
         }
 
         [Fact]

@@ -590,6 +590,7 @@ namespace Welririx.CDR.Use
 								}
 								else applDetailType.RollBackTransaction();
 							}
+							else applDetailType.RollBackTransaction();
 						}
 						else
 						{

@@ -295,6 +295,8 @@ namespace Welririx.CDR.Use
 
 		public void OnRecordResultCancel()
 		{
+			// The edited detail type is the Process Manager's list item: it goes back to its stored values
+			if(!(bool)GetStateValue(m_IsNew)) ((IApplicationDetailType)CompList.GetByID(m_DETAILTYPE_ID)).LoadByKey();
 			//Clear all the components
 			CompList.Clear();
 
@@ -488,7 +490,11 @@ namespace Welririx.CDR.Use
                                 }
 							}
 							else
+							{
 								detailType.RollBackTransaction();
+								// The refused values are not kept in the Process Manager's list item
+								detailType.LoadByKey();
+							}
 
 							// An access ID of 1 or less means the existing detail has no access
 							// group yet, so the access-group dialog opens after the update.

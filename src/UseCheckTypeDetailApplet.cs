@@ -104,6 +104,8 @@ namespace Welririx.CDR.Use
 
 		public void OnRecordResultCancel()
 		{
+			// The edited detail type is the Process Manager's list item: it goes back to its stored values.
+			if (!(bool)GetStateValue(m_IsNew)) Detail.LoadByKey();
 			CompList.Clear();
 			if ((bool)GetStateValue(m_IsNew)) CloseModalView();
 			else CloseView();

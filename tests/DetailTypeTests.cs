@@ -1,3 +1,5 @@
+using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
@@ -17,6 +19,12 @@ namespace Welririx.CDR.Use.Tests {
 
         private static string Grid(string kind) { return "grid" + kind + "Details"; }
 
+        /// <summary>The rows the sitting stored: the data file it writes back to (the newest copy of detailtypes.tsv).</summary>
+        private static string Stored() {
+            return new DirectoryInfo(Path.GetTempPath()).GetFiles("welririx-*.tsv").OrderByDescending(f => f.LastWriteTimeUtc)
+                .Select(f => File.ReadAllText(f.FullName)).First(t => t.Contains("AccessGroupName=Review Detail setup"));
+        }
+
         [Theory]
         [InlineData("APPLICATIONDETAILS_2@APPLICATIONTYPE", "UseApplicationDetailsAddOn.ascx", "4 rows", "[3] gridColumn1=3 | gridColumn2=Owner notes")]
         [InlineData("APPLICATIONDETAILS_2@PROCESSSTATE", "UseApplicationDetails.ascx", "1 rows", "gridColumn5=APPLIED")]
@@ -32,21 +40,26 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P69_AD1_AD2_ANewApplicationDetailTypeIsSavedWithItsMilestoneAndAccessGroup_ANameInUseIsRefused() {
+        public void P69_AD1_AD2_ANewApplicationDetailTypeIsSavedWithItsMilestoneAndAccessGroup_ANameInUseOrARefusedTypeIsNot() {
             var host = Node("APPLICATIONDETAILS_2@APPLICATIONTYPE");
-            host.Run("row gridApplicationDetails add", "set ebDescription Site plan", "set ebProcessState issued");
+            host.Run("row gridApplicationDetails add", "set ebDescription Bad milestone", "set ebProcessState NOPE", "click OnSaveDetailType");
+            Assert.Contains("Invalid milestone NOPE.", host.Run("click OnSaveDetailAccessGroup"));
+            host.Run("click OnRecordResultCancel", "row gridApplicationDetails add", "set ebDescription Site plan", "set ebProcessState issued");
             Assert.Contains("view: ~/UseApplicationDetailAccessGroup.aspx", host.Run("click OnSaveDetailType"));
             Assert.Contains("The access group name already exists for another application detail type for this application type.", host.Run("click OnSaveDetailAccessGroup"));
             host.Run("set ebAccessGroupName Site plan 2", "click OnSaveDetailAccessGroup");
             Assert.Contains("[7] gridColumn1=7 | gridColumn2=Site plan | gridColumn3= | gridColumn4=0 | gridColumn5=ISSUED", host.Run(Tree + "APPLICATIONDETAILS_2@APPLICATIONTYPE select", "show"));
+            Assert.Contains("Welririx.CDR.Use.ApplicationDetailType\t7\t", Stored());
+            Assert.DoesNotContain("Description=Bad milestone", Stored());
         }
 
         [Fact]
-        public void P70_AnEditedApplicationDetailTypeIsUpdated_AnUnknownMilestoneIsRefused() {
+        public void P70_AnEditedApplicationDetailTypeIsUpdated_AnUnknownMilestoneIsRefusedAndNotKept() {
             var host = Node("APPLICATIONDETAILS_2@APPLICATIONTYPE");
             host.Run("row gridApplicationDetails select 2", "set ebDescription Site layout", "set ebProcessState NONE");
             Assert.Contains("Invalid milestone NONE.", host.Run("click OnSaveDetailType"));
-            host.Run("row gridApplicationDetails select 2", "set ebProcessState APPLIED", "click OnSaveDetailType");
+            Assert.Contains("[2] gridColumn1=2 | gridColumn2=Site plan | gridColumn3=Welririx.CDR.Use.ApplicationDetail.SitePlan | gridColumn4=1 | gridColumn5= |", host.Run("show"));
+            host.Run("row gridApplicationDetails select 2", "set ebDescription Site layout", "set ebProcessState APPLIED", "click OnSaveDetailType");
             Assert.Contains("gridColumn2=Site layout | gridColumn3=Welririx.CDR.Use.ApplicationDetail.SitePlan | gridColumn4=1 | gridColumn5=APPLIED",
                 host.Run(Tree + "APPLICATIONDETAILS_2@APPLICATIONTYPE select", "show"));
         }
@@ -92,11 +105,17 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains(expected, host.Run("click OnSaveDetailAccessGroup") + host.Run("show"));
         }
 
-        [Fact]
-        public void AD6_CancelLeavesTheStoreUnchanged() {
-            var host = Node("APPLICATIONDETAILS_2@APPLICATIONTYPE");
-            Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("row gridApplicationDetails add", "set ebDescription Draft", "click OnRecordResultCancel"));
-            Assert.Contains("Details: 4 rows", host.Run(Tree + "APPLICATIONDETAILS_2@APPLICATIONTYPE select", "show"));
+        [Theory]
+        [InlineData("Application", "Old permit data")]
+        [InlineData("Inspection", "Framing notes")]
+        [InlineData("Review", "Zoning notes")]
+        public void AD6_CancelLeavesTheStoreUnchanged_AndTheEditedTypeAsStored(string kind, string description) {
+            var host = Node(kind.ToUpperInvariant() + "DETAILS_2@APPLICATIONTYPE");
+            Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("row " + Grid(kind) + " add", "set ebDescription Draft", "click OnRecordResultCancel"));
+            Assert.Contains("Details: 4 rows", host.Run(Tree + kind.ToUpperInvariant() + "DETAILS_2@APPLICATIONTYPE select", "show"));
+            host.Run("row " + Grid(kind) + " select 4", "set ebDescription Changed then cancelled", "click OnRecordResultCancel");
+            Assert.Contains("=" + description + " |", host.Run("show"));
+            Assert.Contains("ebDescription = " + description + "\n", host.Run("row " + Grid(kind) + " select 4", "show"));
         }
 
         [Theory]

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Linq;
 using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
@@ -15,12 +13,6 @@ namespace Welririx.CDR.Use.Tests {
             host.Run("start Welririx.CDR.Use.UseProcessManagerApplet", Tree + "treeNodeApplicationTypes expand", Tree + "TYPE_2@AT expand",
                 Tree + "IPS_2@PS expand", Tree + "PS@3 expand", Tree + node + " select");
             return host;
-        }
-
-        /// <summary>The rows the sitting stored: the data file it writes back to (the newest copy of checktypes.tsv).</summary>
-        private static string Stored() {
-            return new DirectoryInfo(Path.GetTempPath()).GetFiles("welririx-*.tsv").OrderByDescending(f => f.LastWriteTimeUtc)
-                .Select(f => File.ReadAllText(f.FullName)).First(t => t.Contains("AccessGroupName=Inspection type"));
         }
 
         [Theory]
@@ -52,7 +44,7 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("[6] gcKey=6 | gcType=POOL | gcDescription=Pool barrier | gcProcessState= | gcProcessStateKey=1 |", shown);
             Assert.Contains("[7] gcKey=7 | gcType=OCC | gcDescription=Occupancy | gcProcessState=ISSUED | gcProcessStateKey=3 |", shown);
             if (accessFolder == null) return;
-            string stored = Stored();
+            string stored = host.Stored();
             Assert.Contains("AccessGroupName=POOL\tAccessGroupParent=" + accessFolder, stored);
             Assert.Contains("AccessGroupName=OCC\tAccessGroupParent=" + accessFolder, stored);
         }
@@ -65,7 +57,7 @@ namespace Welririx.CDR.Use.Tests {
             var host = Open(typeNode);
             host.Run("row " + grid + " update 2 gcType=CHG gcDescription=Changed gcProcessState=APPLIED", Tree + typeNode + " select");
             Assert.Contains("[2] gcKey=2 | gcType=CHG | gcDescription=Changed | gcProcessState=APPLIED | gcProcessStateKey=2 |", host.Run("show"));
-            if (hasAccessGroup) Assert.Contains("AccessGroupName=CHG\t", Stored());
+            if (hasAccessGroup) Assert.Contains("AccessGroupName=CHG\t", host.Stored());
         }
 
         [Theory]
@@ -78,7 +70,7 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains(grid + ": 2 rows", host.Run("show"));
             host.Run(Tree + typeNode + " select");
             Assert.DoesNotContain("[2] gcKey=2", host.Run("show"));
-            if (accessGroup != null) Assert.DoesNotContain("AccessGroupName=" + accessGroup + "\t", Stored());
+            if (accessGroup != null) Assert.DoesNotContain("AccessGroupName=" + accessGroup + "\t", host.Stored());
         }
 
         [Fact]

@@ -1,5 +1,3 @@
-using System.IO;
-using System.Linq;
 using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
@@ -18,12 +16,6 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         private static string Grid(string kind) { return "grid" + kind + "Details"; }
-
-        /// <summary>The rows the sitting stored: the data file it writes back to (the newest copy of detailtypes.tsv).</summary>
-        private static string Stored() {
-            return new DirectoryInfo(Path.GetTempPath()).GetFiles("welririx-*.tsv").OrderByDescending(f => f.LastWriteTimeUtc)
-                .Select(f => File.ReadAllText(f.FullName)).First(t => t.Contains("AccessGroupName=Review Detail setup"));
-        }
 
         [Theory]
         [InlineData("APPLICATIONDETAILS_2@APPLICATIONTYPE", "UseApplicationDetailsAddOn.ascx", "4 rows", "[3] gridColumn1=3 | gridColumn2=Owner notes")]
@@ -49,8 +41,8 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("The access group name already exists for another application detail type for this application type.", host.Run("click OnSaveDetailAccessGroup"));
             host.Run("set ebAccessGroupName Site plan 2", "click OnSaveDetailAccessGroup");
             Assert.Contains("[7] gridColumn1=7 | gridColumn2=Site plan | gridColumn3= | gridColumn4=0 | gridColumn5=ISSUED", host.Run(Tree + "APPLICATIONDETAILS_2@APPLICATIONTYPE select", "show"));
-            Assert.Contains("Welririx.CDR.Use.ApplicationDetailType\t7\t", Stored());
-            Assert.DoesNotContain("Description=Bad milestone", Stored());
+            Assert.Contains("Welririx.CDR.Use.ApplicationDetailType\t7\t", host.Stored());
+            Assert.DoesNotContain("Description=Bad milestone", host.Stored());
         }
 
         [Fact]

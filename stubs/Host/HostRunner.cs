@@ -59,9 +59,17 @@ namespace Welririx.Host {
                     break;
                 case "row":
                     if (rest.Count >= 2 && (rest[1] == "add" || rest[1] == "update")) {
-                        string key = rest.Count > 2 && !rest[2].Contains("=") ? rest[2] : null;
-                        var cells = rest.Skip(key == null ? 2 : 3).Where(w => w.Contains("=")).ToDictionary(w => w.Substring(0, w.IndexOf('=')), w => w.Substring(w.IndexOf('=') + 1));
-                        result = Portal.RowEdit(rest[0], rest[1] == "add", key, cells);
+                        // several rows posted at once are separated by a lone ";"
+                        var rows = new List<KeyValuePair<string, IDictionary<string, string>>>();
+                        for (int i = 2; ; ) {
+                            int end = rest.IndexOf(";", i) < 0 ? rest.Count : rest.IndexOf(";", i);
+                            var part = rest.GetRange(i, end - i);
+                            string key = part.Count > 0 && !part[0].Contains("=") ? part[0] : null;
+                            rows.Add(new KeyValuePair<string, IDictionary<string, string>>(key, part.Skip(key == null ? 0 : 1).Where(w => w.Contains("=")).ToDictionary(w => w.Substring(0, w.IndexOf('=')), w => w.Substring(w.IndexOf('=') + 1))));
+                            if (end == rest.Count) break;
+                            i = end + 1;
+                        }
+                        result = Portal.RowEdit(rest[0], rest[1] == "add", rows);
                         break;
                     }
                     if (rest.Count != 3) return "usage: row <gridId> select|delete <key> | row <gridId> add|update [key] <col>=<value> ...\n";

@@ -167,37 +167,41 @@ namespace Welririx.UI.Web {
             return Request(a, () => handler == null ? Result.Success : Invoke(a, handler, new object[0]));
         }
 
-        /// <summary>A grid posts an added row, or a changed row (by key, else the selected one): its handler named
-        /// in the view runs, else the applet's BindAddedGridRows / BindUpdatedGridRows pipeline.</summary>
-        public static Result RowEdit(string gridId, bool add, string key, IDictionary<string, string> cells) {
+        /// <summary>A grid posts added rows, or changed rows (by key, else the selected one), in one request: its handler
+        /// named in the view runs, else the applet's BindAddedGridRows / BindUpdatedGridRows pipeline.</summary>
+        public static Result RowEdit(string gridId, bool add, IList<KeyValuePair<string, IDictionary<string, string>>> rows) {
             VisualApplet a = Current;
             var grid = a == null ? null : a.FindControl(gridId) as Grid;
             if (grid == null) return new Result(1, ResultSeverity.Error, "No grid " + gridId + " in the shown view.");
             GridState state = grid.State;
-            GridState.GridRow row;
-            GridState.GridRow shown = add ? state.Editor : key == null ? (state.SelectedRows.Count > 0 ? state.SelectedRows[0] : null) : state.Rows.FirstOrDefault(r => Converter.CastToString(r.Key) == key);
-            if (shown == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
-            foreach (var cell in cells) {
-                GridState.GridCell c = shown.Cells[cell.Key];
-                List<KeyValuePair<string, string>> entries = c == null ? null : Entries(c.Options);
-                if (entries != null && Chosen(entries, cell.Value) == null) return NotAnEntry(gridId + "!" + cell.Key, cell.Value);
+            foreach (var posted in rows) {
+                string key = posted.Key;
+                IDictionary<string, string> cells = posted.Value;
+                GridState.GridRow row;
+                GridState.GridRow shown = add ? state.Editor : key == null ? (state.SelectedRows.Count > 0 ? state.SelectedRows[0] : null) : state.Rows.FirstOrDefault(r => Converter.CastToString(r.Key) == key);
+                if (shown == null) return new Result(1, ResultSeverity.Error, "No row " + key + " in " + gridId + ".");
+                foreach (var cell in cells) {
+                    GridState.GridCell c = shown.Cells[cell.Key];
+                    List<KeyValuePair<string, string>> entries = c == null ? null : Entries(c.Options);
+                    if (entries != null && Chosen(entries, cell.Value) == null) return NotAnEntry(gridId + "!" + cell.Key, cell.Value);
+                }
+                if (add) {
+                    row = state.Editor;
+                    state.CloseEditor();
+                    state.AddedRows.Add(row);
+                } else {
+                    row = state.NewRow(shown.Key);
+                    foreach (GridState.GridCell c in shown.Cells) row.Cells[c.Column.ID].Value = c.Value;
+                    state.UpdatedRows.Add(row);
+                }
+                foreach (var cell in cells) {
+                    GridState.GridCell c = row.Cells[cell.Key];
+                    if (c == null) return new Result(1, ResultSeverity.Error, "No column " + cell.Key + " in " + gridId + ".");
+                    List<KeyValuePair<string, string>> entries = Entries(shown.Cells[cell.Key].Options);
+                    c.Value = entries != null ? Chosen(entries, cell.Value) : CellValue(state, c.Column, cell.Value);
+                }
+                if (add) foreach (GridState.GridCell c in row.Cells) if (c.Value == null) c.Value = ""; // an empty cell posts as ""
             }
-            if (add) {
-                row = state.Editor;
-                state.CloseEditor();
-                state.AddedRows.Add(row);
-            } else {
-                row = state.NewRow(shown.Key);
-                foreach (GridState.GridCell c in shown.Cells) row.Cells[c.Column.ID].Value = c.Value;
-                state.UpdatedRows.Add(row);
-            }
-            foreach (var cell in cells) {
-                GridState.GridCell c = row.Cells[cell.Key];
-                if (c == null) return new Result(1, ResultSeverity.Error, "No column " + cell.Key + " in " + gridId + ".");
-                List<KeyValuePair<string, string>> entries = Entries(shown.Cells[cell.Key].Options);
-                c.Value = entries != null ? Chosen(entries, cell.Value) : CellValue(state, c.Column, cell.Value);
-            }
-            if (add) foreach (GridState.GridCell c in row.Cells) if (c.Value == null) c.Value = ""; // an empty cell posts as ""
             s_source = ViewTree.Decorated(grid);
             string handler = add ? grid.AddMethod : grid.UpdateMethod;
             Result result = Request(a, () => handler != null ? Invoke(a, handler, new object[0]) : add ? a.RunBindAddedRows(state) : a.RunBindUpdatedRows(state));

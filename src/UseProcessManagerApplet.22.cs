@@ -414,11 +414,12 @@ namespace Welririx.CDR.Use
 
 			IApplicationType lApplType = null;
 			lApplType = (IApplicationType) this.CompList.GetByID(m_AppTypeCompId);
-			lApplType.Load();
-			pPassedValues[1] = lApplType.ApplicationTypeKey;
 
 			if (lApplType != null)
 			{
+				lApplType.Load();
+				pPassedValues[1] = lApplType.ApplicationTypeKey;
+
 				// The close handler reads this session entry to tell the inspection grid from the
 				// review grid.
 				this.VContext.Session[this.SessionPopupSource] = this.VContext.SourceID;
@@ -443,11 +444,11 @@ namespace Welririx.CDR.Use
 
 			IApplicationType lApplType = null;
 			lApplType = (IApplicationType) this.CompList.GetByID(m_AppTypeCompId);
-			lApplType.Load();
-			pPassedValues[1] = lApplType.ApplicationTypeKey;
 
 			if (lApplType != null)
 			{
+				lApplType.Load();
+				pPassedValues[1] = lApplType.ApplicationTypeKey;
 				this.VContext.Session[this.SessionPopupSource] = this.VContext.SourceID;
 
 				result = CallChildApplet("Welririx.CDR.Use.UseReviewTypePopupApplet", new EventDelegate(OnFeeInspectionReviewPopupClose), pPassedValues);
@@ -767,10 +768,10 @@ namespace Welririx.CDR.Use
 			this.VContext.Session[this.SessionPopupSource] = this.VContext.SourceID;
 
 			IFeeType feeType = (IFeeType) this.CompList.GetByID(m_FeeType);
-			feeType.Load();
 
 			if (feeType != null)
 			{
+				feeType.Load();
 				result = CallChildApplet("Welririx.CDR.Use.UseFeeDescPopupApplet", new EventDelegate(ReturnInitialDepsoit), feeType);
 			}
 

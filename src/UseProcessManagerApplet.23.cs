@@ -322,13 +322,13 @@ namespace Welririx.CDR.Use
                                 res = apType.FeeTypes.Load();
 
                                 // Unlike the regular and additional handlers, this reuses the fee
-                                // type already in CompList and, when it creates a new one, does
-                                // not register it under m_FeeType, so the popup only sees it if it
-                                // was already in the list.
+                                // type already in CompList; a new one is registered under
+                                // m_FeeType so the popup page finds it.
                                 IFeeType feeType = (IFeeType)CompList.GetByID(m_FeeType);
                                 if (feeType == null)
                                 {
                                     feeType = (IFeeType)NewComponent("Welririx.CDR.Use.FeeType");
+                                    CompList.Add(feeType, m_FeeType);
                                 }
                                 feeType.Clear();
                                 feeType.AddOnProcessState.ProcessStateKey = nProcessStateKey;

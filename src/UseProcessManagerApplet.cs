@@ -647,9 +647,7 @@ namespace Welririx.CDR.Use
 						}
 						else if (page.CompareTo("UseFeeAtCost.aspx") == 0)
 						{
-							// The standalone at-cost page passes false, as the setup variant above
-							// does.
-							result = InitialLoadAtCostFeeSetup(false);
+							result = InitialLoadAtCostFeeSetup(true);
 						}
 						else if (page.CompareTo("UseProcessManagerStatusCheck.aspx") == 0)
 						{

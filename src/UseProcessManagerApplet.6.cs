@@ -430,10 +430,9 @@ namespace Welririx.CDR.Use
 
 					if(gstate != null)
 					{
-						// When SelectedKey is null, ToString throws before the null test is
-						// reached.
+						// No selected row leaves sKey null, so nothing is written back.
 						string sKey = "";
-						sKey = gstate.SelectedKey.ToString();
+						sKey = (gstate.SelectedKey != null) ? gstate.SelectedKey.ToString() : null;
 
 						if(sKey != null)
 						{

@@ -533,7 +533,9 @@ namespace Welririx.CDR.Use
         }
         else
         {
-          IEnumerator enumerator = bAdd ? grid.AddedRows.GetEnumerator() : grid.UpdatedRows.GetEnumerator();
+          // The posted rows are walked over a copy, since AcceptEdits after each saved row changes
+          // the grid's row lists.
+          IEnumerator enumerator = new ArrayList(bAdd ? grid.AddedRows : grid.UpdatedRows).GetEnumerator();
           while (result.IsSuccess && enumerator.MoveNext())
           {
             GridState.GridRow current = (GridState.GridRow) enumerator.Current;

@@ -586,7 +586,7 @@ namespace Welririx.CDR.Use
                     }
                   }
                   else
-                    result = ((IComponent) componentLicenseGroupType).RollBackTransaction();
+                    result += ((IComponent) componentLicenseGroupType).RollBackTransaction();
                 }
               }
             }

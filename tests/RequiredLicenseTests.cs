@@ -144,6 +144,15 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
+        public void ALicenceTypeTwiceAmongRowsAddedTogetherIsRefused() {
+            HostSession host = OpenBuilders();
+            string output = host.Run("row gLicenseGroupTypes add GDColContractorLicenseType=PL GDColGroupNumber=1"
+                + " ; GDColContractorLicenseType=PL GDColGroupNumber=1");
+            Assert.Contains("PL already present for group 1.", output);
+            Assert.Contains("gLicenseGroupTypes: 3 rows", host.Run("show"));
+        }
+
+        [Fact]
         public void ASecondGroupOfTheSameDescriptionIsRefused() {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "LCAT_2@AT select", "click OnContractorLicensesAdd", "set EBDescription Builders");

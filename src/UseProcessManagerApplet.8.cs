@@ -113,14 +113,24 @@ namespace Welririx.CDR.Use
 
 								lGroup.BeginTransaction();
 
-								// Any mode value other than "Add" is treated as an update.
-								if (oCurrentMode.Equals("Add"))
+								try
 								{
-									res += lGroup.Add();
+									// Any mode value other than "Add" is treated as an update.
+									if (oCurrentMode.Equals("Add"))
+									{
+										res += lGroup.Add();
+									}
+									else
+									{
+										res += lGroup.Update();
+									}
 								}
-								else
+								catch (Exception)
 								{
-									res += lGroup.Update();
+									// A throw after BeginTransaction rolls back here before the outer catch
+									// shows the error.
+									lGroup.RollBackTransaction();
+									throw;
 								}
 
 								if (res.IsSuccess)
@@ -144,8 +154,7 @@ namespace Welririx.CDR.Use
 			}
 			catch (Exception ex)
 			{
-				// Exceptions are shown to the user and the current res is returned; an open
-				// transaction is not rolled back here.
+				// Exceptions are shown to the user and the current res is returned.
 				OpenErrorBox(ex);
 			}
 			return res;

@@ -510,10 +510,10 @@ namespace Welririx.CDR.Use
 					//clear license group
 					if (licenseGroup == null)
 					{
-						// When the group is not in the component list, the new component is not
-						// added to it here, so later handlers that look it up by m_LicGroup will
-						// not find it.
+						// When the group is not in the component list, the new component is added
+						// to it, so later handlers that look it up by m_LicGroup find it.
 						licenseGroup = NewComponent("Welririx.CDR.Use.LicenseGroup") as ILicenseGroup;
+						CompList.Add(licenseGroup, m_LicGroup);
 					}
 
 					// Clear resets the group before a new add, so nothing from an earlier edit is
@@ -547,6 +547,7 @@ namespace Welririx.CDR.Use
 					if (licenseGroup == null)
 					{
 						licenseGroup = NewComponent("Welririx.CDR.Use.LicenseGroup") as ILicenseGroup;
+						CompList.Add(licenseGroup, m_LicGroup);
 					}
 
 					licenseGroup.Clear();

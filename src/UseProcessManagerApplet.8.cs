@@ -70,14 +70,14 @@ namespace Welririx.CDR.Use
 					// If processing query Group and Number condition for Required licenses
 					ArrayList oRowString = new ArrayList();
 					// Each licence type may appear only once per group number, e.g. code "GC" in
-					// group 2 gives the entry "GC2", so a second "GC2" stops the save with a
+					// group 2 gives the entry "GC|2", so a second "GC|2" stops the save with a
 					// critical result.
 					foreach (ILicenseGroupType licGrpType in lGroup.LicenseGroupTypes)
 					{
 						string licensegroupNumber;
-						// The code and number are joined with no separator, so "GC" with 12 and
-						// "GC1" with 2 both give "GC12" and are taken as the same entry.
-						licensegroupNumber = licGrpType.ContractorLicenseType.Code + licGrpType.GroupNumber.ToString();
+						// The code and number are joined with a separator, so "GC" with 12 and
+						// "GC1" with 2 give "GC|12" and "GC1|2", two entries.
+						licensegroupNumber = licGrpType.ContractorLicenseType.Code + "|" + licGrpType.GroupNumber.ToString();
 						if (oRowString.IndexOf(licensegroupNumber) > -1)
 						{
 							string message;

@@ -264,7 +264,7 @@ namespace Welririx.CDR.Use
 						oAddOnProcessState.Code = licGroup.AddOnProcessState.Code;
 						oAddOnProcessState.ApplicationType = licGroup.ApplicationType;
 						res = oAddOnProcessState.LoadByID();
-						if (res.IsSuccess)
+						if (res.IsSuccess && !res.IsNoDataFound)
 						{
 							licGroup.AddOnProcessState.ProcessStateKey = oAddOnProcessState.ProcessStateKey;
 						}

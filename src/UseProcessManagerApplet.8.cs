@@ -354,9 +354,9 @@ namespace Welririx.CDR.Use
 				{
 					int nFormulaKey = Int32.Parse(gs.SelectedKey + "");
 
-					// The key is stored only when above 1; lAppType is read without a null check,
-					// unlike the group in the condition callback.
-					if (nFormulaKey > 1)
+					// The key is stored only when above 1 and an application type is in the list, as
+					// for the group in the condition callback.
+					if (nFormulaKey > 1 && lAppType != null)
 					{
 						lAppType.ExpirationDateFormula.HandlerKey = nFormulaKey;
 					}

@@ -420,9 +420,9 @@ namespace Welririx.CDR.Use
 							}
 							catch (Exception ex)
 							{
-								// On an exception res holds only the rollback result, so it may
-								// report success even though the delete failed.
-								res = ntlicGroup.RollBackTransaction();
+								// On an exception the delete failure is kept with the rollback result.
+								res = new Result(100, ResultSeverity.Error, "Exception deleting the license group", ex);
+								res += ntlicGroup.RollBackTransaction();
 								OpenErrorBox(ex);
 							}
 						}

@@ -70,14 +70,14 @@ namespace Welririx.CDR.Use
 					// If processing query Group and Number condition for Required licenses
 					ArrayList oRowString = new ArrayList();
 					// Each licence type may appear only once per group number, e.g. code "GC" in
-					// group 2 gives the entry "GC2", so a second "GC2" stops the save with a
+					// group 2 gives the entry "GC|2", so a second "GC|2" stops the save with a
 					// critical result.
 					foreach (ILicenseGroupType licGrpType in lGroup.LicenseGroupTypes)
 					{
 						string licensegroupNumber;
-						// The code and number are joined with no separator, so "GC" with 12 and
-						// "GC1" with 2 both give "GC12" and are taken as the same entry.
-						licensegroupNumber = licGrpType.ContractorLicenseType.Code + licGrpType.GroupNumber.ToString();
+						// The code and number are joined with a separator, so "GC" with 12 and
+						// "GC1" with 2 give "GC|12" and "GC1|2", two entries.
+						licensegroupNumber = licGrpType.ContractorLicenseType.Code + "|" + licGrpType.GroupNumber.ToString();
 						if (oRowString.IndexOf(licensegroupNumber) > -1)
 						{
 							string message;
@@ -113,14 +113,24 @@ namespace Welririx.CDR.Use
 
 								lGroup.BeginTransaction();
 
-								// Any mode value other than "Add" is treated as an update.
-								if (oCurrentMode.Equals("Add"))
+								try
 								{
-									res += lGroup.Add();
+									// Any mode value other than "Add" is treated as an update.
+									if (oCurrentMode.Equals("Add"))
+									{
+										res += lGroup.Add();
+									}
+									else
+									{
+										res += lGroup.Update();
+									}
 								}
-								else
+								catch (Exception)
 								{
-									res += lGroup.Update();
+									// A throw after BeginTransaction rolls back here before the outer catch
+									// shows the error.
+									lGroup.RollBackTransaction();
+									throw;
 								}
 
 								if (res.IsSuccess)
@@ -144,8 +154,7 @@ namespace Welririx.CDR.Use
 			}
 			catch (Exception ex)
 			{
-				// Exceptions are shown to the user and the current res is returned; an open
-				// transaction is not rolled back here.
+				// Exceptions are shown to the user and the current res is returned.
 				OpenErrorBox(ex);
 			}
 			return res;
@@ -255,7 +264,7 @@ namespace Welririx.CDR.Use
 						oAddOnProcessState.Code = licGroup.AddOnProcessState.Code;
 						oAddOnProcessState.ApplicationType = licGroup.ApplicationType;
 						res = oAddOnProcessState.LoadByID();
-						if (res.IsSuccess)
+						if (res.IsSuccess && !res.IsNoDataFound)
 						{
 							licGroup.AddOnProcessState.ProcessStateKey = oAddOnProcessState.ProcessStateKey;
 						}
@@ -345,9 +354,9 @@ namespace Welririx.CDR.Use
 				{
 					int nFormulaKey = Int32.Parse(gs.SelectedKey + "");
 
-					// The key is stored only when above 1; lAppType is read without a null check,
-					// unlike the group in the condition callback.
-					if (nFormulaKey > 1)
+					// The key is stored only when above 1 and an application type is in the list, as
+					// for the group in the condition callback.
+					if (nFormulaKey > 1 && lAppType != null)
 					{
 						lAppType.ExpirationDateFormula.HandlerKey = nFormulaKey;
 					}
@@ -411,9 +420,9 @@ namespace Welririx.CDR.Use
 							}
 							catch (Exception ex)
 							{
-								// On an exception res holds only the rollback result, so it may
-								// report success even though the delete failed.
-								res = ntlicGroup.RollBackTransaction();
+								// On an exception the delete failure is kept with the rollback result.
+								res = new Result(100, ResultSeverity.Error, "Exception deleting the license group", ex);
+								res += ntlicGroup.RollBackTransaction();
 								OpenErrorBox(ex);
 							}
 						}
@@ -501,10 +510,10 @@ namespace Welririx.CDR.Use
 					//clear license group
 					if (licenseGroup == null)
 					{
-						// When the group is not in the component list, the new component is not
-						// added to it here, so later handlers that look it up by m_LicGroup will
-						// not find it.
+						// When the group is not in the component list, the new component is added
+						// to it, so later handlers that look it up by m_LicGroup find it.
 						licenseGroup = NewComponent("Welririx.CDR.Use.LicenseGroup") as ILicenseGroup;
+						CompList.Add(licenseGroup, m_LicGroup);
 					}
 
 					// Clear resets the group before a new add, so nothing from an earlier edit is
@@ -538,6 +547,7 @@ namespace Welririx.CDR.Use
 					if (licenseGroup == null)
 					{
 						licenseGroup = NewComponent("Welririx.CDR.Use.LicenseGroup") as ILicenseGroup;
+						CompList.Add(licenseGroup, m_LicGroup);
 					}
 
 					licenseGroup.Clear();

@@ -826,6 +826,9 @@ namespace Welririx.CDR.Use
                                     string sDesc = "";
                                     if (dr[0] != DBNull.Value) sCode = (string)dr[0];
                                     if (dr[1] != DBNull.Value) sDesc = (string)dr[1];
+                                    TreeNodeWeb oTreeNode = new TreeNodeWeb(sCode + "@FS" + sID, sDesc.Length > 0 ? sCode + " - " + sDesc : sCode);
+                                    oTreeNode.IconUrl = "none";
+                                    Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, strNodeId, oTreeNode));
                                 }
                             }
                         }

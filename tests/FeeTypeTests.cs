@@ -38,6 +38,12 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("uccTypes: ~/UseFeeTypesGrid.ascx\n  uccTypes_gridFeeTypes: 1 rows", host.Run("show"));
         }
 
+        [Fact]
+        public void P49_ExpandingTheFeesNodeListsTheFeeGroups() {
+            var host = Open(Tree + "AF_2@AT expand");
+            Assert.Contains("AF_2@AT \"Fees\"\n            GRP1@FS2 \"GRP1 - Permit fees\" (+)\n            GRP2@FS2 \"GRP2 - Spare\"", host.Run("show"));
+        }
+
         [Theory]
         [InlineData("REGULAR_2@APPLICATIONTYPE", "OnAddRegularFeeType", "~/UseFeeStandard.aspx", "11", "COPY")]
         [InlineData("INITIALDEPOSIT_2*2@PROCESSSTATE", "OnAddInitialFeeType", "~/UseFeeInitialDeposit.aspx", "8", "DEP2")]

@@ -18,6 +18,7 @@ namespace Welririx.CDR.Use
         public Result OnDeleteFeeType()
         {
             Result result = Result.Success;
+            IFeeType currFeeType = null;
             try
             {
                 //***********************************
@@ -31,7 +32,7 @@ namespace Welririx.CDR.Use
                     if ((pmState.DeletedKeys.Count > 0))
                     {
                         //Get the feetype from the access id
-                        IFeeType currFeeType = (IFeeType)NewComponent("Welririx.CDR.Use.FeeType");
+                        currFeeType = (IFeeType)NewComponent("Welririx.CDR.Use.FeeType");
 
                         if (currFeeType != null)
                         {
@@ -146,6 +147,7 @@ namespace Welririx.CDR.Use
             }
             catch (Exception ex)
             {
+                if (currFeeType != null) currFeeType.RollBackTransaction();
                 OpenErrorBox(ex);
             }
 
@@ -697,12 +699,13 @@ namespace Welririx.CDR.Use
         public Result SaveFeeType()
         {
             Result result = Result.Success;
+            IFeeType currFeeType = null;
             try
             {
                 IApplicationType appType = (IApplicationType)CompList.GetByID(m_AppTypeCompId);
                 if (appType != null)
                 {
-                    IFeeType currFeeType = (IFeeType)CompList.GetByID(m_FeeType);
+                    currFeeType = (IFeeType)CompList.GetByID(m_FeeType);
                     if (currFeeType != null)
                     {
                         // The cached application type overrides any key on the fee type, so the
@@ -771,6 +774,7 @@ namespace Welririx.CDR.Use
             }
             catch (Exception ex)
             {
+                if (currFeeType != null) currFeeType.RollBackTransaction("SaveFeeType");
                 OpenErrorBox(ex);
             }
             return result;

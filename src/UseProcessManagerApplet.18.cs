@@ -584,8 +584,7 @@ namespace Welririx.CDR.Use
 
         /// <summary>
         /// Replaces a tree node with one whose context menu offers edit and delete, then marks it
-        /// as having no child nodes. The end-of-children command is sent with the fee type key, not
-        /// with sNodeId.
+        /// as having no child nodes.
         /// </summary>
         private void ReplaceNodeFeeTypeTreeCommands(string sNodeId, string strGroup, string strFeeTypeDesc, int nFeeTypeKey)
         {
@@ -605,7 +604,7 @@ namespace Welririx.CDR.Use
             Page.AddCommand(
                 new Welririx.UI.Web.Controls.CmdTreeReplaceNode(m_PROCESSMANAGER_TREE_ID, sNodeId, tn));
             Page.AddCommand(
-                new Welririx.UI.Web.Controls.CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, sNodeID));
+                new Welririx.UI.Web.Controls.CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, sNodeId));
         }
 
         /// <summary>

@@ -26,6 +26,7 @@ namespace Welririx.CDR.Use
         public Result SaveFeeGroup()
 		{
 			Result		result = Result.Success;
+			IFeeGroup	FeeGroup = null;
 		    
 			try
 			{
@@ -39,7 +40,7 @@ namespace Welririx.CDR.Use
 
 				actNodeId = (string) m_FEESCHEDULES_ID;
 				
-				IFeeGroup FeeGroup = (IFeeGroup)CompList.GetByID(m_FeeGroup);
+				FeeGroup = (IFeeGroup)CompList.GetByID(m_FeeGroup);
 				if(FeeGroup != null)
 				{
 					FeeGroup.BeginTransaction();
@@ -69,6 +70,7 @@ namespace Welririx.CDR.Use
 			}
 			catch(Exception e)
 			{
+				if (FeeGroup != null) FeeGroup.RollBackTransaction();
 				OpenErrorBox(e);
 			}
 
@@ -83,6 +85,7 @@ namespace Welririx.CDR.Use
 		{
 		    
             Result		result = Result.Success;            
+			IFeeGroup	FeeGroup = null;
 			
 			try
 			{
@@ -103,7 +106,7 @@ namespace Welririx.CDR.Use
 					return result;
 				}				
 								
-				IFeeGroup FeeGroup = (IFeeGroup)NewComponent("Welririx.CDR.Use.FeeGroup");
+				FeeGroup = (IFeeGroup)NewComponent("Welririx.CDR.Use.FeeGroup");
 		
 				if(FeeGroup != null)
 				{
@@ -145,6 +148,7 @@ namespace Welririx.CDR.Use
 			}
 			catch (Exception e)
 			{
+				if (FeeGroup != null) FeeGroup.RollBackTransaction();
 				OpenErrorBox(e);
 			}
 			return result;
@@ -216,6 +220,7 @@ namespace Welririx.CDR.Use
 		{
 		    
             Result		result = Result.Success;
+			IFeeGroup	FeeGroup = null;
 	            
 			
 			try
@@ -230,7 +235,7 @@ namespace Welririx.CDR.Use
 
 				actNodeId = treestate.ActionNodeId;
 				
-				IFeeGroup FeeGroup = (IFeeGroup)CompList.GetByID(m_FeeGroup);
+				FeeGroup = (IFeeGroup)CompList.GetByID(m_FeeGroup);
 		
 				if(FeeGroup != null)
 				{
@@ -278,6 +283,7 @@ namespace Welririx.CDR.Use
 			}
 			catch (Exception e)
 			{
+				if (FeeGroup != null) FeeGroup.RollBackTransaction();
 				OpenErrorBox(e);
 			}
 			

@@ -745,7 +745,7 @@ namespace Welririx.CDR.Use
 							}
 							else
 							{
-                                result = cvInspType.RollBackTransaction();
+                                cvInspType.RollBackTransaction();
                             }
                             cvInspTypeColl.Clear();
 							cvInspTypeColl.LoadByAppType(applTypeKey);

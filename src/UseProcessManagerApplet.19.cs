@@ -463,10 +463,10 @@ namespace Welririx.CDR.Use
 							OpenMessageBox("Could not load InspectionTypeCodeViolationGroup component.");
 						}
 					}
-				}
-				else if (selectedIPs.SelectedKey != null)
-				{
-					return SetControlValue(source, Converter.CastToString(selectedIPs.SelectedKey));
+					else if (selectedIPs.SelectedKey != null)
+					{
+						return SetControlValue(source, Converter.CastToString(selectedIPs.SelectedKey));
+					}
 				}
 			}
 
@@ -874,10 +874,10 @@ namespace Welririx.CDR.Use
                             OpenMessageBox("Could not load ReviewTypeCodeViolationGroup component.");
                         }
                     }
-                }
-                else if (selectedIPs.SelectedKey != null)
-                {
-                    return SetControlValue(source, Converter.CastToString(selectedIPs.SelectedKey));
+                    else if (selectedIPs.SelectedKey != null)
+                    {
+                        return SetControlValue(source, Converter.CastToString(selectedIPs.SelectedKey));
+                    }
                 }
             }
 

@@ -18,6 +18,7 @@ namespace Welririx.CDR.Use
         public Result OnDeleteFeeType()
         {
             Result result = Result.Success;
+            IFeeType currFeeType = null;
             try
             {
                 //***********************************
@@ -31,7 +32,7 @@ namespace Welririx.CDR.Use
                     if ((pmState.DeletedKeys.Count > 0))
                     {
                         //Get the feetype from the access id
-                        IFeeType currFeeType = (IFeeType)NewComponent("Welririx.CDR.Use.FeeType");
+                        currFeeType = (IFeeType)NewComponent("Welririx.CDR.Use.FeeType");
 
                         if (currFeeType != null)
                         {
@@ -146,6 +147,7 @@ namespace Welririx.CDR.Use
             }
             catch (Exception ex)
             {
+                if (currFeeType != null) currFeeType.RollBackTransaction();
                 OpenErrorBox(ex);
             }
 
@@ -582,8 +584,7 @@ namespace Welririx.CDR.Use
 
         /// <summary>
         /// Replaces a tree node with one whose context menu offers edit and delete, then marks it
-        /// as having no child nodes. The end-of-children command is sent with the fee type key, not
-        /// with sNodeId.
+        /// as having no child nodes.
         /// </summary>
         private void ReplaceNodeFeeTypeTreeCommands(string sNodeId, string strGroup, string strFeeTypeDesc, int nFeeTypeKey)
         {
@@ -603,7 +604,7 @@ namespace Welririx.CDR.Use
             Page.AddCommand(
                 new Welririx.UI.Web.Controls.CmdTreeReplaceNode(m_PROCESSMANAGER_TREE_ID, sNodeId, tn));
             Page.AddCommand(
-                new Welririx.UI.Web.Controls.CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, sNodeID));
+                new Welririx.UI.Web.Controls.CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, sNodeId));
         }
 
         /// <summary>
@@ -697,12 +698,13 @@ namespace Welririx.CDR.Use
         public Result SaveFeeType()
         {
             Result result = Result.Success;
+            IFeeType currFeeType = null;
             try
             {
                 IApplicationType appType = (IApplicationType)CompList.GetByID(m_AppTypeCompId);
                 if (appType != null)
                 {
-                    IFeeType currFeeType = (IFeeType)CompList.GetByID(m_FeeType);
+                    currFeeType = (IFeeType)CompList.GetByID(m_FeeType);
                     if (currFeeType != null)
                     {
                         // The cached application type overrides any key on the fee type, so the
@@ -771,6 +773,7 @@ namespace Welririx.CDR.Use
             }
             catch (Exception ex)
             {
+                if (currFeeType != null) currFeeType.RollBackTransaction("SaveFeeType");
                 OpenErrorBox(ex);
             }
             return result;

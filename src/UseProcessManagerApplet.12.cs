@@ -544,18 +544,18 @@ namespace Welririx.CDR.Use
                         result += applType.Update();
                         if (result.IsSuccess)
                         {
-                            applType.CommitTransaction("UpdateApplicationType");
+                            result += applType.CommitTransaction("UpdateApplicationType");
                             int key = applType.ApplicationTypeCategory.ApplicationTypeCategoryKey;
                             // Category key 1, or the flag, refreshes the root node. Otherwise only
                             // the category node "<key>@AT" is rebuilt. Example: category 12 gives
                             // "12@AT".
                             if (key == 1 || blnNoValidation)
                             {
-                              result = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
+                              result += PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                             }
                             else
                             {
-                              result = PopulateApplicationTypesChildNodes(key + "@AT");
+                              result += PopulateApplicationTypesChildNodes(key + "@AT");
                             }
                         }
                         else

@@ -451,7 +451,9 @@ namespace Welririx.CDR.Use
                     appTypeCat.CategoryName = categoryName;
                     result = appTypeCat.Load();
 
-                    if (result.IsSuccess && result != Result.NoDataFound)
+                    // The category being renamed may keep its own name.
+                    if (result.IsSuccess && result != Result.NoDataFound &&
+                        appTypeCat.ApplicationTypeCategoryKey != ((IApplicationTypeCategory)this.CompList.GetByID(m_CatTypeCompId)).ApplicationTypeCategoryKey)
                     {
                         this.OpenMessageBox("Category " + categoryName + " already exists.");
                         return result;

@@ -502,7 +502,7 @@ namespace Welririx.CDR.Use
                                                 if(newcategorykey == 1 || newcategorykey != oldcategorykey )
                                                 {
                                                     
-                                                    res = PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
+                                                    res += PopulateApplicationTypesChildNodes(m_APPLICATIONTYPES_ID);
                                                 }
 
                                                 else

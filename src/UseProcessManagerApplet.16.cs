@@ -527,8 +527,8 @@ namespace Welririx.CDR.Use
 								}
 							}
 						}
-						// Reload constraints after edit
-						res = oConstraintList.Load();
+						// Reload constraints after edit; a failed row stays reported
+						res += oConstraintList.Load();
 						bool bHandled;
 						if (oConstraintComponent.ApplicationTypeKey.ApplicationTypeKey > 1)
 							LoadConstraintsGrid("CSCAT_" + oConstraintComponent.ApplicationTypeKey.ApplicationTypeKey + "@AT", false, out bHandled);

@@ -54,14 +54,14 @@ namespace Welririx.CDR.Use
 					}
 					else if (nodeToBeExpanded.EndsWith("@PS"))
 					{
-						// Nodes for a process state itself show an empty grid and leave Success
-						// false. The check below then swaps in the application types grid, which
-						// replaces this one.
+						// Nodes for a process state itself show an empty grid.
 						SwapView("uccTypes", PagePath + "/UseProcessManagerCheckTypeGridEmpty.ascx");
+						Success = true;
 					}
 					else if (nodeToBeExpanded.CompareTo(m_ProcessState_ID) == 0)
 					{
 						SwapView("uccTypes", PagePath + "/UseProcessManagerCheckTypeGridEmpty.ascx");
+						Success = true;
 					}
 					//if it is one of the Prefixes then display Grid to enter its cost - add ability to tell what type we are looking at
 					else if (nodeToBeExpanded.StartsWith(m_REGULARPREFIX))
@@ -244,7 +244,9 @@ namespace Welririx.CDR.Use
 							applicationDetail.AddOnProcessState.ProcessStateKey = int.Parse(nodeToBeExpanded.Substring(nodeToBeExpanded.IndexOf("_")+1,(nodeToBeExpanded.IndexOf("@")-nodeToBeExpanded.IndexOf("_")-1)));
 							// The process state is loaded before its application type key is
 							// copied, because the key comes from the loaded record.
-							applicationDetail.AddOnProcessState.LoadByKey();
+							res = applicationDetail.AddOnProcessState.LoadByKey();
+							if (!res.IsSuccess || res.IsNoDataFound)
+								return res;
 
 							applicationDetail.ApplicationType.ApplicationTypeKey = applicationDetail.AddOnProcessState.ApplicationType.ApplicationTypeKey;
 

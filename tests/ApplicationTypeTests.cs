@@ -78,11 +78,13 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P3_ACategoryIsRenamed() {
+        public void P3_ACategoryIsRenamed_OrSavedUnderItsOwnName_AnotherCategorysNameIsRefused() {
             var s = new Sitting();
             s.Run(Tree + "3@AT select", "click OnUpdateCategory");
             Assert.Contains("ebCatName = New homes", s.Run("show"));
-            s.Run("set ebCatName \"Single homes\"", "click OnSaveCategory");
+            Assert.Contains("Category Residential already exists.", s.Run("set ebCatName Residential", "click OnSaveCategory"));
+            Assert.Contains("view: ~/UseProcessManagerTree.aspx", s.Run("set ebCatName \"New homes\"", "click OnSaveCategory"));
+            s.Run(Tree + "3@AT select", "click OnUpdateCategory", "set ebCatName \"Single homes\"", "click OnSaveCategory");
             Assert.Contains("3@AT \"Single homes\"", s.Run("show"));
             Assert.Single(s.Rows("Welririx.CDR.Use.ApplicationTypeCategory", "CategoryName=Single homes"));
         }

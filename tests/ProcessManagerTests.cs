@@ -26,6 +26,8 @@ namespace Welririx.CDR.Use.Tests {
 
             host.Run(Tree + "TYPE_2@AT select");
             Assert.Contains("uccTypes: ~/UseApplicationTypesGrid.ascx", host.Run("show"));
+            host.Run(Tree + "IPS_2@PS select");
+            Assert.Contains("uccTypes: ~/UseProcessManagerCheckTypeGridEmpty.ascx", host.Run("show"));
         }
     }
 

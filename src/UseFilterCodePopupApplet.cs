@@ -1249,8 +1249,8 @@ namespace Welririx.CDR.Use
 
 		/// <summary>
 		/// Copies the first added row, or else the first updated row, into oCode. An added row
-		/// takes precedence, and rows after the first are not read. An empty date cell makes
-		/// DateTime.Parse throw. The four Validate methods differ only in the component type.
+		/// takes precedence, and rows after the first are not read. An empty date cell leaves the
+		/// date unset. The four Validate methods differ only in the component type.
 		/// </summary>
 		private bool ValidateWorkType(IWorkType oCode)
 		{
@@ -1283,8 +1283,8 @@ namespace Welririx.CDR.Use
 					{
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
@@ -1304,8 +1304,8 @@ namespace Welririx.CDR.Use
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else
 					{
@@ -1353,8 +1353,8 @@ namespace Welririx.CDR.Use
 					{
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
@@ -1372,8 +1372,8 @@ namespace Welririx.CDR.Use
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else
 					{
@@ -1419,8 +1419,8 @@ namespace Welririx.CDR.Use
 					{
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
@@ -1438,8 +1438,8 @@ namespace Welririx.CDR.Use
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else
 					{
@@ -1485,8 +1485,8 @@ namespace Welririx.CDR.Use
 					{
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
@@ -1504,8 +1504,8 @@ namespace Welririx.CDR.Use
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else
 					{

@@ -60,7 +60,10 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("Validation grid!gcCode: Enter a code.", host.Run(Add + "\"\""));
             Assert.Contains(linked + " already exists.", host.Run(Add + linked));
             Assert.Equal("Result: Success\n", host.Run(Add + "ZZ"));
-            Assert.Contains("[ZZ] gcCode=ZZ | gcDescription=Added | gcEffectiveDate=2024-01-01 | gcExpireDate=\n", host.Run("click OnSearch", "show"));
+            Assert.Equal("Result: Success\n", host.Run("row gFilterCodePopup add gcCode=YY gcDescription=Undated"));
+            string shown = host.Run("click OnSearch", "show");
+            Assert.Contains("[ZZ] gcCode=ZZ | gcDescription=Added | gcEffectiveDate=2024-01-01 | gcExpireDate=\n", shown);
+            Assert.Contains("[YY] gcCode=YY | gcDescription=Undated | gcEffectiveDate= | gcExpireDate=\n", shown);
         }
 
         [Theory, MemberData(nameof(Kinds))]

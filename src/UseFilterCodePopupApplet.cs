@@ -455,6 +455,7 @@ namespace Welririx.CDR.Use
 							if (oSrchShowAllFilterGroups != null)
 							{
 								oSrchShowAllFilterGroups.Clear();
+								oACD_FilterGroupCollection.Clear();
 
 								// Find all the show all filter groups for the specified application type.								
 								oOperativeCollection.Add(new IDOperativeByCommonID("CDR.Use", "FilterGroup.GroupType" ,ComparisonOperator.Equal ,CDRFilterCodeGroupType.Worktype));

@@ -38,6 +38,15 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("[" + expired + "]", host.Run("set cbEffectiveOnly false", "click OnSearch", "show"));
         }
 
+        [Fact]
+        public void FC1_ReopenedForATypeWithoutGroups_ListsAllCurrentCodes() {
+            var host = Open("FilterCodeGroupType BLD");
+            Assert.Contains("gFilterCodePopup: 1 rows", host.Run("show"));
+            string shown = host.Run("click InitView FilterCodeGroupType ELE \"\"", "click OnSearch", "show");
+            Assert.Contains("gFilterCodePopup: 2 rows", shown);
+            Assert.Contains("[B]", shown);
+        }
+
         [Theory, MemberData(nameof(Kinds))]
         public void FC2_SelectReturnsTheSelectedCode(string grouped, string ungrouped, string linked, string other, string expired) {
             var host = Open(ungrouped);

@@ -908,10 +908,8 @@ namespace Welririx.CDR.Use
 							{
 								IWorkType oWorkType = (IWorkType)NewComponent("Welririx.CDR.Use.WorkType", CurrentUser);
 								oWorkType.Code = oLink.WorkType.Code;
-								oResult += oWorkType.LoadByKey();
+								oResult = oWorkType.LoadByKey();
 
-								// oResult accumulates over the loop, so once one load fails or
-								// finds no data, no further codes are added.
 								if (oResult.IsSuccess && !oResult.IsNoDataFound)
 								{
 									IComponent oInstance = null;
@@ -935,7 +933,7 @@ namespace Welririx.CDR.Use
 								IOccupancyType oOccupancyType = 
 								(IOccupancyType)NewComponent("Welririx.CDR.Use.OccupancyType", CurrentUser);
 								oOccupancyType.Code = oLink.OccupancyType.Code;
-								oResult += oOccupancyType.LoadByKey();
+								oResult = oOccupancyType.LoadByKey();
 
 								if (oResult.IsSuccess && !oResult.IsNoDataFound)
 								{
@@ -959,7 +957,7 @@ namespace Welririx.CDR.Use
 								IInspectionResult oInspectionResult = 
 									(IInspectionResult)NewComponent("Welririx.CDR.Use.InspectionResult", CurrentUser);
 								oInspectionResult.Code = oLink.InspectionResult.Code;
-								oResult += oInspectionResult.LoadByKey();
+								oResult = oInspectionResult.LoadByKey();
 
 								if (oResult.IsSuccess && !oResult.IsNoDataFound)
 								{
@@ -983,7 +981,7 @@ namespace Welririx.CDR.Use
 								IReviewResult oReviewResult = 
 									(IReviewResult)NewComponent("Welririx.CDR.Use.ReviewResult", CurrentUser);
 								oReviewResult.Code = oLink.ReviewResult.Code;
-								oResult += oReviewResult.LoadByKey();
+								oResult = oReviewResult.LoadByKey();
 
 								if (oResult.IsSuccess && !oResult.IsNoDataFound)
 								{

@@ -1059,12 +1059,12 @@ namespace Welririx.CDR.Use
 
 		/// <summary>
 		/// Saves the first added grid row as a new code of the current kind. The edits are accepted
-		/// only when the save succeeds. If validation fails, oResult stays successful and the grid
-		/// edits are still accepted.
+		/// only when the save succeeds. If validation fails, nothing is saved and the result stays
+		/// failed, so the grid edits are not accepted.
 		/// </summary>
 		public Result OnRowAdd()
 		{
-			Result oResult = Result.Success;
+			Result oResult = new Result(1, ResultSeverity.Error, "The code was not saved.");
 
 			if(FilterCodeGroupType == CDRFilterCodeGroupType.Worktype)
 			{

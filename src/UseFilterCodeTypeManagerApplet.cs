@@ -682,15 +682,15 @@ namespace Welririx.CDR.Use
         }
 
         /// <summary>
-        /// Fills the source control with the selected key and moves focus to it. Unlike
-        /// OnResultPopupClosed, this does not check that a selection or a session entry exists
-        /// before using them.
+        /// Fills the source control with the selected key and moves focus to it. A popup closed
+        /// without a selection leaves the control unchanged. Unlike OnResultPopupClosed, this does
+        /// not check that a session entry exists before using it.
         /// </summary>
         public Result WorkGroupPopupClosed(params object[] info)
         {
             Result result = Result.Success;
 
-            if (info != null && info.Length > 0 && info[0] is GridState)
+            if (info != null && info.Length > 0 && info[0] is GridState && ((GridState)info[0]).SelectedKey != null)
             {
                 string sessionVarKey = (string)this.VContext.Session[this.SessionPopupSource];
                 this.VContext.Session.Remove(this.SessionPopupSource);

@@ -233,6 +233,7 @@ namespace Welririx.CDR.Use
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
+				result = new Result(1, ResultSeverity.Error, "Failed to save the time schedule.", e);
 			}
 			return result;
 		}

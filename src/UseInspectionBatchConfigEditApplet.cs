@@ -228,6 +228,7 @@ namespace Welririx.CDR.Use
 			catch (Exception exp)
 			{
 				OpenErrorBox(exp);
+				result = new Result(1, ResultSeverity.Error, "Failed to save the time schedule.", exp);
 			}
 
 			return result;

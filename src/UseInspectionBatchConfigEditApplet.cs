@@ -275,16 +275,14 @@ namespace Welririx.CDR.Use
 							// The schedule is saved before the transaction begins, so a later
 							// rollback leaves the saved schedule in place.
 							result = SaveTimeSchedule();
-							if (result.IsSuccess)
-							{
-								InspSchedule.TimeSchedule.TimeScheduleKey = GetTimeScheduleKey();
-								result = InspSchedule.BeginTransaction();
-							}
+							if (!result.IsSuccess)
+								return result;
+							InspSchedule.TimeSchedule.TimeScheduleKey = GetTimeScheduleKey();
+							result = InspSchedule.BeginTransaction();
+							if (!result.IsSuccess)
+								return result;
 
-							// When SaveTimeSchedule fails, no transaction has begun, yet the
-							// failure still leads to RollBackTransaction.
-							if (result.IsSuccess)
-								result = InspSchedule.Update();
+							result = InspSchedule.Update();
 
 							if (result.IsSuccess)
 							{
@@ -304,8 +302,8 @@ namespace Welririx.CDR.Use
 								return result;
 							InspSchedule.TimeSchedule.TimeScheduleKey = GetTimeScheduleKey();
 							result = InspSchedule.BeginTransaction();
-							// Add runs even if BeginTransaction failed, because that result is
-							// overwritten.
+							if (!result.IsSuccess)
+								return result;
 							result = InspSchedule.Add();
 							if (result.IsSuccess)
 							{

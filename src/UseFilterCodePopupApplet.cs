@@ -455,6 +455,7 @@ namespace Welririx.CDR.Use
 							if (oSrchShowAllFilterGroups != null)
 							{
 								oSrchShowAllFilterGroups.Clear();
+								oACD_FilterGroupCollection.Clear();
 
 								// Find all the show all filter groups for the specified application type.								
 								oOperativeCollection.Add(new IDOperativeByCommonID("CDR.Use", "FilterGroup.GroupType" ,ComparisonOperator.Equal ,CDRFilterCodeGroupType.Worktype));
@@ -907,10 +908,8 @@ namespace Welririx.CDR.Use
 							{
 								IWorkType oWorkType = (IWorkType)NewComponent("Welririx.CDR.Use.WorkType", CurrentUser);
 								oWorkType.Code = oLink.WorkType.Code;
-								oResult += oWorkType.LoadByKey();
+								oResult = oWorkType.LoadByKey();
 
-								// oResult accumulates over the loop, so once one load fails or
-								// finds no data, no further codes are added.
 								if (oResult.IsSuccess && !oResult.IsNoDataFound)
 								{
 									IComponent oInstance = null;
@@ -934,7 +933,7 @@ namespace Welririx.CDR.Use
 								IOccupancyType oOccupancyType = 
 								(IOccupancyType)NewComponent("Welririx.CDR.Use.OccupancyType", CurrentUser);
 								oOccupancyType.Code = oLink.OccupancyType.Code;
-								oResult += oOccupancyType.LoadByKey();
+								oResult = oOccupancyType.LoadByKey();
 
 								if (oResult.IsSuccess && !oResult.IsNoDataFound)
 								{
@@ -958,7 +957,7 @@ namespace Welririx.CDR.Use
 								IInspectionResult oInspectionResult = 
 									(IInspectionResult)NewComponent("Welririx.CDR.Use.InspectionResult", CurrentUser);
 								oInspectionResult.Code = oLink.InspectionResult.Code;
-								oResult += oInspectionResult.LoadByKey();
+								oResult = oInspectionResult.LoadByKey();
 
 								if (oResult.IsSuccess && !oResult.IsNoDataFound)
 								{
@@ -982,7 +981,7 @@ namespace Welririx.CDR.Use
 								IReviewResult oReviewResult = 
 									(IReviewResult)NewComponent("Welririx.CDR.Use.ReviewResult", CurrentUser);
 								oReviewResult.Code = oLink.ReviewResult.Code;
-								oResult += oReviewResult.LoadByKey();
+								oResult = oReviewResult.LoadByKey();
 
 								if (oResult.IsSuccess && !oResult.IsNoDataFound)
 								{
@@ -1060,12 +1059,12 @@ namespace Welririx.CDR.Use
 
 		/// <summary>
 		/// Saves the first added grid row as a new code of the current kind. The edits are accepted
-		/// only when the save succeeds. If validation fails, oResult stays successful and the grid
-		/// edits are still accepted.
+		/// only when the save succeeds. If validation fails, nothing is saved and the result stays
+		/// failed, so the grid edits are not accepted.
 		/// </summary>
 		public Result OnRowAdd()
 		{
-			Result oResult = Result.Success;
+			Result oResult = new Result(1, ResultSeverity.Error, "The code was not saved.");
 
 			if(FilterCodeGroupType == CDRFilterCodeGroupType.Worktype)
 			{
@@ -1249,8 +1248,8 @@ namespace Welririx.CDR.Use
 
 		/// <summary>
 		/// Copies the first added row, or else the first updated row, into oCode. An added row
-		/// takes precedence, and rows after the first are not read. An empty date cell makes
-		/// DateTime.Parse throw. The four Validate methods differ only in the component type.
+		/// takes precedence, and rows after the first are not read. An empty date cell leaves the
+		/// date unset. The four Validate methods differ only in the component type.
 		/// </summary>
 		private bool ValidateWorkType(IWorkType oCode)
 		{
@@ -1283,8 +1282,8 @@ namespace Welririx.CDR.Use
 					{
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
@@ -1304,8 +1303,8 @@ namespace Welririx.CDR.Use
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else
 					{
@@ -1353,8 +1352,8 @@ namespace Welririx.CDR.Use
 					{
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
@@ -1372,8 +1371,8 @@ namespace Welririx.CDR.Use
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else
 					{
@@ -1419,8 +1418,8 @@ namespace Welririx.CDR.Use
 					{
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
@@ -1438,8 +1437,8 @@ namespace Welririx.CDR.Use
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else
 					{
@@ -1485,8 +1484,8 @@ namespace Welririx.CDR.Use
 					{
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
@@ -1504,8 +1503,8 @@ namespace Welririx.CDR.Use
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
-						oCode.EffectiveDate = DateTime.Parse(sEffectiveDate);
-						oCode.ExpireDate = DateTime.Parse(sExpireDate);
+						oCode.EffectiveDate = sEffectiveDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sEffectiveDate);
+						oCode.ExpireDate = sExpireDate.Trim() == "" ? DateTime.MinValue : DateTime.Parse(sExpireDate);
 					}
 					else
 					{

@@ -38,6 +38,15 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("[" + expired + "]", host.Run("set cbEffectiveOnly false", "click OnSearch", "show"));
         }
 
+        [Fact]
+        public void FC1_ReopenedForATypeWithoutGroups_ListsAllCurrentCodes() {
+            var host = Open("FilterCodeGroupType BLD");
+            Assert.Contains("gFilterCodePopup: 1 rows", host.Run("show"));
+            string shown = host.Run("click InitView FilterCodeGroupType ELE \"\"", "click OnSearch", "show");
+            Assert.Contains("gFilterCodePopup: 2 rows", shown);
+            Assert.Contains("[B]", shown);
+        }
+
         [Theory, MemberData(nameof(Kinds))]
         public void FC2_SelectReturnsTheSelectedCode(string grouped, string ungrouped, string linked, string other, string expired) {
             var host = Open(ungrouped);
@@ -60,7 +69,10 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("Validation grid!gcCode: Enter a code.", host.Run(Add + "\"\""));
             Assert.Contains(linked + " already exists.", host.Run(Add + linked));
             Assert.Equal("Result: Success\n", host.Run(Add + "ZZ"));
-            Assert.Contains("[ZZ] gcCode=ZZ | gcDescription=Added | gcEffectiveDate=2024-01-01 | gcExpireDate=\n", host.Run("click OnSearch", "show"));
+            Assert.Equal("Result: Success\n", host.Run("row gFilterCodePopup add gcCode=YY gcDescription=Undated"));
+            string shown = host.Run("click OnSearch", "show");
+            Assert.Contains("[ZZ] gcCode=ZZ | gcDescription=Added | gcEffectiveDate=2024-01-01 | gcExpireDate=\n", shown);
+            Assert.Contains("[YY] gcCode=YY | gcDescription=Undated | gcEffectiveDate= | gcExpireDate=\n", shown);
         }
 
         [Theory, MemberData(nameof(Kinds))]

@@ -30,10 +30,9 @@ namespace Welririx.CDR.Use
 
 			if(rs.IsSuccess && !rs.IsNoDataFound)
 			{
-				// Trim runs before the null test below, so a null FeeCode or FeeDescription throws
-				// here rather than being skipped by that test.
-				oFeeCheck.FeeType.FeeCode			 = oFeeCheck.FeeType.FeeCode.Trim();
-				oFeeCheck.FeeType.FeeDescription = oFeeCheck.FeeType.FeeDescription.Trim();
+				// A null FeeCode or FeeDescription stays null here and is skipped by the null test below.
+				oFeeCheck.FeeType.FeeCode			 = oFeeCheck.FeeType.FeeCode?.Trim();
+				oFeeCheck.FeeType.FeeDescription = oFeeCheck.FeeType.FeeDescription?.Trim();
 
 				if(oFeeCheck.FeeType.FeeCode!=null && oFeeCheck.FeeType.FeeDescription!=null)
 				{

@@ -663,9 +663,8 @@ namespace Welririx.CDR.Use
 			}
 			else
 			{
-				if(oPS != null)
+				if(oPS != null && oApType != null)
 				{
-					// oApType is not null-checked on this path.
 					oApType.ApplicationTypeKey = oPS.ApplicationType.ApplicationTypeKey;
 					info[1] = oApType.ApplicationTypeKey;
 
@@ -685,8 +684,7 @@ namespace Welririx.CDR.Use
 		}
 		/// <summary>
 		/// Uses the application type as it is and loads it only when not yet loaded. With no
-		/// PROCESSSTATE value, the key is taken from the current process state first, and that path
-		/// also does not null-check oApType.
+		/// PROCESSSTATE value, the key is taken from the current process state first.
 		/// </summary>
 		public Result ProcessStatePopup()
 		{
@@ -748,7 +746,7 @@ namespace Welririx.CDR.Use
 			{
 				IApplicationProcessState oPS       = CompList.GetByID(m_UseProcessState)   as IApplicationProcessState;
 
-				if(oPS != null)
+				if(oPS != null && oApType != null)
 				{
 					oApType.ApplicationTypeKey = oPS.ApplicationType.ApplicationTypeKey;
 					info[1] = oApType.ApplicationTypeKey;

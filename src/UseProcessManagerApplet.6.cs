@@ -172,12 +172,12 @@ namespace Welririx.CDR.Use
 					if((!bAdd && oInsptm.ProcessStateInspectionStatusCheckKey != oInsp.ProcessStateInspectionStatusCheckKey) || (bAdd))
 					{
 						// Two entries are duplicates when they have the same type key and results
-						// that match without regard to case. An empty result on the new entry
-						// matches an existing empty or single-space result. A non-empty result
-						// never matches an empty one.
-						if(oInsptm.InspectionType.InspectionTypeKey == oInsp.InspectionType.InspectionTypeKey                                &&
-							(  (oInsp.InspectionResult.Code.Length == 0 && (oInsptm.InspectionResult.Code.Length == 0 || oInsptm.InspectionResult.Code.CompareTo(" ")==0) ) ||
-							(  (oInsp.InspectionResult.Code.Length > 0 && oInsptm.InspectionResult.Code.ToUpper() == oInsp.InspectionResult.Code.ToUpper()) )
+						// that match without regard to case. An empty or null result on the new
+						// entry matches an existing empty or single-space result. A non-empty
+						// result never matches an empty one.
+						if(oInsptm.InspectionType.InspectionTypeKey == oInsp.InspectionType?.InspectionTypeKey                                &&
+							(  (string.IsNullOrEmpty(oInsp.InspectionResult.Code) && (oInsptm.InspectionResult.Code.Length == 0 || oInsptm.InspectionResult.Code.CompareTo(" ")==0) ) ||
+							(  (!string.IsNullOrEmpty(oInsp.InspectionResult.Code) && oInsptm.InspectionResult.Code.ToUpper() == oInsp.InspectionResult.Code.ToUpper()) )
 							)
 							)																										   
 						{
@@ -252,11 +252,11 @@ namespace Welririx.CDR.Use
 					if((!bAdd && oReviewtm.ProcessStateReviewStatusCheckKey != oReview.ProcessStateReviewStatusCheckKey) || (bAdd))
 					{
 						// The duplicate rule matches the inspection case. Type keys must be equal,
-						// results must be equal ignoring case, and an empty result also matches an
-						// existing single-space result.
-						if(oReviewtm.ReviewType.ReviewTypeKey == oReview.ReviewType.ReviewTypeKey                                &&
-							(  (oReview.ReviewResult.Code.Length == 0 && (oReviewtm.ReviewResult.Code.Length == 0 || oReviewtm.ReviewResult.Code.CompareTo(" ")==0) ) ||
-							(  (oReview.ReviewResult.Code.Length > 0 && oReviewtm.ReviewResult.Code.ToUpper() == oReview.ReviewResult.Code.ToUpper()) )
+						// results must be equal ignoring case, and an empty or null result also
+						// matches an existing single-space result.
+						if(oReviewtm.ReviewType.ReviewTypeKey == oReview.ReviewType?.ReviewTypeKey                                &&
+							(  (string.IsNullOrEmpty(oReview.ReviewResult.Code) && (oReviewtm.ReviewResult.Code.Length == 0 || oReviewtm.ReviewResult.Code.CompareTo(" ")==0) ) ||
+							(  (!string.IsNullOrEmpty(oReview.ReviewResult.Code) && oReviewtm.ReviewResult.Code.ToUpper() == oReview.ReviewResult.Code.ToUpper()) )
 							)
 							)																										   
 						{

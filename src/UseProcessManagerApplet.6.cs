@@ -181,10 +181,9 @@ namespace Welririx.CDR.Use
 							)
 							)																										   
 						{
-							// Severity is Warning, with code 21. Callers that look only at
-							// IsSuccess may need to check severity to tell a duplicate from a
-							// clean pass.
-							rs = new Result(21, ResultSeverity.Warning, "Found existing Inspection Type and Inspection Result check");
+							// Severity is Error, with code 21, so callers that look at IsSuccess
+							// do not save the duplicate.
+							rs = new Result(21, ResultSeverity.Error, "Found existing Inspection Type and Inspection Result check");
 
 							string gName	= GetGridName("gCheckTypeInspection");
 							string field	= gName + "!gcInspectionType";
@@ -260,7 +259,7 @@ namespace Welririx.CDR.Use
 							)
 							)																										   
 						{
-							rs = new Result(21, ResultSeverity.Warning, "Found existing Review Type and Review Result check");
+							rs = new Result(21, ResultSeverity.Error, "Found existing Review Type and Review Result check");
 
 							string gName	= GetGridName("gCheckTypeReview");
 							string field	= gName + "!gcReviewType";

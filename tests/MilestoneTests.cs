@@ -203,6 +203,24 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
+        public void P20_ADuplicateInspectionOrReviewRowIsNotKept() {
+            HostSession host = NewCheck("Inspection");
+            host.Run("row gCheckTypeInspection add gcInspectionType=FRM gcInspectionResult=PASS");
+            Assert.Contains("gCheckTypeInspection!gcInspectionType: Found existing Inspection Type and Inspection Result check",
+                            host.Run("row gCheckTypeInspection add gcInspectionType=FRM gcInspectionResult=pass ; gcInspectionType=FRM gcInspectionResult=FAIL"));
+            host.Run("click OnProcessStateStatusCheckSave", "row gUseStatusChecks select 3");
+            string shown = host.Run("show");
+            Assert.Contains("gCheckTypeInspection: 2 rows", shown);
+            Assert.Contains("gcInspectionType=FRM | gcInspectionResult=FAIL", shown);
+            host = Open();
+            host.Run(Tree + "PS@3 expand", Tree + "PSSTACHK_3 select", "row gUseStatusChecks select 2");
+            Assert.Contains("gCheckTypeReview!gcReviewType: Found existing Review Type and Review Result check",
+                            host.Run("row gCheckTypeReview add gcReviewType=PLAN gcReviewResult=OK"));
+            host.Run("click OnStatusCheckClose", "row gUseStatusChecks select 2");
+            Assert.Contains("gCheckTypeReview: 1 rows", host.Run("show"));
+        }
+
+        [Fact]
         public void P21_DeleteARowOfASavedCheck() {
             HostSession host = Open();
             host.Run(Tree + "PS@3 expand", Tree + "PSSTACHK_3 select", "row gUseStatusChecks select 2", "row gCheckTypeReview delete 2");

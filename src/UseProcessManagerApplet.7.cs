@@ -197,8 +197,9 @@ namespace Welririx.CDR.Use
       {
         try
         {
-          // The same method serves add and update; only the row set enumerated differs.
-          IEnumerator enumerator = bAdd ? gridState.AddedRows.GetEnumerator() : gridState.UpdatedRows.GetEnumerator();
+          // The same method serves add and update; only the row set enumerated differs. A copy of
+          // the rows is walked, since AcceptEdits below clears the grid's pending rows.
+          IEnumerator enumerator = bAdd ? new ArrayList(gridState.AddedRows).GetEnumerator() : new ArrayList(gridState.UpdatedRows).GetEnumerator();
           while (result.IsSuccess && enumerator.MoveNext())
           {
             GridState.GridRow current = (GridState.GridRow) enumerator.Current;
@@ -245,9 +246,12 @@ namespace Welririx.CDR.Use
                         result = ((IComponent) byId2).CommitTransaction();
                         if (result.IsSuccess)
                         {
-                          ((IComponentCollection) ((IApplicationTypeBase) ((IApplicationProcessStateBase) byId1).ApplicationType).ApplicationProcessStates).Add((IComponent) byId2);
-                          // AcceptEdits runs after each committed row, which clears the pending
-                          // edits of the grid being enumerated.
+                          // The parent's list gets its own copy of the saved row, since the shared
+                          // component is cleared for the next row.
+                          IApplicationProcessState componentApplicationProcessState = (IApplicationProcessState) this.NewComponent("Welririx.CDR.Use.ApplicationProcessState", this.CurrentUser);
+                          ((IApplicationProcessStateBase) componentApplicationProcessState).ProcessStateKey = ((IApplicationProcessStateBase) byId2).ProcessStateKey;
+                          ((IComponent) componentApplicationProcessState).LoadByKey();
+                          ((IComponentCollection) ((IApplicationTypeBase) ((IApplicationProcessStateBase) byId1).ApplicationType).ApplicationProcessStates).Add((IComponent) componentApplicationProcessState);
                           gridState.AcceptEdits();
                           gridState.Refresh(true);
                         }

@@ -257,7 +257,7 @@ namespace Welririx.CDR.Use
                         }
                       }
                       else
-                        result = ((IComponent) byId2).RollBackTransaction();
+                        ((IComponent) byId2).RollBackTransaction();
                     }
                   }
                   else
@@ -279,7 +279,7 @@ namespace Welririx.CDR.Use
                         }
                       }
                       else
-                        result = ((IComponent) byId2).RollBackTransaction();
+                        ((IComponent) byId2).RollBackTransaction();
                     }
                   }
                 }

@@ -441,7 +441,7 @@ namespace Welririx.CDR.Use
                   this.CloseModalView("OnUseApTypeRefreshGrid");
                 }
                 else
-                  result = ((IComponent) byId1).RollBackTransaction();
+                  ((IComponent) byId1).RollBackTransaction();
               }
             }
           }

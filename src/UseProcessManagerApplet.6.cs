@@ -30,10 +30,9 @@ namespace Welririx.CDR.Use
 
 			if(rs.IsSuccess && !rs.IsNoDataFound)
 			{
-				// Trim runs before the null test below, so a null FeeCode or FeeDescription throws
-				// here rather than being skipped by that test.
-				oFeeCheck.FeeType.FeeCode			 = oFeeCheck.FeeType.FeeCode.Trim();
-				oFeeCheck.FeeType.FeeDescription = oFeeCheck.FeeType.FeeDescription.Trim();
+				// A null FeeCode or FeeDescription stays null here and is skipped by the null test below.
+				oFeeCheck.FeeType.FeeCode			 = oFeeCheck.FeeType.FeeCode?.Trim();
+				oFeeCheck.FeeType.FeeDescription = oFeeCheck.FeeType.FeeDescription?.Trim();
 
 				if(oFeeCheck.FeeType.FeeCode!=null && oFeeCheck.FeeType.FeeDescription!=null)
 				{
@@ -173,19 +172,18 @@ namespace Welririx.CDR.Use
 					if((!bAdd && oInsptm.ProcessStateInspectionStatusCheckKey != oInsp.ProcessStateInspectionStatusCheckKey) || (bAdd))
 					{
 						// Two entries are duplicates when they have the same type key and results
-						// that match without regard to case. An empty result on the new entry
-						// matches an existing empty or single-space result. A non-empty result
-						// never matches an empty one.
-						if(oInsptm.InspectionType.InspectionTypeKey == oInsp.InspectionType.InspectionTypeKey                                &&
-							(  (oInsp.InspectionResult.Code.Length == 0 && (oInsptm.InspectionResult.Code.Length == 0 || oInsptm.InspectionResult.Code.CompareTo(" ")==0) ) ||
-							(  (oInsp.InspectionResult.Code.Length > 0 && oInsptm.InspectionResult.Code.ToUpper() == oInsp.InspectionResult.Code.ToUpper()) )
+						// that match without regard to case. An empty or null result on the new
+						// entry matches an existing empty or single-space result. A non-empty
+						// result never matches an empty one.
+						if(oInsptm.InspectionType.InspectionTypeKey == oInsp.InspectionType?.InspectionTypeKey                                &&
+							(  (string.IsNullOrEmpty(oInsp.InspectionResult.Code) && (oInsptm.InspectionResult.Code.Length == 0 || oInsptm.InspectionResult.Code.CompareTo(" ")==0) ) ||
+							(  (!string.IsNullOrEmpty(oInsp.InspectionResult.Code) && oInsptm.InspectionResult.Code.ToUpper() == oInsp.InspectionResult.Code.ToUpper()) )
 							)
 							)																										   
 						{
-							// Severity is Warning, with code 21. Callers that look only at
-							// IsSuccess may need to check severity to tell a duplicate from a
-							// clean pass.
-							rs = new Result(21, ResultSeverity.Warning, "Found existing Inspection Type and Inspection Result check");
+							// Severity is Error, with code 21, so callers that look at IsSuccess
+							// do not save the duplicate.
+							rs = new Result(21, ResultSeverity.Error, "Found existing Inspection Type and Inspection Result check");
 
 							string gName	= GetGridName("gCheckTypeInspection");
 							string field	= gName + "!gcInspectionType";
@@ -253,15 +251,15 @@ namespace Welririx.CDR.Use
 					if((!bAdd && oReviewtm.ProcessStateReviewStatusCheckKey != oReview.ProcessStateReviewStatusCheckKey) || (bAdd))
 					{
 						// The duplicate rule matches the inspection case. Type keys must be equal,
-						// results must be equal ignoring case, and an empty result also matches an
-						// existing single-space result.
-						if(oReviewtm.ReviewType.ReviewTypeKey == oReview.ReviewType.ReviewTypeKey                                &&
-							(  (oReview.ReviewResult.Code.Length == 0 && (oReviewtm.ReviewResult.Code.Length == 0 || oReviewtm.ReviewResult.Code.CompareTo(" ")==0) ) ||
-							(  (oReview.ReviewResult.Code.Length > 0 && oReviewtm.ReviewResult.Code.ToUpper() == oReview.ReviewResult.Code.ToUpper()) )
+						// results must be equal ignoring case, and an empty or null result also
+						// matches an existing single-space result.
+						if(oReviewtm.ReviewType.ReviewTypeKey == oReview.ReviewType?.ReviewTypeKey                                &&
+							(  (string.IsNullOrEmpty(oReview.ReviewResult.Code) && (oReviewtm.ReviewResult.Code.Length == 0 || oReviewtm.ReviewResult.Code.CompareTo(" ")==0) ) ||
+							(  (!string.IsNullOrEmpty(oReview.ReviewResult.Code) && oReviewtm.ReviewResult.Code.ToUpper() == oReview.ReviewResult.Code.ToUpper()) )
 							)
 							)																										   
 						{
-							rs = new Result(21, ResultSeverity.Warning, "Found existing Review Type and Review Result check");
+							rs = new Result(21, ResultSeverity.Error, "Found existing Review Type and Review Result check");
 
 							string gName	= GetGridName("gCheckTypeReview");
 							string field	= gName + "!gcReviewType";
@@ -663,9 +661,8 @@ namespace Welririx.CDR.Use
 			}
 			else
 			{
-				if(oPS != null)
+				if(oPS != null && oApType != null)
 				{
-					// oApType is not null-checked on this path.
 					oApType.ApplicationTypeKey = oPS.ApplicationType.ApplicationTypeKey;
 					info[1] = oApType.ApplicationTypeKey;
 
@@ -685,8 +682,7 @@ namespace Welririx.CDR.Use
 		}
 		/// <summary>
 		/// Uses the application type as it is and loads it only when not yet loaded. With no
-		/// PROCESSSTATE value, the key is taken from the current process state first, and that path
-		/// also does not null-check oApType.
+		/// PROCESSSTATE value, the key is taken from the current process state first.
 		/// </summary>
 		public Result ProcessStatePopup()
 		{
@@ -748,7 +744,7 @@ namespace Welririx.CDR.Use
 			{
 				IApplicationProcessState oPS       = CompList.GetByID(m_UseProcessState)   as IApplicationProcessState;
 
-				if(oPS != null)
+				if(oPS != null && oApType != null)
 				{
 					oApType.ApplicationTypeKey = oPS.ApplicationType.ApplicationTypeKey;
 					info[1] = oApType.ApplicationTypeKey;

@@ -438,8 +438,8 @@ namespace Welririx.CDR.Use
 					// that the select list maps to.
 					int detailTypeKey = Converter.CastToInt(dr[DetailKeyColumn]);
 					
-					// Access IDs 0 and 1 are the "everywhere" settings. Rows with them are hidden
-					// whenever results are restricted.
+					// Access IDs 0 and 1 are the "everywhere" settings. Rows open to everyone (0) are
+					// shown; rows closed to everyone (1) are hidden whenever results are restricted.
 					int accessId = CurrentUser.GetProvider().GetInt(dr["ACCESSID"]);
 					// Check if Detail Type requires user access.
 					// 0 = "Include Access Everywhere" or 1 = "Exclude Access Everywhere"
@@ -487,7 +487,7 @@ namespace Welririx.CDR.Use
 							DetailTypeKeys.Add(detailTypeKey);
 						}
 					}
-					else
+					else if (accessId == 1)
 					{
 						DetailTypeKeys.Add(detailTypeKey);
 					}

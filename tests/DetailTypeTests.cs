@@ -215,6 +215,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("UseApplicationDetailsPopupApplet", " 2", "3 rows", "[6] intName=6 | gridColumn1=Notes")]
         [InlineData("UseApplicationDetailsPopupApplet", " 2 true", "1 rows", "[2] intName=2 | gridColumn1=Site plan")]
         [InlineData("UseApplicationDetailsPopupApplet", " 2 OPEN true", "1 rows", "[2] intName=2 | gridColumn1=Site plan")]
+        [InlineData("UseApplicationDetailsPopupApplet", " 3 true", "1 rows", "[5] intName=5 | gridColumn1=Wiring data")]
         [InlineData("UseInspectionDetailsPopupApplet", " 2", "4 rows", "[4] intName=4 | gridColumn1=Framing notes")]
         [InlineData("UseReviewDetailsPopupApplet", "", "3 rows", "[3] intName=3 | gridColumn1=Fire notes")]
         public void DP1_ThePickerListsTheDetailTypesInEffect_AndClosesWithTheChosenPage(string applet, string args, string count, string row) {

@@ -100,8 +100,8 @@ namespace Welririx.CDR.Use
 
 			try
 			{
-				// Throws if InitView never stored a key. The exception is swallowed and the page
-				// is reported as not in use.
+				// Throws if InitView never stored a key. The error is shown and the page is
+				// reported as in use, so it is kept.
 				int nKey = (int)this.GetStateValue("DetailTypeKey");
 
 				IApplicationDetailTypeCollection collage = (IApplicationDetailTypeCollection)NewComponent("Welririx.CDR.Use.ApplicationDetailTypeCollection");
@@ -121,14 +121,22 @@ namespace Welririx.CDR.Use
 						}
 					}
 				}
+				else
+				{
+					// A failed load cannot show that the page is free, so it is kept.
+					message = myResult.Description;
+					bInUse = true;
+				}
 
 				if(bInUse)
 				{
 					OpenMessageBox(message);
 				}
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
+				bInUse = true;
+				OpenErrorBox(ex);
 			}
 			return bInUse;
 		}

@@ -107,9 +107,9 @@ namespace Welririx.CDR.Use
 		}
 
         /// <summary>
-        /// Returns true only when a different detail type uses the same page class; the record
-        /// being edited is excluded by key. A failed load or any exception returns false and shows
-        /// no message.
+        /// Returns true when a different detail type uses the same page class; the record being
+        /// edited is excluded by key. A failed load or any exception also returns true, with the
+        /// failure shown, so the page is kept.
         /// </summary>
         private bool IsPageInUse(string page)
         {
@@ -146,6 +146,12 @@ namespace Welririx.CDR.Use
                         }
                     }
                 }
+                else
+                {
+                    // A failed load cannot show that the page is free, so it is kept.
+                    msg = resultOut.Description;
+                    result = true;
+                }
 
                 if (result)
                 {
@@ -156,6 +162,8 @@ namespace Welririx.CDR.Use
 			catch (Exception ex)
 			{
 				//I have to handle this otherwise the rest of the mods won't show
+				result = true;
+				OpenErrorBox(ex);
 			}
 
 			return result;

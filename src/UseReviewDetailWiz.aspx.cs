@@ -91,9 +91,9 @@ namespace Welririx.CDR.Use
         }
 
         /// <summary>
-        /// Returns true only when another review detail type uses the same page class. The current
+        /// Returns true when another review detail type uses the same page class. The current
         /// one is skipped by its key so it does not match itself. A failed load or any exception
-        /// gives false.
+        /// also gives true, with the failure shown, so the page is kept.
         /// </summary>
         private bool IsPageInUse(string page)
         {
@@ -124,14 +124,22 @@ namespace Welririx.CDR.Use
                         }
                     }
                 }
+                else
+                {
+                    // A failed load cannot show that the page is free, so it is kept.
+                    sErrMsg = myResult.Description;
+                    bFound = true;
+                }
 
                 if (bFound)
                 {
                     OpenMessageBox(sErrMsg);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                bFound = true;
+                OpenErrorBox(ex);
             }
 
             return bFound;

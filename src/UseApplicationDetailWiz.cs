@@ -86,8 +86,10 @@ namespace Welririx.CDR.Use
 
 
 			}
-			catch(Exception)
+			catch(Exception ex)
 			{
+				OpenErrorBox(ex);
+				myResult = new Result(1, ResultSeverity.Error, ex.Message, ex);
 			}
 			return myResult;
 		}

@@ -63,7 +63,7 @@ namespace Welririx.CDR.Use
 		}
 
 		/// <summary>
-		/// val must be an IInspectionDetailType. Any exception is caught and Success is returned
+		/// val must be an IInspectionDetailType. Any exception is caught, shown and returned
 		/// without opening the window.
 		/// </summary>
 		public Result InitView(object val)
@@ -94,6 +94,8 @@ namespace Welririx.CDR.Use
 			catch (Exception ex)
 			{
 				//I have to handle this otherwise the rest of the mods won't show.
+				OpenErrorBox(ex);
+				result = new Result(1, ResultSeverity.Error, ex.Message, ex);
 			}
 			return result;
 		}

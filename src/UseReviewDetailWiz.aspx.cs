@@ -72,11 +72,13 @@ namespace Welririx.CDR.Use
                 SaveStateValue("DetailTypeKey", item.ReviewDetailTypeKey);
 
                 // If anything before this throws, for example a cast or a null ClassName, the
-                // catch below returns Success without opening the window.
+                // catch below shows the error and returns it without opening the window.
                 retVal = OpenModalWindow(PagePath + "/UseDetail1.aspx", 320, 236, "Review Details"); 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                OpenErrorBox(ex);
+                retVal = new Result(1, ResultSeverity.Error, ex.Message, ex);
             }
 
             return retVal;

@@ -315,6 +315,7 @@ namespace Welririx.CDR.Use
 			catch (Exception e)
 			{
 				OpenErrorBox(e);
+				result += new Result(1, ResultSeverity.Error, e.Message, e);
 			}
 			return result;
 		}

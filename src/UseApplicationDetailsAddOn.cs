@@ -31,6 +31,10 @@ namespace Welririx.CDR.Use
       
 		private void Page_Load(object sender, System.EventArgs e)
 		{
+			// This calls the base pre-render work during Load, so that work also runs at the Load
+			// stage in addition to the normal PreRender call.
+			base.OnPreRender (e);
+			
 		}
 
 		/// <summary>

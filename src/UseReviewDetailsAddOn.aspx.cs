@@ -34,6 +34,7 @@ namespace Welririx.CDR.Use
 		
 		private void Page_Load(object sender, System.EventArgs e)
 		{
+			base.OnPreRender(e);
 		}
 
 		/// <summary>

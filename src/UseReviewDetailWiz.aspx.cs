@@ -72,11 +72,13 @@ namespace Welririx.CDR.Use
                 SaveStateValue("DetailTypeKey", item.ReviewDetailTypeKey);
 
                 // If anything before this throws, for example a cast or a null ClassName, the
-                // catch below returns Success without opening the window.
+                // catch below shows the error and returns it without opening the window.
                 retVal = OpenModalWindow(PagePath + "/UseDetail1.aspx", 320, 236, "Review Details"); 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                OpenErrorBox(ex);
+                retVal = new Result(1, ResultSeverity.Error, ex.Message, ex);
             }
 
             return retVal;
@@ -91,9 +93,9 @@ namespace Welririx.CDR.Use
         }
 
         /// <summary>
-        /// Returns true only when another review detail type uses the same page class. The current
+        /// Returns true when another review detail type uses the same page class. The current
         /// one is skipped by its key so it does not match itself. A failed load or any exception
-        /// gives false.
+        /// also gives true, with the failure shown, so the page is kept.
         /// </summary>
         private bool IsPageInUse(string page)
         {
@@ -124,14 +126,22 @@ namespace Welririx.CDR.Use
                         }
                     }
                 }
+                else
+                {
+                    // A failed load cannot show that the page is free, so it is kept.
+                    sErrMsg = myResult.Description;
+                    bFound = true;
+                }
 
                 if (bFound)
                 {
                     OpenMessageBox(sErrMsg);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                bFound = true;
+                OpenErrorBox(ex);
             }
 
             return bFound;

@@ -62,6 +62,7 @@ namespace Welririx.CDR.Use
 
                         foreach (GridState.GridRow gridRow in grid.UpdatedRows)
                         {
+                            clearFormula = false;
                             if (retResult.IsSuccess)
                             {
                                 // Each row gets a new component so that values set from one row

@@ -82,6 +82,8 @@ namespace Welririx.CDR.Use
 
 						foreach (GridState.GridRow Row in gridUpdatedState.UpdatedRows)
 						{
+							isAddOnNull = isMaxInspNull = isMaxInspFeeNull = isReInspFeeNull = isAssignNull = isScheduleNull = false;
+							FeeCode = FeeDescri = ReInspFeeCode = ReInspFeeDescri = "";
 							// Once a row fails, res stays failed and the remaining rows are
 							// skipped. They are not saved but still refreshed below.
 							if (res.IsSuccess)

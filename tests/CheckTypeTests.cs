@@ -73,6 +73,17 @@ namespace Welririx.CDR.Use.Tests {
             if (accessGroup != null) Assert.DoesNotContain("AccessGroupName=" + accessGroup + "\t", host.Stored());
         }
 
+        [Theory]
+        [InlineData("ICAT_2@AT", "gridInspectionTypes", " \"gcMaxInspFee=Extra inspection fee\" gcFeeCode=EXTRA gcFeeTypeKey=3",
+            "[3] gcKey=3 | gcType=FIN | gcDescription=Final | gcProcessState=ISSUED | gcProcessStateKey=3 | gcCondition=Has pool | gcConditionKey=2 | gcMaxInspFormula= | gcMaxInspFormulaKey=1 | gcMaxInspFee=Extra inspection fee | gcFeeCode=EXTRA | gcFeeTypeKey=3 |")]
+        [InlineData("CCAT_2@AT", "gridConditionTypes", "",
+            "[3] gcKey=3 | gcType=SOIL | gcDescription=Soil report | gcProcessState=ISSUED | gcProcessStateKey=3 | gcCondition=Has pool | gcConditionKey=2")]
+        public void P33_P46_RowsEditedTogether_ABlankConditionOrFeeInOneLeavesThoseTheNextRowSets(string typeNode, string grid, string fee, string row3) {
+            var host = Open(typeNode);
+            host.Run("row " + grid + " update 2 gcDescription=Changed ; 3 \"gcCondition=Has pool\" gcConditionKey=2" + fee, Tree + typeNode + " select");
+            Assert.Contains(row3, host.Run("show"));
+        }
+
         [Fact]
         public void P35_AnInspectionRowIsFilledThroughItsLookups() {
             var host = Open("ICAT_2@AT");

@@ -82,6 +82,7 @@ namespace Welririx.CDR.Use
 
 						foreach (GridState.GridRow Row in gridUpdatedState.UpdatedRows)
 						{
+							canEdit = true;
 							isAddOnNull = isMaxInspNull = isMaxInspFeeNull = isReInspFeeNull = isAssignNull = isScheduleNull = false;
 							FeeCode = FeeDescri = ReInspFeeCode = ReInspFeeDescri = "";
 							// Once a row fails, res stays failed and the remaining rows are

@@ -85,6 +85,14 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
+        public void P33_RowsEditedTogether_ATakenCodeInOneLeavesTheNextRowSaved() {
+            var host = Open("ICAT_2@AT");
+            Assert.Contains("Inspection Type already exists", host.Run("row gridInspectionTypes update 2 gcType=PLB ; 3 gcDescription=Changed"));
+            host.Run(Tree + "ICAT_2@AT select");
+            Assert.Contains("[3] gcKey=3 | gcType=FIN | gcDescription=Changed |", host.Run("show"));
+        }
+
+        [Fact]
         public void P35_AnInspectionRowIsFilledThroughItsLookups() {
             var host = Open("ICAT_2@AT");
             host.Run("source gridInspectionTypes!gcCondition", "click OnInspectionConditionRule", "row CalcGrid select 2",

@@ -185,9 +185,9 @@ namespace Welririx.CDR.Use
                                         }
                                         else
                                         {
-                                            // The failure stops the later rows, but the value
-                                            // returned is the result of the collection reload
-                                            // after the loop.
+                                            // The failure stops the later rows and is
+                                            // returned along with the result of the collection
+                                            // reload after the loop.
                                             TmpConditionType.RollBackTransaction();
                                             OpenMessageBox(retResult.Description);
                                         }
@@ -198,7 +198,7 @@ namespace Welririx.CDR.Use
                         }
 
                         //refresh the component
-                        retResult = cndTypeColl.Load();
+                        retResult += cndTypeColl.Load();
 
                         //there is no reload function for gridstate and user controls, you have to just clear it.
                         grid.Refresh(true);

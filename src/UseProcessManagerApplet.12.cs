@@ -134,8 +134,8 @@ namespace Welririx.CDR.Use
     /// <summary>
     /// Saves every updated row of gridReviewTypes as its own review type, each in its own
     /// transaction. Once a row fails, result stays failed and the remaining rows are skipped. The
-    /// collection is then reloaded, and that reload overwrites result, so the caller sees the
-    /// reload outcome rather than the row outcome.
+    /// collection is then reloaded, and the caller sees a row's failure as well as the reload
+    /// outcome.
     /// </summary>
     public Result OnEditReviewType()
     {
@@ -344,7 +344,7 @@ namespace Welririx.CDR.Use
                         }
                     }
                   // reload collection
-                  result = reviewCollection.Load();
+                  result += reviewCollection.Load();
                   // The grid is refreshed whether the rows succeeded or not, so it shows the
                   // stored values.
                   inspGrid.Refresh(true);

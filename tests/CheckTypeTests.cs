@@ -92,6 +92,16 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("[3] gcKey=3 | gcType=FIN | gcDescription=Changed |", host.Run("show"));
         }
 
+        [Theory]
+        [InlineData("PCAT_2@AT", "gridReviewTypes", "A review type needs a code.")]
+        [InlineData("CCAT_2@AT", "gridConditionTypes", "A condition type needs a code.")]
+        public void P41_P46_AnEditedRowThatIsNotSaved_IsReportedAsAFailure(string typeNode, string grid, string message) {
+            var host = Open(typeNode);
+            string result = host.Run("row " + grid + " update 2 \"gcType=\" ; 3 gcDescription=Changed");
+            Assert.DoesNotContain("Result: Success", result);
+            Assert.Contains(message, result);
+        }
+
         [Fact]
         public void P35_AnInspectionRowIsFilledThroughItsLookups() {
             var host = Open("ICAT_2@AT");

@@ -877,12 +877,13 @@ namespace Welririx.CDR.Use
 			catch (Exception ex)
 			{
 				OpenErrorBox(ex);
+				resultCA = new Result(100, ResultSeverity.Error, ex.Message, ex);
 			}
 
 			#endregion
 
-			// Only AddTypeAccessGroup's result is returned. Lookup failures and exceptions still
-			// return Success.
+			// Only AddTypeAccessGroup's result, or an exception as a failure, is returned. Lookup
+			// failures still return Success.
 			return resultCA;
 		}
 		#endregion

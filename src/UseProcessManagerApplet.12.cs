@@ -22,8 +22,7 @@ namespace Welririx.CDR.Use
     /// Keeps the access group of a review type in step with its code. The group is renamed,
     /// deleted, or added under the application type's "/Review/Review" parent. Both lookups write
     /// into the same loadResult, so its code reflects the last GetAccessId call. Exceptions are
-    /// shown in an error box and are not returned, so the caller then sees the result as it stood
-    /// before the throw.
+    /// shown in an error box and returned as a failure, so the caller rolls the review type back.
     /// </summary>
     private Result UpdateReviewTypeAccessGroup(ref IReviewType reviewType)
     {
@@ -127,6 +126,7 @@ namespace Welririx.CDR.Use
         catch (Exception exc)
         {
             OpenErrorBox(exc);
+            result = new Result(100, ResultSeverity.Error, exc.Message, exc);
         }
         return result;
     }

@@ -268,7 +268,7 @@ namespace Welririx.CDR.Use
 		/// Gives a new inspection type the access group at ".../Inspection/{Code}/{Code}" when none
 		/// exists yet, by copying the group of that application type's Inspection folder. If the
 		/// folder lookup fails or returns 0, nothing is created and Success is returned. Exceptions
-		/// go to an error box, not into the result.
+		/// go to an error box and are returned as a failure.
 		/// </summary>
 		private Result CreateInspectionTypeAccessGroup(ref IInspectionType InspectionType)
 		{
@@ -300,6 +300,7 @@ namespace Welririx.CDR.Use
 			}
 			catch(Exception e){
 				OpenErrorBox(e);
+				result = new Result(100,ResultSeverity.Error,e.Message,e);
 			}
 			return result;
 		}
@@ -386,6 +387,7 @@ namespace Welririx.CDR.Use
 			}
 			catch(Exception e){
 				OpenErrorBox(e);
+				result = new Result(100,ResultSeverity.Error,e.Message,e);
 			}
 			return result;
 		}

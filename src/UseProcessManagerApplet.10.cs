@@ -460,11 +460,11 @@ namespace Welririx.CDR.Use
                                     // inspection type delete.
                                     if (retResult.IsSuccess)
                                     {
-                                        // The cached collection drops the key only after the
-                                        // commit call.
+                                        // The cached collection drops the key only after a
+                                        // successful commit.
                                         retResult = TmpInspectionType.CommitTransaction("OnDeleteInspectionType");
                                         IInspectionTypeCollection inspTypeColl = (IInspectionTypeCollection)CompList.GetByID(m_InspTypeCollCompId);
-                                        if (inspTypeColl != null)
+                                        if (retResult.IsSuccess && inspTypeColl != null)
                                         {
                                             IsClean = true;
                                             retResult = inspTypeColl.RemoveByKey(inspTypeKey);

@@ -596,12 +596,12 @@ namespace Welririx.CDR.Use
 										if (res.IsSuccess)
 										{
 											// The in-memory collection entry is removed only after
-											// the commit. RemoveByKey's result replaces the commit
-											// result.
+											// a successful commit. RemoveByKey's result then
+											// replaces the commit result.
 											res = ((IComponent)dReviewType).CommitTransaction("OnDeleteReviewType");
 
 											IReviewTypeCollection reviewTypeCollection = (IReviewTypeCollection)this.CompList.GetByID(m_ReviewTypeCollCompId);
-											if (reviewTypeCollection != null)
+											if (res.IsSuccess && reviewTypeCollection != null)
 											{
 												this.IsClean = true;
 												res = reviewTypeCollection.RemoveByKey(delReviewTypeKey);

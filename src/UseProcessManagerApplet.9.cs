@@ -448,10 +448,10 @@ namespace Welririx.CDR.Use
 									if(result.IsSuccess){
 										result = condType.CommitTransaction();
 
-										// The cached collection is updated only after the commit,
-										// so the screen matches what was deleted.
+										// The cached collection is updated only after a successful
+										// commit, so the screen matches what was deleted.
 										condTypeColl = (IConditionTypeCollection)CompList.GetByID(m_ConditionTypeCollCompId);
-										if(condTypeColl != null){
+										if(result.IsSuccess && condTypeColl != null){
 											IsClean = true;
 											result = condTypeColl.RemoveByKey(conditionKey);
 										}

@@ -175,7 +175,10 @@ namespace Welririx.CDR.Use
 
                                         retResult = TmpConditionType.BeginTransaction();
                                         //now call update
-                                        retResult = TmpConditionType.Update();
+                                        if (retResult.IsSuccess)
+                                        {
+                                            retResult = TmpConditionType.Update();
+                                        }
 
                                         if (retResult.IsSuccess)
                                         {
@@ -310,9 +313,12 @@ namespace Welririx.CDR.Use
                                         TmpConditionType.AddOnProcessState.Clear();
                                     }
                                     
-                                    TmpConditionType.BeginTransaction();
+                                    retResult = TmpConditionType.BeginTransaction();
 
-                                    retResult = TmpConditionType.Add();
+                                    if (retResult.IsSuccess)
+                                    {
+                                        retResult = TmpConditionType.Add();
+                                    }
                                     if (retResult.IsSuccess)
                                     {
                                         // The new type is added to the cached collection only

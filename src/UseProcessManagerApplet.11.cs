@@ -775,7 +775,8 @@ namespace Welririx.CDR.Use
 										if (res.IsSuccess)
 										{
 											res = ((IComponent)nReviewType).BeginTransaction("OnCreateReviewType");
-											res = ((IComponent)nReviewType).Add();
+											if (res.IsSuccess)
+												res = ((IComponent)nReviewType).Add();
 											if (res.IsSuccess)
 											{
 												//create the access group

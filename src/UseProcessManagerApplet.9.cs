@@ -225,11 +225,12 @@ namespace Welririx.CDR.Use
 											newInspectionType.MaximumInspectionFee.Clear();
 										if(reInspFeeCode.Length==0 || reInspDescription.Length==0)
 											newInspectionType.ReInspectionFee.Clear();
-										// BeginTransaction's result is overwritten by Add.
+										// Add runs only once the transaction has begun.
 										// Creating the access group inside the same transaction
 										// means a failure there rolls the new type back too.
 										result = newInspectionType.BeginTransaction("OnCreateInspectionType");
-										result = newInspectionType.Add();
+										if(result.IsSuccess)
+											result = newInspectionType.Add();
 										if(result.IsSuccess){
 											result+=CreateInspectionTypeAccessGroup(ref newInspectionType);
 											if(result.IsSuccess){

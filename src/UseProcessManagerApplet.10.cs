@@ -182,9 +182,12 @@ namespace Welririx.CDR.Use
 
                                         if (retResult.IsSuccess)
                                         {
-                                            // IsClean is set before the commit is attempted.
-                                            IsClean = true;
+                                            // IsClean is set only once the commit succeeds.
                                             retResult = TmpConditionType.CommitTransaction();
+                                            if (retResult.IsSuccess)
+                                            {
+                                                IsClean = true;
+                                            }
                                         }
                                         else
                                         {

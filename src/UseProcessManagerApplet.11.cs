@@ -385,7 +385,7 @@ namespace Welririx.CDR.Use
 
 											// The access group update and the type update share
 											// one transaction, so if either fails both are rolled
-											// back. IsClean is set only after Update succeeds.
+											// back. IsClean is set only after the commit succeeds.
 											res = ((IComponent)ipiType).BeginTransaction("OnEditInspectionType");
 											if (res.IsSuccess)
 											{
@@ -395,8 +395,11 @@ namespace Welririx.CDR.Use
 													res = ((IComponent)ipiType).Update();
 													if (res.IsSuccess)
 													{
-														this.IsClean = true;
 														res = ((IComponent)ipiType).CommitTransaction("OnEditInspectionType");
+														if (res.IsSuccess)
+														{
+															this.IsClean = true;
+														}
 													}
 													else
 													{

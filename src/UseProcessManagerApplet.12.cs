@@ -323,10 +323,13 @@ namespace Welririx.CDR.Use
                                                 result = reviewType.Update();
                                                 if (result.IsSuccess)
                                                 {
-                                                    // The applet is marked clean before the commit, so
-                                                    // it stays marked clean even if the commit fails.
-                                                    this.IsClean = true;
+                                                    // The applet is marked clean only once the commit
+                                                    // succeeds.
                                                     result = reviewType.CommitTransaction("OnEditReviewType");
+                                                    if (result.IsSuccess)
+                                                    {
+                                                        this.IsClean = true;
+                                                    }
                                                 }
                                                 else
                                                 {

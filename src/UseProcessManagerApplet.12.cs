@@ -298,9 +298,8 @@ namespace Welririx.CDR.Use
                                         }
 
                                         // A named add-on state is resolved within this application
-                                        // type. This load result is overwritten by
-                                        // BeginTransaction, so a failed state load does not stop
-                                        // the save.
+                                        // type. A failed state load stops the save; NoDataFound
+                                        // counts as success.
                                         if (reviewType.AddOnProcessState.Code.Length > 0)
                                         {
                                             reviewType.AddOnProcessState.ApplicationType.ApplicationTypeKey = reviewCollectionAppTypeKey;
@@ -312,7 +311,10 @@ namespace Welririx.CDR.Use
                                             reviewType.AddOnProcessState.Clear();
                                         }
 
-                                        result = reviewType.BeginTransaction("OnEditReviewType");
+                                        if (result.IsSuccess)
+                                        {
+                                            result = reviewType.BeginTransaction("OnEditReviewType");
+                                        }
                                         if (result.IsSuccess)
                                         {
                                             // Assign title to access group..

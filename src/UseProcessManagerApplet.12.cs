@@ -87,9 +87,10 @@ namespace Welririx.CDR.Use
                             int parentReviewTypeAccessKey = CurrentUser.GetAccessId("CDR/Use/Application Types/" + reviewType.ApplicationType.ApplicationType + "/Review/Review", ref loadResult);
                             // This is reached when the code changed and neither the rename nor the
                             // delete branch applied. A group for the new code is created under the
-                            // parent review group, copied from m_ReviewTypeSourceAccessGroupKey.
+                            // parent review group, when it is found, copied from
+                            // m_ReviewTypeSourceAccessGroupKey.
                             IAccessItem parentReviewTypeAccessGroup = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
-                            if (null != parentReviewTypeAccessGroup)
+                            if (null != parentReviewTypeAccessGroup && loadResult.IsSuccess && parentReviewTypeAccessKey > 0)
                             {
                                 parentReviewTypeAccessGroup.AccessId = parentReviewTypeAccessKey;
                                 parentReviewTypeAccessGroup.LoadByKey();
@@ -110,7 +111,7 @@ namespace Welririx.CDR.Use
                             // the parent review group.
                             int parentReviewTypeAccessKey = CurrentUser.GetAccessId("CDR/Use/Application Types/" + reviewType.ApplicationType.ApplicationType + "/Review/Review", ref loadResult);
                             IAccessItem parentReviewTypeAccessGroup = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
-                            if (null != parentReviewTypeAccessGroup)
+                            if (null != parentReviewTypeAccessGroup && loadResult.IsSuccess && parentReviewTypeAccessKey > 0)
                             {
                                 parentReviewTypeAccessGroup.AccessId = parentReviewTypeAccessKey;
                                 parentReviewTypeAccessGroup.LoadByKey();

@@ -342,7 +342,7 @@ namespace Welririx.CDR.Use
 
 						// On a rename, an existing group for the new code wins and the old one is
 						// deleted. Otherwise the old group is renamed, or, if it is shared or
-						// missing, the Inspection folder's group is copied.
+						// missing, the Inspection folder's group is copied when that folder is found.
 						if(oldInspectionType.Code.CompareTo(InspectionType.Code)!=0){
 							if(newInspTypeAccessId>0){
 								if(inspCount==1){
@@ -358,7 +358,7 @@ namespace Welririx.CDR.Use
 									// existing subtype access not found - copy access group of Inspection folder from default IN
 									int inspAccessId = CurrentUser.GetAccessId("CDR/Use/Application Types/" + InspectionType.ApplicationType.ApplicationType + "/Inspection/Inspection", ref accessResult);
 									IAccessItem accessItem = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
-									if(accessItem != null){
+									if(accessItem != null && accessResult.IsSuccess && inspAccessId > 0){
 										accessItem.AccessId = inspAccessId;
 										accessItem.LoadByKey();
 										accessItem.AccessGroup.LoadByKey();
@@ -375,7 +375,7 @@ namespace Welririx.CDR.Use
 							if(accessResult.Code == 2934002 && existingInspTypeAccessId ==0){
 								int inspAccessId = CurrentUser.GetAccessId("CDR/Use/Application Types/" + InspectionType.ApplicationType.ApplicationType + "/Inspection/Inspection", ref accessResult);
 								IAccessItem accessItem = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
-								if(accessItem != null){
+								if(accessItem != null && accessResult.IsSuccess && inspAccessId > 0){
 									accessItem.AccessId = inspAccessId;
 									accessItem.LoadByKey();
 									accessItem.AccessGroup.LoadByKey();

@@ -62,6 +62,7 @@ namespace Welririx.CDR.Use
 
                         foreach (GridState.GridRow gridRow in grid.UpdatedRows)
                         {
+                            clearFormula = false;
                             if (retResult.IsSuccess)
                             {
                                 // Each row gets a new component so that values set from one row
@@ -174,19 +175,25 @@ namespace Welririx.CDR.Use
 
                                         retResult = TmpConditionType.BeginTransaction();
                                         //now call update
-                                        retResult = TmpConditionType.Update();
+                                        if (retResult.IsSuccess)
+                                        {
+                                            retResult = TmpConditionType.Update();
+                                        }
 
                                         if (retResult.IsSuccess)
                                         {
-                                            // IsClean is set before the commit is attempted.
-                                            IsClean = true;
+                                            // IsClean is set only once the commit succeeds.
                                             retResult = TmpConditionType.CommitTransaction();
+                                            if (retResult.IsSuccess)
+                                            {
+                                                IsClean = true;
+                                            }
                                         }
                                         else
                                         {
-                                            // The failure stops the later rows, but the value
-                                            // returned is the result of the collection reload
-                                            // after the loop.
+                                            // The failure stops the later rows and is
+                                            // returned along with the result of the collection
+                                            // reload after the loop.
                                             TmpConditionType.RollBackTransaction();
                                             OpenMessageBox(retResult.Description);
                                         }
@@ -197,7 +204,7 @@ namespace Welririx.CDR.Use
                         }
 
                         //refresh the component
-                        retResult = cndTypeColl.Load();
+                        retResult += cndTypeColl.Load();
 
                         //there is no reload function for gridstate and user controls, you have to just clear it.
                         grid.Refresh(true);
@@ -309,9 +316,12 @@ namespace Welririx.CDR.Use
                                         TmpConditionType.AddOnProcessState.Clear();
                                     }
                                     
-                                    TmpConditionType.BeginTransaction();
+                                    retResult = TmpConditionType.BeginTransaction();
 
-                                    retResult = TmpConditionType.Add();
+                                    if (retResult.IsSuccess)
+                                    {
+                                        retResult = TmpConditionType.Add();
+                                    }
                                     if (retResult.IsSuccess)
                                     {
                                         // The new type is added to the cached collection only
@@ -459,11 +469,11 @@ namespace Welririx.CDR.Use
                                     // inspection type delete.
                                     if (retResult.IsSuccess)
                                     {
-                                        // The cached collection drops the key only after the
-                                        // commit call.
+                                        // The cached collection drops the key only after a
+                                        // successful commit.
                                         retResult = TmpInspectionType.CommitTransaction("OnDeleteInspectionType");
                                         IInspectionTypeCollection inspTypeColl = (IInspectionTypeCollection)CompList.GetByID(m_InspTypeCollCompId);
-                                        if (inspTypeColl != null)
+                                        if (retResult.IsSuccess && inspTypeColl != null)
                                         {
                                             IsClean = true;
                                             retResult = inspTypeColl.RemoveByKey(inspTypeKey);

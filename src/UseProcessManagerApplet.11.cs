@@ -82,6 +82,9 @@ namespace Welririx.CDR.Use
 
 						foreach (GridState.GridRow Row in gridUpdatedState.UpdatedRows)
 						{
+							canEdit = true;
+							isAddOnNull = isMaxInspNull = isMaxInspFeeNull = isReInspFeeNull = isAssignNull = isScheduleNull = false;
+							FeeCode = FeeDescri = ReInspFeeCode = ReInspFeeDescri = "";
 							// Once a row fails, res stays failed and the remaining rows are
 							// skipped. They are not saved but still refreshed below.
 							if (res.IsSuccess)
@@ -382,7 +385,7 @@ namespace Welririx.CDR.Use
 
 											// The access group update and the type update share
 											// one transaction, so if either fails both are rolled
-											// back. IsClean is set only after Update succeeds.
+											// back. IsClean is set only after the commit succeeds.
 											res = ((IComponent)ipiType).BeginTransaction("OnEditInspectionType");
 											if (res.IsSuccess)
 											{
@@ -392,8 +395,11 @@ namespace Welririx.CDR.Use
 													res = ((IComponent)ipiType).Update();
 													if (res.IsSuccess)
 													{
-														this.IsClean = true;
 														res = ((IComponent)ipiType).CommitTransaction("OnEditInspectionType");
+														if (res.IsSuccess)
+														{
+															this.IsClean = true;
+														}
 													}
 													else
 													{
@@ -593,12 +599,12 @@ namespace Welririx.CDR.Use
 										if (res.IsSuccess)
 										{
 											// The in-memory collection entry is removed only after
-											// the commit. RemoveByKey's result replaces the commit
-											// result.
+											// a successful commit. RemoveByKey's result then
+											// replaces the commit result.
 											res = ((IComponent)dReviewType).CommitTransaction("OnDeleteReviewType");
 
 											IReviewTypeCollection reviewTypeCollection = (IReviewTypeCollection)this.CompList.GetByID(m_ReviewTypeCollCompId);
-											if (reviewTypeCollection != null)
+											if (res.IsSuccess && reviewTypeCollection != null)
 											{
 												this.IsClean = true;
 												res = reviewTypeCollection.RemoveByKey(delReviewTypeKey);
@@ -772,7 +778,8 @@ namespace Welririx.CDR.Use
 										if (res.IsSuccess)
 										{
 											res = ((IComponent)nReviewType).BeginTransaction("OnCreateReviewType");
-											res = ((IComponent)nReviewType).Add();
+											if (res.IsSuccess)
+												res = ((IComponent)nReviewType).Add();
 											if (res.IsSuccess)
 											{
 												//create the access group
@@ -874,12 +881,13 @@ namespace Welririx.CDR.Use
 			catch (Exception ex)
 			{
 				OpenErrorBox(ex);
+				resultCA = new Result(100, ResultSeverity.Error, ex.Message, ex);
 			}
 
 			#endregion
 
-			// Only AddTypeAccessGroup's result is returned. Lookup failures and exceptions still
-			// return Success.
+			// Only AddTypeAccessGroup's result, or an exception as a failure, is returned. Lookup
+			// failures still return Success.
 			return resultCA;
 		}
 		#endregion

@@ -22,8 +22,7 @@ namespace Welririx.CDR.Use
     /// Keeps the access group of a review type in step with its code. The group is renamed,
     /// deleted, or added under the application type's "/Review/Review" parent. Both lookups write
     /// into the same loadResult, so its code reflects the last GetAccessId call. Exceptions are
-    /// shown in an error box and are not returned, so the caller then sees the result as it stood
-    /// before the throw.
+    /// shown in an error box and returned as a failure, so the caller rolls the review type back.
     /// </summary>
     private Result UpdateReviewTypeAccessGroup(ref IReviewType reviewType)
     {
@@ -88,9 +87,10 @@ namespace Welririx.CDR.Use
                             int parentReviewTypeAccessKey = CurrentUser.GetAccessId("CDR/Use/Application Types/" + reviewType.ApplicationType.ApplicationType + "/Review/Review", ref loadResult);
                             // This is reached when the code changed and neither the rename nor the
                             // delete branch applied. A group for the new code is created under the
-                            // parent review group, copied from m_ReviewTypeSourceAccessGroupKey.
+                            // parent review group, when it is found, copied from
+                            // m_ReviewTypeSourceAccessGroupKey.
                             IAccessItem parentReviewTypeAccessGroup = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
-                            if (null != parentReviewTypeAccessGroup)
+                            if (null != parentReviewTypeAccessGroup && loadResult.IsSuccess && parentReviewTypeAccessKey > 0)
                             {
                                 parentReviewTypeAccessGroup.AccessId = parentReviewTypeAccessKey;
                                 parentReviewTypeAccessGroup.LoadByKey();
@@ -111,7 +111,7 @@ namespace Welririx.CDR.Use
                             // the parent review group.
                             int parentReviewTypeAccessKey = CurrentUser.GetAccessId("CDR/Use/Application Types/" + reviewType.ApplicationType.ApplicationType + "/Review/Review", ref loadResult);
                             IAccessItem parentReviewTypeAccessGroup = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
-                            if (null != parentReviewTypeAccessGroup)
+                            if (null != parentReviewTypeAccessGroup && loadResult.IsSuccess && parentReviewTypeAccessKey > 0)
                             {
                                 parentReviewTypeAccessGroup.AccessId = parentReviewTypeAccessKey;
                                 parentReviewTypeAccessGroup.LoadByKey();
@@ -127,6 +127,7 @@ namespace Welririx.CDR.Use
         catch (Exception exc)
         {
             OpenErrorBox(exc);
+            result = new Result(100, ResultSeverity.Error, exc.Message, exc);
         }
         return result;
     }
@@ -134,8 +135,8 @@ namespace Welririx.CDR.Use
     /// <summary>
     /// Saves every updated row of gridReviewTypes as its own review type, each in its own
     /// transaction. Once a row fails, result stays failed and the remaining rows are skipped. The
-    /// collection is then reloaded, and that reload overwrites result, so the caller sees the
-    /// reload outcome rather than the row outcome.
+    /// collection is then reloaded, and the caller sees a row's failure as well as the reload
+    /// outcome.
     /// </summary>
     public Result OnEditReviewType()
     {
@@ -298,9 +299,8 @@ namespace Welririx.CDR.Use
                                         }
 
                                         // A named add-on state is resolved within this application
-                                        // type. This load result is overwritten by
-                                        // BeginTransaction, so a failed state load does not stop
-                                        // the save.
+                                        // type. A failed state load stops the save; NoDataFound
+                                        // counts as success.
                                         if (reviewType.AddOnProcessState.Code.Length > 0)
                                         {
                                             reviewType.AddOnProcessState.ApplicationType.ApplicationTypeKey = reviewCollectionAppTypeKey;
@@ -312,7 +312,10 @@ namespace Welririx.CDR.Use
                                             reviewType.AddOnProcessState.Clear();
                                         }
 
-                                        result = reviewType.BeginTransaction("OnEditReviewType");
+                                        if (result.IsSuccess)
+                                        {
+                                            result = reviewType.BeginTransaction("OnEditReviewType");
+                                        }
                                         if (result.IsSuccess)
                                         {
                                             // Assign title to access group..
@@ -323,10 +326,13 @@ namespace Welririx.CDR.Use
                                                 result = reviewType.Update();
                                                 if (result.IsSuccess)
                                                 {
-                                                    // The applet is marked clean before the commit, so
-                                                    // it stays marked clean even if the commit fails.
-                                                    this.IsClean = true;
+                                                    // The applet is marked clean only once the commit
+                                                    // succeeds.
                                                     result = reviewType.CommitTransaction("OnEditReviewType");
+                                                    if (result.IsSuccess)
+                                                    {
+                                                        this.IsClean = true;
+                                                    }
                                                 }
                                                 else
                                                 {
@@ -344,7 +350,7 @@ namespace Welririx.CDR.Use
                         }
                     }
                   // reload collection
-                  result = reviewCollection.Load();
+                  result += reviewCollection.Load();
                   // The grid is refreshed whether the rows succeeded or not, so it shows the
                   // stored values.
                   inspGrid.Refresh(true);

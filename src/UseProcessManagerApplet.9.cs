@@ -225,11 +225,12 @@ namespace Welririx.CDR.Use
 											newInspectionType.MaximumInspectionFee.Clear();
 										if(reInspFeeCode.Length==0 || reInspDescription.Length==0)
 											newInspectionType.ReInspectionFee.Clear();
-										// BeginTransaction's result is overwritten by Add.
+										// Add runs only once the transaction has begun.
 										// Creating the access group inside the same transaction
 										// means a failure there rolls the new type back too.
 										result = newInspectionType.BeginTransaction("OnCreateInspectionType");
-										result = newInspectionType.Add();
+										if(result.IsSuccess)
+											result = newInspectionType.Add();
 										if(result.IsSuccess){
 											result+=CreateInspectionTypeAccessGroup(ref newInspectionType);
 											if(result.IsSuccess){
@@ -268,7 +269,7 @@ namespace Welririx.CDR.Use
 		/// Gives a new inspection type the access group at ".../Inspection/{Code}/{Code}" when none
 		/// exists yet, by copying the group of that application type's Inspection folder. If the
 		/// folder lookup fails or returns 0, nothing is created and Success is returned. Exceptions
-		/// go to an error box, not into the result.
+		/// go to an error box and are returned as a failure.
 		/// </summary>
 		private Result CreateInspectionTypeAccessGroup(ref IInspectionType InspectionType)
 		{
@@ -300,6 +301,7 @@ namespace Welririx.CDR.Use
 			}
 			catch(Exception e){
 				OpenErrorBox(e);
+				result = new Result(100,ResultSeverity.Error,e.Message,e);
 			}
 			return result;
 		}
@@ -340,7 +342,7 @@ namespace Welririx.CDR.Use
 
 						// On a rename, an existing group for the new code wins and the old one is
 						// deleted. Otherwise the old group is renamed, or, if it is shared or
-						// missing, the Inspection folder's group is copied.
+						// missing, the Inspection folder's group is copied when that folder is found.
 						if(oldInspectionType.Code.CompareTo(InspectionType.Code)!=0){
 							if(newInspTypeAccessId>0){
 								if(inspCount==1){
@@ -356,7 +358,7 @@ namespace Welririx.CDR.Use
 									// existing subtype access not found - copy access group of Inspection folder from default IN
 									int inspAccessId = CurrentUser.GetAccessId("CDR/Use/Application Types/" + InspectionType.ApplicationType.ApplicationType + "/Inspection/Inspection", ref accessResult);
 									IAccessItem accessItem = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
-									if(accessItem != null){
+									if(accessItem != null && accessResult.IsSuccess && inspAccessId > 0){
 										accessItem.AccessId = inspAccessId;
 										accessItem.LoadByKey();
 										accessItem.AccessGroup.LoadByKey();
@@ -373,7 +375,7 @@ namespace Welririx.CDR.Use
 							if(accessResult.Code == 2934002 && existingInspTypeAccessId ==0){
 								int inspAccessId = CurrentUser.GetAccessId("CDR/Use/Application Types/" + InspectionType.ApplicationType.ApplicationType + "/Inspection/Inspection", ref accessResult);
 								IAccessItem accessItem = (IAccessItem)NewComponent("Welririx.Core.AccessControl.AccessItem");
-								if(accessItem != null){
+								if(accessItem != null && accessResult.IsSuccess && inspAccessId > 0){
 									accessItem.AccessId = inspAccessId;
 									accessItem.LoadByKey();
 									accessItem.AccessGroup.LoadByKey();
@@ -386,6 +388,7 @@ namespace Welririx.CDR.Use
 			}
 			catch(Exception e){
 				OpenErrorBox(e);
+				result = new Result(100,ResultSeverity.Error,e.Message,e);
 			}
 			return result;
 		}
@@ -446,10 +449,10 @@ namespace Welririx.CDR.Use
 									if(result.IsSuccess){
 										result = condType.CommitTransaction();
 
-										// The cached collection is updated only after the commit,
-										// so the screen matches what was deleted.
+										// The cached collection is updated only after a successful
+										// commit, so the screen matches what was deleted.
 										condTypeColl = (IConditionTypeCollection)CompList.GetByID(m_ConditionTypeCollCompId);
-										if(condTypeColl != null){
+										if(result.IsSuccess && condTypeColl != null){
 											IsClean = true;
 											result = condTypeColl.RemoveByKey(conditionKey);
 										}

@@ -73,6 +73,35 @@ namespace Welririx.CDR.Use.Tests {
             if (accessGroup != null) Assert.DoesNotContain("AccessGroupName=" + accessGroup + "\t", host.Stored());
         }
 
+        [Theory]
+        [InlineData("ICAT_2@AT", "gridInspectionTypes", " \"gcMaxInspFee=Extra inspection fee\" gcFeeCode=EXTRA gcFeeTypeKey=3",
+            "[3] gcKey=3 | gcType=FIN | gcDescription=Final | gcProcessState=ISSUED | gcProcessStateKey=3 | gcCondition=Has pool | gcConditionKey=2 | gcMaxInspFormula= | gcMaxInspFormulaKey=1 | gcMaxInspFee=Extra inspection fee | gcFeeCode=EXTRA | gcFeeTypeKey=3 |")]
+        [InlineData("CCAT_2@AT", "gridConditionTypes", "",
+            "[3] gcKey=3 | gcType=SOIL | gcDescription=Soil report | gcProcessState=ISSUED | gcProcessStateKey=3 | gcCondition=Has pool | gcConditionKey=2")]
+        public void P33_P46_RowsEditedTogether_ABlankConditionOrFeeInOneLeavesThoseTheNextRowSets(string typeNode, string grid, string fee, string row3) {
+            var host = Open(typeNode);
+            host.Run("row " + grid + " update 2 gcDescription=Changed ; 3 \"gcCondition=Has pool\" gcConditionKey=2" + fee, Tree + typeNode + " select");
+            Assert.Contains(row3, host.Run("show"));
+        }
+
+        [Fact]
+        public void P33_RowsEditedTogether_ATakenCodeInOneLeavesTheNextRowSaved() {
+            var host = Open("ICAT_2@AT");
+            Assert.Contains("Inspection Type already exists", host.Run("row gridInspectionTypes update 2 gcType=PLB ; 3 gcDescription=Changed"));
+            host.Run(Tree + "ICAT_2@AT select");
+            Assert.Contains("[3] gcKey=3 | gcType=FIN | gcDescription=Changed |", host.Run("show"));
+        }
+
+        [Theory]
+        [InlineData("PCAT_2@AT", "gridReviewTypes", "A review type needs a code.")]
+        [InlineData("CCAT_2@AT", "gridConditionTypes", "A condition type needs a code.")]
+        public void P41_P46_AnEditedRowThatIsNotSaved_IsReportedAsAFailure(string typeNode, string grid, string message) {
+            var host = Open(typeNode);
+            string result = host.Run("row " + grid + " update 2 \"gcType=\" ; 3 gcDescription=Changed");
+            Assert.DoesNotContain("Result: Success", result);
+            Assert.Contains(message, result);
+        }
+
         [Fact]
         public void P35_AnInspectionRowIsFilledThroughItsLookups() {
             var host = Open("ICAT_2@AT");

@@ -431,7 +431,8 @@ namespace Welririx.CDR.Use
                             if (currProcessState != null)
                             {
                                 currProcessState.Code = processStateCode;
-                                result = currProcessState.LoadByKey();
+                                currProcessState.ApplicationType.ApplicationTypeKey = useProcessState.ApplicationType.ApplicationTypeKey;
+                                result = currProcessState.LoadByID();
                                 // A milestone with the same code already exists, so the modal
                                 // stays open and nothing is added.
                                 if (result.IsSuccess && result != Result.NoDataFound)

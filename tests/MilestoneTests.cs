@@ -98,6 +98,15 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("ebDefaultNextState = \n", form);
         }
 
+        [Fact]
+        public void P10_AMilestoneCodeOfAnotherApplicationTypeIsAccepted() {
+            HostSession host = Open();
+            host.Run(Tree + "TYPE_3@AT expand", Tree + "IPS_3@PS expand", Tree + "IPS_3@PS select", "click OnCreateProcessState",
+                     "set ebProcessState REVIEW");
+            Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("click OnProcessStateSave"));
+            Assert.Contains("PS@6 \"REVIEW\"", host.Run("show"));
+        }
+
         [Theory]
         [InlineData("PS@4", "Milestone is being used as a default milestone.")]
         [InlineData("PS@3", "Unable to delete the process state becuase the process state is in use by other records.")]

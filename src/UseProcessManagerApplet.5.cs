@@ -267,7 +267,7 @@ namespace Welririx.CDR.Use
                                     }
                                 }
                                 else
-                                    newCaseRec.CaseInfoStatus = (string)objGrid.AddedRows[0].Cells["gcStatus"].Value;
+                                    newCaseRec.CaseInfoStatus = (string)row.Cells["gcStatus"].Value;
                                     
                                 // *populate Entity with data from row
                                 foreach (GridState.GridCell cell in row.Cells)

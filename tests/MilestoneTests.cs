@@ -189,6 +189,15 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
+        public void P20_AddSeveralOpenCaseRowsAtOnce_EachKeepsItsStatus() {
+            HostSession host = NewCheck("ApplicationCase");
+            host.Run("row gOpenCheckTypeStatus add gcStatus=OPEN ; gcStatus=CITED", "click OnProcessStateStatusCheckSave", "row gUseStatusChecks select 3");
+            string shown = host.Run("show");
+            Assert.Contains("gcKey=2 | gcStatus=OPEN", shown);
+            Assert.Contains("gcKey=3 | gcStatus=CITED", shown);
+        }
+
+        [Fact]
         public void P20_ChangeARowOfAnUnsavedCheck() {
             HostSession host = NewCheck("Inspection");
             host.Run("row gCheckTypeInspection add gcInspectionType=FRM", "row gCheckTypeInspection update 1 gcInspectionResult=FAIL",

@@ -503,7 +503,7 @@ namespace Welririx.CDR.Use
 
                             // Commit happens only if Delete and the in-memory removal both
                             // succeeded. Otherwise the transaction is rolled back, and the
-                            // rollback result replaces the original error.
+                            // original error is returned.
                             if (rs.IsSuccess)
                             {
                                 rs = statCheck.CommitTransaction();
@@ -513,7 +513,7 @@ namespace Welririx.CDR.Use
                             }
                             else
                             {
-                                rs = statCheck.RollBackTransaction();
+                                statCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -560,7 +560,7 @@ namespace Welririx.CDR.Use
                             }
                             else
                             {
-                                rs = statCheck.RollBackTransaction();
+                                statCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -607,7 +607,7 @@ namespace Welririx.CDR.Use
                             }
                             else
                             {
-                                rs = statCheck.RollBackTransaction();
+                                statCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -654,7 +654,7 @@ namespace Welririx.CDR.Use
                             }
                             else
                             {
-                                rs = statCheck.RollBackTransaction();
+                                statCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -701,7 +701,7 @@ namespace Welririx.CDR.Use
                             }
                             else
                             {
-                                rs = statCheck.RollBackTransaction();
+                                statCheck.RollBackTransaction();
                             }
                         }
                     }
@@ -861,7 +861,7 @@ namespace Welririx.CDR.Use
                                                 }
                                                 else
                                                 {
-                                                    rs = newcheck.RollBackTransaction();
+                                                    newcheck.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -887,7 +887,7 @@ namespace Welririx.CDR.Use
                                                 }
                                                 else
                                                 {
-                                                    rs = newcheck.RollBackTransaction();
+                                                    newcheck.RollBackTransaction();
                                                 }
                                             }
                                         }

@@ -167,7 +167,7 @@ namespace Welririx.CDR.Use
                                                         }
                                                     }
                                                     else
-                                                        result = newFeeRec.RollBackTransaction();
+                                                        newFeeRec.RollBackTransaction();
                                                 }
                                             }
                                             else
@@ -190,7 +190,7 @@ namespace Welririx.CDR.Use
                                                         }
                                                     }
                                                     else
-                                                        result = newFeeRec.RollBackTransaction();
+                                                        newFeeRec.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -321,7 +321,7 @@ namespace Welririx.CDR.Use
                                                         }
                                                     }
                                                     else
-                                                        result = newCaseRec.RollBackTransaction();
+                                                        newCaseRec.RollBackTransaction();
                                                 }
                                             }
                                             else
@@ -343,7 +343,7 @@ namespace Welririx.CDR.Use
                                                         }
                                                     }
                                                     else
-                                                        result = newCaseRec.RollBackTransaction();
+                                                        newCaseRec.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -478,7 +478,7 @@ namespace Welririx.CDR.Use
                                                         }
                                                     }
                                                     else
-                                                        result = newInspRec.RollBackTransaction();
+                                                        newInspRec.RollBackTransaction();
                                                 }
                                             }
                                             else
@@ -500,7 +500,7 @@ namespace Welririx.CDR.Use
                                                         }
                                                     }
                                                     else
-                                                        result = newInspRec.RollBackTransaction();
+                                                        newInspRec.RollBackTransaction();
                                                 }
                                             }
                                         }
@@ -630,7 +630,7 @@ namespace Welririx.CDR.Use
                                                         }
                                                     }
                                                     else
-                                                        result = newReviewRec.RollBackTransaction();
+                                                        newReviewRec.RollBackTransaction();
                                                 }
                                             }
                                             else
@@ -652,7 +652,7 @@ namespace Welririx.CDR.Use
                                                         }
                                                     }
                                                     else
-                                                        result = newReviewRec.RollBackTransaction();
+                                                        newReviewRec.RollBackTransaction();
                                                 }
                                             }
                                         }

@@ -98,6 +98,15 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("ebDefaultNextState = \n", form);
         }
 
+        [Fact]
+        public void P10_AMilestoneCodeOfAnotherApplicationTypeIsAccepted() {
+            HostSession host = Open();
+            host.Run(Tree + "TYPE_3@AT expand", Tree + "IPS_3@PS expand", Tree + "IPS_3@PS select", "click OnCreateProcessState",
+                     "set ebProcessState REVIEW");
+            Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("click OnProcessStateSave"));
+            Assert.Contains("PS@6 \"REVIEW\"", host.Run("show"));
+        }
+
         [Theory]
         [InlineData("PS@4", "Milestone is being used as a default milestone.")]
         [InlineData("PS@3", "Unable to delete the process state becuase the process state is in use by other records.")]
@@ -177,6 +186,15 @@ namespace Welririx.CDR.Use.Tests {
             if (checkType == "Review") host.Run("row gCheckTypeReview add gcReviewResult=OK");
             host.Run("click OnProcessStateStatusCheckSave", "row gUseStatusChecks select 3");
             Assert.Contains(row, host.Run("show"));
+        }
+
+        [Fact]
+        public void P20_AddSeveralOpenCaseRowsAtOnce_EachKeepsItsStatus() {
+            HostSession host = NewCheck("ApplicationCase");
+            host.Run("row gOpenCheckTypeStatus add gcStatus=OPEN ; gcStatus=CITED", "click OnProcessStateStatusCheckSave", "row gUseStatusChecks select 3");
+            string shown = host.Run("show");
+            Assert.Contains("gcKey=2 | gcStatus=OPEN", shown);
+            Assert.Contains("gcKey=3 | gcStatus=CITED", shown);
         }
 
         [Fact]

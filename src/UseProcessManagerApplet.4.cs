@@ -731,7 +731,7 @@ namespace Welririx.CDR.Use
                 {
                     // bAdd selects which rows are processed: the grid's added rows when true, its
                     // updated rows when false. The same method handles both insert and update.
-                    var gridRows = bAdd ? grid.AddedRows : grid.UpdatedRows;
+                    var gridRows = new System.Collections.ArrayList(bAdd ? grid.AddedRows : grid.UpdatedRows);
                     foreach (GridState.GridRow row in gridRows)
                     {
                         // The loop stops at the first row whose load, property set or save failed.

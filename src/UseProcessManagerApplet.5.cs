@@ -36,9 +36,9 @@ namespace Welririx.CDR.Use
                         IEnumerator enm;
                         // *obtain collection from data source dependent on status
                         if (bAdd)
-                            enm = objGrid.AddedRows.GetEnumerator();
+                            enm = new ArrayList(objGrid.AddedRows).GetEnumerator();
                         else
-                            enm = objGrid.UpdatedRows.GetEnumerator();
+                            enm = new ArrayList(objGrid.UpdatedRows).GetEnumerator();
                         // Processing stops at the first failed row. Rows that were already
                         // committed stay committed, because each row runs in its own transaction.
                         while (result.IsSuccess && enm.MoveNext())
@@ -132,9 +132,8 @@ namespace Welririx.CDR.Use
                                                 newFeeRec.ProcessStateFeeStatusCheckKey = NextProcessStateStatusCheckKey;
                                                 result = obj.ProcessStateFeeStatusChecks.Add(newFeeRec);
                                             }
-                                            // AcceptEdits runs inside the row loop. The grid's
-                                            // pending-row sets may change while the enumerator
-                                            // from lines 55–57 is still walking them.
+                                            // AcceptEdits runs inside the row loop; the loop
+                                            // walks a copy of the grid's pending rows.
                                             objGrid.AcceptEdits();
                                             objGrid.Refresh(true);
                                         }
@@ -233,9 +232,9 @@ namespace Welririx.CDR.Use
                         IEnumerator enm;
                         // *obtain collection from data source dependent on status
                         if (bAdd)
-                            enm = objGrid.AddedRows.GetEnumerator();
+                            enm = new ArrayList(objGrid.AddedRows).GetEnumerator();
                         else
-                            enm = objGrid.UpdatedRows.GetEnumerator();
+                            enm = new ArrayList(objGrid.UpdatedRows).GetEnumerator();
                         while (result.IsSuccess && enm.MoveNext())
                         {
                             GridState.GridRow row = (GridState.GridRow)enm.Current;
@@ -382,9 +381,9 @@ namespace Welririx.CDR.Use
                         IEnumerator enm;
                         // *obtain collection from data source dependent on status
                         if (bAdd)
-                            enm = objGrid.AddedRows.GetEnumerator();
+                            enm = new ArrayList(objGrid.AddedRows).GetEnumerator();
                         else
-                            enm = objGrid.UpdatedRows.GetEnumerator();
+                            enm = new ArrayList(objGrid.UpdatedRows).GetEnumerator();
                         while (result.IsSuccess && enm.MoveNext())
                         {
                             GridState.GridRow row = (GridState.GridRow)enm.Current;
@@ -539,9 +538,9 @@ namespace Welririx.CDR.Use
                         IEnumerator enm;
                         // *obtain collection from data source dependent on status
                         if (bAdd)
-                            enm = objGrid.AddedRows.GetEnumerator();
+                            enm = new ArrayList(objGrid.AddedRows).GetEnumerator();
                         else
-                            enm = objGrid.UpdatedRows.GetEnumerator();
+                            enm = new ArrayList(objGrid.UpdatedRows).GetEnumerator();
                         while (result.IsSuccess && enm.MoveNext())
                         {
                             GridState.GridRow row = (GridState.GridRow)enm.Current;

@@ -275,13 +275,15 @@ namespace Welririx.CDR.Use
 							// The schedule is saved before the transaction begins, so a later
 							// rollback leaves the saved schedule in place.
 							result = SaveTimeSchedule();
-							if (!result.IsSuccess)
-								return result;
-							InspSchedule.TimeSchedule.TimeScheduleKey = GetTimeScheduleKey();
-							result = InspSchedule.BeginTransaction();
-							if (!result.IsSuccess)
-								return result;
+							if (result.IsSuccess)
+							{
+								InspSchedule.TimeSchedule.TimeScheduleKey = GetTimeScheduleKey();
+								result = InspSchedule.BeginTransaction();
+							}
 
+							// With no transaction begun there is nothing to update or roll back.
+							if (!result.IsSuccess)
+								return result;
 							result = InspSchedule.Update();
 
 							if (result.IsSuccess)

@@ -299,13 +299,17 @@ namespace Welririx.CDR.Use
                                         }
 
                                         // A named add-on state is resolved within this application
-                                        // type. A failed state load stops the save; NoDataFound
-                                        // counts as success.
+                                        // type. A state that fails to load or is not found stops
+                                        // the save.
                                         if (reviewType.AddOnProcessState.Code.Length > 0)
                                         {
                                             reviewType.AddOnProcessState.ApplicationType.ApplicationTypeKey = reviewCollectionAppTypeKey;
                                             reviewType.AddOnProcessState.ApplicationType.LoadByKey();
                                             result = reviewType.AddOnProcessState.Load();
+                                            if (result.IsNoDataFound)
+                                            {
+                                                result = new Result(100, ResultSeverity.Error, "Process State " + reviewType.AddOnProcessState.Code + " not found.");
+                                            }
                                         }
                                         else
                                         {

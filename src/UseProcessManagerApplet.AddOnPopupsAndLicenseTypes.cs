@@ -17,36 +17,36 @@ namespace Welririx.CDR.Use
     /// </summary>
     public Result InspectionAddOnPopupClosed(params object[] info)
     {
-      string str = "";
-      if (info != null && info.Length > 0 && info[0] is GridState && base.VContext.Session[this.SessionPopupSource] != null)
+      string code = "";
+      if (info != null && info.Length > 0 && info[0] is GridState && VContext.Session[SessionPopupSource] != null)
       {
-        string index = (string) base.VContext.Session[this.SessionPopupSource];
+        string sourceId = (string) VContext.Session[SessionPopupSource];
         // The popup source is removed before the selection is examined, so a second close event
         // for the same popup finds no target and does nothing.
-        base.VContext.Session.Remove(this.SessionPopupSource);
+        VContext.Session.Remove(SessionPopupSource);
         GridState gridState = info[0] as GridState;
         if (gridState != null && gridState.SelectedRows.Count > 0)
         {
           // Every selected row is scanned, and the break only leaves the cell loop, so with
           // several selected rows the Code of the last row wins. With no matching column the value
           // stays empty and no control is set.
-          foreach (GridState.GridRow selectedRow in (CollectionBase) gridState.SelectedRows)
+          foreach (GridState.GridRow selectedRow in gridState.SelectedRows)
           {
-            foreach (GridState.GridCell cell in (CollectionBase) selectedRow.Cells)
+            foreach (GridState.GridCell cell in selectedRow.Cells)
             {
               // Cells are matched on their Bind path, not their column ID; cells whose column has
               // no ID are skipped.
-              if (cell.Column.ID != (string) null && cell.Column.Bind.CompareTo("ApplicationProcessState.Code") == 0)
+              if (cell.Column.ID != null && cell.Column.Bind.CompareTo("ApplicationProcessState.Code") == 0)
               {
-                str = cell.Value.ToString();
+                code = cell.Value.ToString();
                 break;
               }
             }
           }
         }
         // An empty Code leaves the target control unchanged rather than clearing it.
-        if (str != "")
-          return this.SetControlValue(index, (object) str);
+        if (code != "")
+          return SetControlValue(sourceId, code);
       }
       return Result.Success;
     }
@@ -57,13 +57,13 @@ namespace Welririx.CDR.Use
     /// </summary>
     public Result ReviewAddOnPopupClosed(params object[] info)
     {
-      if (info != null && info.Length > 0 && info[0] is GridState && base.VContext.Session[this.SessionPopupSource] != null)
+      if (info != null && info.Length > 0 && info[0] is GridState && VContext.Session[SessionPopupSource] != null)
       {
-        string index = (string) base.VContext.Session[this.SessionPopupSource];
-        base.VContext.Session.Remove(this.SessionPopupSource);
+        string sourceId = (string) VContext.Session[SessionPopupSource];
+        VContext.Session.Remove(SessionPopupSource);
         GridState gridState = info[0] as GridState;
         if (gridState != null && gridState.SelectedKey != null)
-          return this.SetControlValue(index, (object) Converter.CastToString(gridState.SelectedKey));
+          return SetControlValue(sourceId, Converter.CastToString(gridState.SelectedKey));
       }
       return Result.Success;
     }
@@ -74,13 +74,13 @@ namespace Welririx.CDR.Use
     /// </summary>
     public Result ProcessStatePopupClosed(params object[] info)
     {
-      if (info != null && info.Length > 0 && info[0] is GridState && base.VContext.Session[this.SessionPopupSource] != null)
+      if (info != null && info.Length > 0 && info[0] is GridState && VContext.Session[SessionPopupSource] != null)
       {
-        string index = (string) base.VContext.Session[this.SessionPopupSource];
-        base.VContext.Session.Remove(this.SessionPopupSource);
+        string sourceId = (string) VContext.Session[SessionPopupSource];
+        VContext.Session.Remove(SessionPopupSource);
         GridState gridState = info[0] as GridState;
         if (gridState.SelectedKey != null)
-          return this.SetControlValue(index, (object) Converter.CastToString(gridState.SelectedKey));
+          return SetControlValue(sourceId, Converter.CastToString(gridState.SelectedKey));
       }
       return Result.Success;
     }
@@ -91,13 +91,13 @@ namespace Welririx.CDR.Use
     /// </summary>
     public Result ConditionAddOnPopupClosed(params object[] info)
     {
-      if (info != null && info.Length > 0 && info[0] is GridState && base.VContext.Session[this.SessionPopupSource] != null)
+      if (info != null && info.Length > 0 && info[0] is GridState && VContext.Session[SessionPopupSource] != null)
       {
-        string index = (string) base.VContext.Session[this.SessionPopupSource];
-        base.VContext.Session.Remove(this.SessionPopupSource);
+        string sourceId = (string) VContext.Session[SessionPopupSource];
+        VContext.Session.Remove(SessionPopupSource);
         GridState gridState = info[0] as GridState;
         if (gridState != null && gridState.SelectedKey != null)
-          return this.SetControlValue(index, (object) Converter.CastToString(gridState.SelectedKey));
+          return SetControlValue(sourceId, Converter.CastToString(gridState.SelectedKey));
       }
       return Result.Success;
     }
@@ -108,18 +108,18 @@ namespace Welririx.CDR.Use
     /// </summary>
     public Result FeeAddOnPopupClosed(params object[] info)
     {
-      if (info != null && info.Length > 0 && info[0] is GridState && base.VContext.Session[this.SessionPopupSource] != null)
+      if (info != null && info.Length > 0 && info[0] is GridState && VContext.Session[SessionPopupSource] != null)
       {
-        string index = (string) base.VContext.Session[this.SessionPopupSource];
-        base.VContext.Session.Remove(this.SessionPopupSource);
+        string sourceId = (string) VContext.Session[SessionPopupSource];
+        VContext.Session.Remove(SessionPopupSource);
         GridState gridState = info[0] as GridState;
         if (gridState != null && gridState.SelectedRows.Count > 0)
         {
-          foreach (GridState.GridRow selectedRow in (CollectionBase) gridState.SelectedRows)
+          foreach (GridState.GridRow selectedRow in gridState.SelectedRows)
           {
-            foreach (GridState.GridCell cell in (CollectionBase) selectedRow.Cells)
+            foreach (GridState.GridCell cell in selectedRow.Cells)
             {
-              if (cell.Column.ID != (string) null && cell.Column.Bind.CompareTo("ApplicationProcessState.ProcessStateKey") == 0)
+              if (cell.Column.ID != null && cell.Column.Bind.CompareTo("ApplicationProcessState.ProcessStateKey") == 0)
               {
                 // int.Parse throws on a non-numeric cell value; nothing here catches it.
                 int processStateKey = int.Parse(cell.Value.ToString());
@@ -130,10 +130,10 @@ namespace Welririx.CDR.Use
                 {
                   // If no FeeType component is registered, the fee side is skipped but the
                   // selected key is still written to the control below.
-                  IFeeType byId = (IFeeType) this.CompList.GetByID("FeeType");
-                  if (byId == null)
+                  IFeeType feeType = (IFeeType) CompList.GetByID("FeeType");
+                  if (feeType == null)
                     break;
-                  ((IApplicationProcessStateBase) ((IFeeTypeBase) byId).AddOnProcessState).ProcessStateKey = processStateKey;
+                  feeType.AddOnProcessState.ProcessStateKey = processStateKey;
                   // Only the first matching cell of a row is applied; later selected rows can
                   // overwrite the key.
                   break;
@@ -145,7 +145,7 @@ namespace Welririx.CDR.Use
         // gridState is dereferenced here without the null test above; the is-check on info[0] is
         // what keeps it non-null.
         if (gridState.SelectedKey != null)
-          return this.SetControlValue(index, (object) Converter.CastToString(gridState.SelectedKey));
+          return SetControlValue(sourceId, Converter.CastToString(gridState.SelectedKey));
       }
       return Result.Success;
     }
@@ -156,18 +156,18 @@ namespace Welririx.CDR.Use
     /// </summary>
     public Result ApTypePopupClosed(params object[] info)
     {
-      if (info != null && info.Length > 0 && info[0] is GridState && base.VContext.Session[this.SessionPopupSource] != null)
+      if (info != null && info.Length > 0 && info[0] is GridState && VContext.Session[SessionPopupSource] != null)
       {
-        string index = (string) base.VContext.Session[this.SessionPopupSource];
-        base.VContext.Session.Remove(this.SessionPopupSource);
+        string sourceId = (string) VContext.Session[SessionPopupSource];
+        VContext.Session.Remove(SessionPopupSource);
         GridState gridState = info[0] as GridState;
         if (gridState != null && gridState.SelectedRows.Count > 0)
         {
-          foreach (GridState.GridRow selectedRow in (CollectionBase) gridState.SelectedRows)
+          foreach (GridState.GridRow selectedRow in gridState.SelectedRows)
           {
-            foreach (GridState.GridCell cell in (CollectionBase) selectedRow.Cells)
+            foreach (GridState.GridCell cell in selectedRow.Cells)
             {
-              if (cell.Column.ID != (string) null && cell.Column.Bind.CompareTo("ApplicationProcessState.ProcessStateKey") == 0)
+              if (cell.Column.ID != null && cell.Column.Bind.CompareTo("ApplicationProcessState.ProcessStateKey") == 0)
               {
                 int processStateKey = int.Parse(cell.Value.ToString());
                 if (processStateKey > 1)
@@ -177,7 +177,7 @@ namespace Welririx.CDR.Use
           }
         }
         if (gridState.SelectedKey != null)
-          return this.SetControlValue(index, (object) Converter.CastToString(gridState.SelectedKey));
+          return SetControlValue(sourceId, Converter.CastToString(gridState.SelectedKey));
       }
       return Result.Success;
     }
@@ -190,96 +190,96 @@ namespace Welririx.CDR.Use
     private Result OnUseApTypeProcessStateAddUpdate(bool bAdd)
     {
       Result result = Result.Success;
-      bool flag = true;
-      GridState gridState = this.FindGridState("gApplicationTypes");
-      IApplicationProcessState byId1 = (IApplicationProcessState) this.CompList.GetByID("ApplicationProcessState");
-      if (byId1 != null && ((IApplicationProcessStateBase) byId1).Code.Length > 0 && (((IApplicationProcessStateBase) byId1).Code.CompareTo(" ") != 0 && result.IsSuccess))
+      bool canSave = true;
+      GridState gridState = FindGridState("gApplicationTypes");
+      IApplicationProcessState processState = (IApplicationProcessState) CompList.GetByID(m_UseProcessState);
+      if (processState != null && processState.Code.Length > 0 && processState.Code.CompareTo(" ") != 0 && result.IsSuccess)
       {
         try
         {
           // The same method serves add and update; only the row set enumerated differs. A copy of
           // the rows is walked, since AcceptEdits below clears the grid's pending rows.
-          IEnumerator enumerator = bAdd ? new ArrayList(gridState.AddedRows).GetEnumerator() : new ArrayList(gridState.UpdatedRows).GetEnumerator();
-          while (result.IsSuccess && enumerator.MoveNext())
+          IEnumerator rows = bAdd ? new ArrayList(gridState.AddedRows).GetEnumerator() : new ArrayList(gridState.UpdatedRows).GetEnumerator();
+          while (result.IsSuccess && rows.MoveNext())
           {
-            GridState.GridRow current = (GridState.GridRow) enumerator.Current;
+            GridState.GridRow row = (GridState.GridRow) rows.Current;
             // One shared component is reused for every row, so it is cleared and given the parent
             // Code before each row's values are applied.
-            IApplicationProcessState byId2 = (IApplicationProcessState) this.CompList.GetByID("ApplicationTypeProcessState");
-            if (byId2 != null)
+            IApplicationProcessState apTypeProcessState = (IApplicationProcessState) CompList.GetByID(m_ApProcessState);
+            if (apTypeProcessState != null)
             {
-              ((IReadOnlyComponent) byId2).Clear();
-              ((IApplicationProcessStateBase) byId2).Code = ((IApplicationProcessStateBase) byId1).Code;
+              apTypeProcessState.Clear();
+              apTypeProcessState.Code = processState.Code;
               // For updates the stored record is loaded first from the row's gcKey, so columns
               // absent from the grid keep their database values. A key of 1 or less skips the
               // load, and the row is then saved from grid values alone.
               if (!bAdd)
               {
-                GridState.GridCell cell = current.Cells["gcKey"];
+                GridState.GridCell cell = row.Cells["gcKey"];
                 int processStateKey = int.Parse(cell.Value.ToString());
                 if (processStateKey > 1)
                 {
-                  ((IApplicationProcessStateBase) byId2).ProcessStateKey = processStateKey;
-                  result = ((IComponent) byId2).LoadByKey();
+                  apTypeProcessState.ProcessStateKey = processStateKey;
+                  result = apTypeProcessState.LoadByKey();
                 }
               }
               // Each cell is pushed onto the component through its Bind path; the first property
               // that fails to set stops the copy and the row is not saved.
-              IEnumerator enumerator1 = ((IEnumerable) current.Cells).GetEnumerator();
-              while (result.IsSuccess && enumerator1.MoveNext())
-                result = ((IComponent) byId2).SetProperty(((GridState.GridCell) enumerator1.Current).Column.Bind, ((GridState.GridCell) enumerator1.Current).Value);
+              IEnumerator cells = row.Cells.GetEnumerator();
+              while (result.IsSuccess && cells.MoveNext())
+                result = apTypeProcessState.SetProperty(((GridState.GridCell) cells.Current).Column.Bind, ((GridState.GridCell) cells.Current).Value);
               if (result.IsSuccess)
               {
                 // A false duplicate check skips the save for this row without setting a failure
                 // result, so the loop moves on to the next row.
-                flag = this.CheckBeforeAddOrUpdate(byId2, !bAdd);
-                if (result.IsSuccess && flag)
+                canSave = CheckBeforeAddOrUpdate(apTypeProcessState, !bAdd);
+                if (result.IsSuccess && canSave)
                 {
                   if (bAdd)
                   {
-                    result = ((IComponent) byId2).BeginTransaction();
+                    result = apTypeProcessState.BeginTransaction();
                     if (result.IsSuccess)
                     {
-                      result = ((IComponent) byId2).Add();
+                      result = apTypeProcessState.Add();
                       if (result.IsSuccess)
                       {
-                        result = ((IComponent) byId2).CommitTransaction();
+                        result = apTypeProcessState.CommitTransaction();
                         if (result.IsSuccess)
                         {
                           // The parent's list gets its own copy of the saved row, since the shared
                           // component is cleared for the next row.
-                          IApplicationProcessState componentApplicationProcessState = (IApplicationProcessState) this.NewComponent("Welririx.CDR.Use.ApplicationProcessState", this.CurrentUser);
-                          ((IApplicationProcessStateBase) componentApplicationProcessState).ProcessStateKey = ((IApplicationProcessStateBase) byId2).ProcessStateKey;
-                          ((IComponent) componentApplicationProcessState).LoadByKey();
-                          ((IComponentCollection) ((IApplicationTypeBase) ((IApplicationProcessStateBase) byId1).ApplicationType).ApplicationProcessStates).Add((IComponent) componentApplicationProcessState);
+                          IApplicationProcessState copy = (IApplicationProcessState) NewComponent(ProcessStateMoniker, CurrentUser);
+                          copy.ProcessStateKey = apTypeProcessState.ProcessStateKey;
+                          copy.LoadByKey();
+                          processState.ApplicationType.ApplicationProcessStates.Add(copy);
                           gridState.AcceptEdits();
                           gridState.Refresh(true);
                         }
                       }
                       else
-                        ((IComponent) byId2).RollBackTransaction();
+                        apTypeProcessState.RollBackTransaction();
                     }
                   }
                   else
                   {
-                    result = ((IComponent) byId2).BeginTransaction();
+                    result = apTypeProcessState.BeginTransaction();
                     if (result.IsSuccess)
                     {
-                      result = ((IComponent) byId2).Update();
+                      result = apTypeProcessState.Update();
                       if (result.IsSuccess)
                       {
-                        result = ((IComponent) byId2).CommitTransaction();
+                        result = apTypeProcessState.CommitTransaction();
                         if (result.IsSuccess)
                         {
                           // After an update the parent is reloaded rather than patched, so its
                           // child list reflects the stored state.
-                          result = ((IComponent) byId1).LoadByKey();
+                          result = processState.LoadByKey();
                           gridState.AcceptEdits();
                           gridState.Refresh(true);
                         }
                       }
                       else
-                        ((IComponent) byId2).RollBackTransaction();
+                        apTypeProcessState.RollBackTransaction();
                     }
                   }
                 }
@@ -299,7 +299,7 @@ namespace Welririx.CDR.Use
 
     public Result OnUseApTypeProcessStateCancel()
     {
-      return this.CloseView();
+      return CloseView();
     }
 
     /// <summary>
@@ -311,53 +311,53 @@ namespace Welririx.CDR.Use
       Result result = Result.Success;
       try
       {
-        GridState gridState = (GridState) this.GetControlValueContaining("gApplicationTypes");
+        GridState gridState = (GridState) GetControlValueContaining("gApplicationTypes");
         if (gridState == null || gridState.DeletedKeys.Count == 0)
           return new Result(100L, ResultSeverity.Error, "Could not find grid deleted keys in control list");
         // The deleted key is cast straight to int; any other boxed type throws and is reported
         // through the outer catch.
         int deletedKey = (int) gridState.DeletedKeys[0];
-        IApplicationProcessState componentApplicationProcessState = (IApplicationProcessState) this.NewComponent("Welririx.CDR.Use.ApplicationProcessState", this.CurrentUser);
-        if (componentApplicationProcessState != null)
+        IApplicationProcessState processState = (IApplicationProcessState) NewComponent(ProcessStateMoniker, CurrentUser);
+        if (processState != null)
         {
-          ((IApplicationProcessStateBase) componentApplicationProcessState).ProcessStateKey = deletedKey;
-          result = ((IComponent) componentApplicationProcessState).LoadByKey();
+          processState.ProcessStateKey = deletedKey;
+          result = processState.LoadByKey();
           // Result.NoDataFound counts as success, so it is tested separately to avoid deleting a
           // record that was never loaded.
           if (result.IsSuccess && result != Result.NoDataFound)
           {
-            result = ((IComponent) componentApplicationProcessState).BeginTransaction();
+            result = processState.BeginTransaction();
             if (result.IsSuccess)
             {
               try
               {
-                result = ((IComponent) componentApplicationProcessState).Delete();
+                result = processState.Delete();
                 if (result.IsSuccess)
                 {
                   // The parent's child list is updated after the commit even when the commit
                   // result is a failure.
-                  result = ((IComponent) componentApplicationProcessState).CommitTransaction();
-                  IApplicationProcessState byId = (IApplicationProcessState) this.CompList.GetByID("ApplicationProcessState");
-                  if (byId != null)
-                    ((IComponentCollection) ((IApplicationTypeBase) ((IApplicationProcessStateBase) byId).ApplicationType).ApplicationProcessStates).RemoveByKey((object) deletedKey);
+                  result = processState.CommitTransaction();
+                  IApplicationProcessState parent = (IApplicationProcessState) CompList.GetByID(m_UseProcessState);
+                  if (parent != null)
+                    parent.ApplicationType.ApplicationProcessStates.RemoveByKey(deletedKey);
                 }
                 else
-                  ((IComponent) componentApplicationProcessState).RollBackTransaction();
+                  processState.RollBackTransaction();
               }
               catch (Exception ex)
               {
-                ((IComponent) componentApplicationProcessState).RollBackTransaction();
-                this.OpenErrorBox(ex);
+                processState.RollBackTransaction();
+                OpenErrorBox(ex);
               }
             }
           }
           else
-            this.OpenMessageBox("Couldn't find the selected application type process state in the system.");
+            OpenMessageBox("Couldn't find the selected application type process state in the system.");
         }
       }
       catch (Exception ex)
       {
-        this.OpenErrorBox(ex);
+        OpenErrorBox(ex);
       }
       return result;
     }
@@ -371,49 +371,49 @@ namespace Welririx.CDR.Use
       Result result = Result.Success;
       try
       {
-        if (this.ValidatePageControls())
+        if (ValidatePageControls())
         {
-          string stateValue = (string) this.GetStateValue("CurrentMode");
-          IApplicationProcessState byId1 = (IApplicationProcessState) this.CompList.GetByID("ApplicationTypeProcessState");
-          if (byId1 != null)
+          string currentMode = (string) GetStateValue("CurrentMode");
+          IApplicationProcessState apTypeProcessState = (IApplicationProcessState) CompList.GetByID(m_ApProcessState);
+          if (apTypeProcessState != null)
           {
             // A typed application type name with no real key (1 or less) is resolved to its key by
             // loading by ID. If that lookup fails, result stays failed and nothing is saved.
-            if (((IApplicationTypeBase) ((IApplicationProcessStateBase) byId1).ApplicationType).ApplicationType.Length > 0 && ((IApplicationTypeBase) ((IApplicationProcessStateBase) byId1).ApplicationType).ApplicationTypeKey <= 1)
+            if (apTypeProcessState.ApplicationType.ApplicationType.Length > 0 && apTypeProcessState.ApplicationType.ApplicationTypeKey <= 1)
             {
-              IApplicationType componentApplicationType = (IApplicationType) ServerApplication.NewComponent("Welririx.CDR.Use.ApplicationType", (IComponent) null, this.CurrentUser);
-              if (componentApplicationType != null)
+              IApplicationType applicationType = (IApplicationType) ServerApplication.NewComponent(ApplicationTypeMoniker, null, CurrentUser);
+              if (applicationType != null)
               {
-                ((IApplicationTypeBase) componentApplicationType).ApplicationType = ((IApplicationTypeBase) ((IApplicationProcessStateBase) byId1).ApplicationType).ApplicationType;
-                result = ((IComponent) componentApplicationType).LoadByID();
-                if (result.IsSuccess && ((IApplicationTypeBase) componentApplicationType).ApplicationTypeKey > 1)
-                  ((IApplicationTypeBase) ((IApplicationProcessStateBase) byId1).ApplicationType).ApplicationTypeKey = ((IApplicationTypeBase) componentApplicationType).ApplicationTypeKey;
+                applicationType.ApplicationType = apTypeProcessState.ApplicationType.ApplicationType;
+                result = applicationType.LoadByID();
+                if (result.IsSuccess && applicationType.ApplicationTypeKey > 1)
+                  apTypeProcessState.ApplicationType.ApplicationTypeKey = applicationType.ApplicationTypeKey;
               }
             }
             if (result.IsSuccess)
             {
-              IApplicationProcessState byId2 = (IApplicationProcessState) this.CompList.GetByID("ApplicationProcessState");
-              if (byId2 != null)
+              IApplicationProcessState processState = (IApplicationProcessState) CompList.GetByID(m_UseProcessState);
+              if (processState != null)
               {
                 // Duplicate rule: in Add mode any existing state on the same application type is a
                 // duplicate. In Update mode a match counts only when the process state key
                 // differs, so a record may be saved over itself.
-                foreach (IApplicationProcessState byId3 in (IEnumerable) ((IApplicationTypeBase) ((IApplicationProcessStateBase) byId2).ApplicationType).ApplicationProcessStates)
+                foreach (IApplicationProcessState existing in processState.ApplicationType.ApplicationProcessStates)
                 {
-                  if (((IApplicationTypeBase) ((IApplicationProcessStateBase) byId3).ApplicationType).ApplicationTypeKey == ((IApplicationTypeBase) ((IApplicationProcessStateBase) byId1).ApplicationType).ApplicationTypeKey)
+                  if (existing.ApplicationType.ApplicationTypeKey == apTypeProcessState.ApplicationType.ApplicationTypeKey)
                   {
-                    if (stateValue == "Add")
+                    if (currentMode == "Add")
                     {
                       // NoDataFound is used as a "stop" marker. It still reads as success, hence
                       // the extra test before saving.
                       result = Result.NoDataFound;
-                      this.OpenMessageBox("Found existing Application Type");
+                      OpenMessageBox("Found existing Application Type");
                       break;
                     }
-                    if (((IApplicationProcessStateBase) byId3).ProcessStateKey == ((IApplicationProcessStateBase) byId1).ProcessStateKey)
+                    if (existing.ProcessStateKey == apTypeProcessState.ProcessStateKey)
                       break;
                     result = Result.NoDataFound;
-                    this.OpenMessageBox("Found existing Application Type");
+                    OpenMessageBox("Found existing Application Type");
                     break;
                   }
                 }
@@ -421,27 +421,27 @@ namespace Welririx.CDR.Use
             }
             if (result.IsSuccess && result != Result.NoDataFound)
             {
-              result = ((IComponent) byId1).BeginTransaction();
+              result = apTypeProcessState.BeginTransaction();
               if (result.IsSuccess)
               {
-                if (stateValue.CompareTo("Update") == 0)
+                if (currentMode.CompareTo("Update") == 0)
                 {
-                  result = ((IComponent) byId1).Update();
+                  result = apTypeProcessState.Update();
                 }
                 else
                 {
-                  ((IComponent) byId1).AddedBy = ((IAccessUserBase) this.CurrentUser).UserName;
-                  ((IComponent) byId1).AddedDateTime = ServerApplication.GetDateNow();
-                  result = ((IComponent) byId1).Add();
+                  apTypeProcessState.AddedBy = CurrentUser.UserName;
+                  apTypeProcessState.AddedDateTime = ServerApplication.GetDateNow();
+                  result = apTypeProcessState.Add();
                 }
                 if (result.IsSuccess)
                 {
-                  result = ((IComponent) byId1).CommitTransaction();
+                  result = apTypeProcessState.CommitTransaction();
                   // The modal closes and the grid refreshes even if the commit fails.
-                  this.CloseModalView("OnUseApTypeRefreshGrid");
+                  CloseModalView("OnUseApTypeRefreshGrid");
                 }
                 else
-                  ((IComponent) byId1).RollBackTransaction();
+                  apTypeProcessState.RollBackTransaction();
               }
             }
           }
@@ -449,7 +449,7 @@ namespace Welririx.CDR.Use
       }
       catch (Exception ex)
       {
-        this.OpenErrorBox(ex);
+        OpenErrorBox(ex);
       }
       return result;
     }
@@ -461,14 +461,13 @@ namespace Welririx.CDR.Use
     public Result OnUseApTypeRefreshGrid()
     {
       Result result = Result.Success;
-      IApplicationProcessState byId = (IApplicationProcessState) this.CompList.GetByID("ApplicationProcessState");
-      if (byId != null && ((IApplicationProcessStateBase) byId).Code.Length > 0 && ((IApplicationProcessStateBase) byId).Code.CompareTo(" ") != 0)
+      IApplicationProcessState processState = (IApplicationProcessState) CompList.GetByID(m_UseProcessState);
+      if (processState != null && processState.Code.Length > 0 && processState.Code.CompareTo(" ") != 0)
       {
-        string gridName = this.GetGridName("gApplicationTypes");
-        GridState controlValueContaining = (GridState) this.GetControlValueContaining(gridName);
-        if (controlValueContaining != null)
-          controlValueContaining.Refresh(true);
-        result = ((IComponent) byId).LoadByKey();
+        GridState gridState = (GridState) GetControlValueContaining(GetGridName("gApplicationTypes"));
+        if (gridState != null)
+          gridState.Refresh(true);
+        result = processState.LoadByKey();
       }
       return result;
     }
@@ -482,17 +481,16 @@ namespace Welririx.CDR.Use
       Result result = Result.Success;
       try
       {
-        string stateValue = (string) this.GetStateValue("CurrentMode");
-        if (stateValue == "Update")
+        if ((string) GetStateValue("CurrentMode") == "Update")
         {
-          NavigationBar controlContaining = (NavigationBar) this.FindControl("NBUseContractorLicenseGroup");
-          if (controlContaining != null)
-            controlContaining.Items[0].ViewAccessId = 6930;
+          NavigationBar navigationBar = (NavigationBar) FindControl("NBUseContractorLicenseGroup");
+          if (navigationBar != null)
+            navigationBar.Items[0].ViewAccessId = 6930;
         }
       }
       catch (Exception ex)
       {
-        this.OpenErrorBox(ex);
+        OpenErrorBox(ex);
       }
       return result;
     }
@@ -505,14 +503,12 @@ namespace Welririx.CDR.Use
     private Result ValidateContractorLicenseType(ILicenseGroupType lgt)
     {
       Result result = Result.Success;
-      if (((IComponentCode) ((ILicenseGroupTypeBase) lgt).ContractorLicenseType).Code != null && ((IComponentCode) ((ILicenseGroupTypeBase) lgt).ContractorLicenseType).Code.Length > 0)
+      if (lgt.ContractorLicenseType.Code != null && lgt.ContractorLicenseType.Code.Length > 0)
       {
-        result = ((IComponent) ((ILicenseGroupTypeBase) lgt).ContractorLicenseType).CheckInDatabase();
+        result = lgt.ContractorLicenseType.CheckInDatabase();
         if (result.HasFailed || result.IsNoDataFound)
         {
-            string gridName1 = this.GetGridName("gLicenseGroupTypes");
-            string validationMessageName = gridName1 + "!GDColContractorLicenseType";
-          this.SetValidationMessage(validationMessageName, "Invalid value for Required License Type");
+          SetValidationMessage(GetGridName("gLicenseGroupTypes") + "!GDColContractorLicenseType", "Invalid value for Required License Type");
         }
       }
       return result;
@@ -527,70 +523,70 @@ namespace Welririx.CDR.Use
       Result result = Result.Success;
       try
       {
-        Result result1 = Result.Success;
-        ILicenseGroup byId1 = (ILicenseGroup) this.CompList.GetByID("LicenseGroup");
-        // byId1 is used without a null check, so an unregistered LicenseGroup throws and ends up
-        // in the catch below.
-        if (!((IReadOnlyComponent) byId1).IsLoaded)
+        Result validation = Result.Success;
+        ILicenseGroup licenseGroup = (ILicenseGroup) CompList.GetByID(m_LicGroup);
+        // licenseGroup is used without a null check, so an unregistered LicenseGroup throws and
+        // ends up in the catch below.
+        if (!licenseGroup.IsLoaded)
         {
-          result = this.SaveGridData();
+          result = SaveGridData();
         }
         else
         {
           // The posted rows are walked over a copy, since AcceptEdits after each saved row changes
           // the grid's row lists.
-          IEnumerator enumerator = new ArrayList(bAdd ? grid.AddedRows : grid.UpdatedRows).GetEnumerator();
-          while (result.IsSuccess && enumerator.MoveNext())
+          IEnumerator rows = new ArrayList(bAdd ? grid.AddedRows : grid.UpdatedRows).GetEnumerator();
+          while (result.IsSuccess && rows.MoveNext())
           {
-            GridState.GridRow current = (GridState.GridRow) enumerator.Current;
-            ILicenseGroupType componentLicenseGroupType = (ILicenseGroupType) ServerApplication.NewComponent("Welririx.CDR.Use.LicenseGroupType", (IComponent) null, this.CurrentUser);
-            if (result.IsSuccess && componentLicenseGroupType != null)
+            GridState.GridRow row = (GridState.GridRow) rows.Current;
+            ILicenseGroupType licenseGroupType = (ILicenseGroupType) ServerApplication.NewComponent("Welririx.CDR.Use.LicenseGroupType", null, CurrentUser);
+            if (result.IsSuccess && licenseGroupType != null)
             {
               if (!bAdd)
               {
-                GridState.GridCell cell = current.Cells["gcKey"];
+                GridState.GridCell cell = row.Cells["gcKey"];
                 int licenseGroupTypeKey = int.Parse(cell.Value.ToString());
                 if (licenseGroupTypeKey > 1)
                 {
-                  ((ILicenseGroupTypeBase) componentLicenseGroupType).LicenseGroupTypeKey = licenseGroupTypeKey;
-                  result = ((IComponent) componentLicenseGroupType).LoadByKey();
+                  licenseGroupType.LicenseGroupTypeKey = licenseGroupTypeKey;
+                  result = licenseGroupType.LoadByKey();
                 }
               }
-              IEnumerator enumerator1 = ((IEnumerable) current.Cells).GetEnumerator();
-              while (result.IsSuccess && enumerator1.MoveNext())
-                result = ((IComponent) componentLicenseGroupType).SetProperty(((GridState.GridCell) enumerator1.Current).Column.Bind, ((GridState.GridCell) enumerator1.Current).Value);
+              IEnumerator cells = row.Cells.GetEnumerator();
+              while (result.IsSuccess && cells.MoveNext())
+                result = licenseGroupType.SetProperty(((GridState.GridCell) cells.Current).Column.Bind, ((GridState.GridCell) cells.Current).Value);
               // Validation runs even when copying the cells failed. Either failure skips the save
               // for the row.
-              result1 = this.ValidateContractorLicenseType(componentLicenseGroupType);
-              if (result.IsSuccess && result1.IsSuccess && !result1.IsNoDataFound)
+              validation = ValidateContractorLicenseType(licenseGroupType);
+              if (result.IsSuccess && validation.IsSuccess && !validation.IsNoDataFound)
               {
-                ((ILicenseGroupBase) ((ILicenseGroupTypeBase) componentLicenseGroupType).LicenseGroup).LicenseGroupKey = ((ILicenseGroupBase) byId1).LicenseGroupKey;
-                result = ((IComponent) componentLicenseGroupType).BeginTransaction();
+                licenseGroupType.LicenseGroup.LicenseGroupKey = licenseGroup.LicenseGroupKey;
+                result = licenseGroupType.BeginTransaction();
                 if (result.IsSuccess)
                 {
                   if (bAdd)
                   {
-                    result = ((IComponent) componentLicenseGroupType).Add();
+                    result = licenseGroupType.Add();
                   }
                   else
                   {
-                    result = ((IComponent) componentLicenseGroupType).Update();
+                    result = licenseGroupType.Update();
                   }
                   if (result.IsSuccess)
                   {
-                    result = ((IComponent) componentLicenseGroupType).CommitTransaction();
+                    result = licenseGroupType.CommitTransaction();
                     if (result.IsSuccess)
                     {
                       if (bAdd)
-                        result = ((IComponentCollection) ((ILicenseGroupBase) byId1).LicenseGroupTypes).Add((IComponent) componentLicenseGroupType);
+                        result = licenseGroup.LicenseGroupTypes.Add(licenseGroupType);
                       else
-                          result = ((IComponent)byId1).LoadByKey();
+                          result = licenseGroup.LoadByKey();
                       grid.AcceptEdits();
                       grid.Refresh(true);
                     }
                   }
                   else
-                    result += ((IComponent) componentLicenseGroupType).RollBackTransaction();
+                    result += licenseGroupType.RollBackTransaction();
                 }
               }
             }
@@ -599,7 +595,7 @@ namespace Welririx.CDR.Use
       }
       catch (Exception ex)
       {
-        this.OpenErrorBox(ex);
+        OpenErrorBox(ex);
         return result;
       }
       return result;
@@ -616,29 +612,29 @@ namespace Welririx.CDR.Use
       Result result = Result.Success;
       try
       {
-        if (base.CurrentUser.HasAccess(ViewProfLicenseAccessID))
+        if (CurrentUser.HasAccess(ViewProfLicenseAccessID))
         {
           if (dProcStateKey == 1)
           {
             TreeNodeWeb treeNodeWeb = new TreeNodeWeb("LCAT_" + nodeID.Substring(4), "Required Licenses");
             treeNodeWeb.IconUrl = "none";
-            this.Page.AddCommand((Command) new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, treeNodeWeb, true));
-            this.Page.AddCommand((Command) new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, "LCAT_" + nodeID.Substring(4)));
+            Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, treeNodeWeb, true));
+            Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, "LCAT_" + nodeID.Substring(4)));
           }
           else
           {
             string nodeKey = "PSL_" + dApTypeKey.ToString() + "@" + dProcStateKey.ToString();
             TreeNodeWeb treeNodeWeb = new TreeNodeWeb(nodeKey, "Required Licenses");
             treeNodeWeb.IconUrl = "none";
-            this.Page.AddCommand((Command) new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, treeNodeWeb, true));
-            this.Page.AddCommand((Command) new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, nodeKey));
+            Page.AddCommand(new CmdAddTreeNode(m_PROCESSMANAGER_TREE_ID, nodeID, treeNodeWeb, true));
+            Page.AddCommand(new CmdNoMoreTreeNodes(m_PROCESSMANAGER_TREE_ID, nodeKey));
           }
         }
         return result;
       }
       catch (Exception ex)
       {
-        this.OpenErrorBox(ex);
+        OpenErrorBox(ex);
         return result;
       }
     }
@@ -655,81 +651,80 @@ namespace Welririx.CDR.Use
       {
         if (nodeID.StartsWith("PSL_"))
         {
-          ILicenseGroupCollection byId2 = (ILicenseGroupCollection) this.CompList.GetByID("LicenseGroups");
-          if (byId2 != null)
-            ((IReadOnlyComponent) byId2).Clear();
+          ILicenseGroupCollection licenseGroups = (ILicenseGroupCollection) CompList.GetByID(m_LicGroupColl);
+          if (licenseGroups != null)
+            licenseGroups.Clear();
           else
           {
-            byId2 = (ILicenseGroupCollection) ServerApplication.NewComponent("Welririx.CDR.Use.LicenseGroupCollection", (IComponent) null, this.CurrentUser);
-            this.CompList.Add((IComponent) byId2, "LicenseGroups");
+            licenseGroups = (ILicenseGroupCollection) ServerApplication.NewComponent("Welririx.CDR.Use.LicenseGroupCollection", null, CurrentUser);
+            CompList.Add(licenseGroups, m_LicGroupColl);
           }
-          if (byId2 != null)
+          if (licenseGroups != null)
           {
-            this.SaveStateValue("PROCESSSTATE", (object) "Licenses");
-            ((ILicenseGroupCollectionBase) byId2).ApplicationType = int.Parse(nodeID.Substring(4, nodeID.LastIndexOf("@") - 4));
+            SaveStateValue("PROCESSSTATE", "Licenses");
+            licenseGroups.ApplicationType = int.Parse(nodeID.Substring(4, nodeID.LastIndexOf("@") - 4));
             // The state follows the '@'; with nothing after it, state 1 is used.
             if (nodeID.LastIndexOf("@") < nodeID.Length - 1)
-              ((ILicenseGroupCollectionBase) byId2).AddOnProcessState = int.Parse(nodeID.Substring(nodeID.LastIndexOf("@") + 1));
+              licenseGroups.AddOnProcessState = int.Parse(nodeID.Substring(nodeID.LastIndexOf("@") + 1));
             else
-              ((ILicenseGroupCollectionBase) byId2).AddOnProcessState = 1;
+              licenseGroups.AddOnProcessState = 1;
             if (!bSwapView)
             {
-                GridState controlValueContaining = (GridState)this.GetControlValueContaining("gContractorLicenseGrid");
-              if (controlValueContaining != null)
-                controlValueContaining.Refresh(true);
+              GridState gridState = (GridState) GetControlValueContaining("gContractorLicenseGrid");
+              if (gridState != null)
+                gridState.Refresh(true);
             }
-            ((IReadOnlyComponent) byId2).Load();
+            licenseGroups.Load();
             if (bSwapView)
             {
               CmdSwapView cmdSwapView;
-              this.SwapView("uccTypes", this.PagePath + "/UseContractorLicensesGrid.ascx", out cmdSwapView);
+              SwapView("uccTypes", PagePath + "/UseContractorLicensesGrid.ascx", out cmdSwapView);
             }
           }
           else
-            this.OpenMessageBox("Failed to create LicenseGroupCollection component.");
+            OpenMessageBox("Failed to create LicenseGroupCollection component.");
         }
         else if (nodeID.StartsWith("LCAT_"))
         {
-          ILicenseGroupCollection byId2 = (ILicenseGroupCollection) this.CompList.GetByID("LicenseGroups");
-          if (byId2 != null)
-            ((IReadOnlyComponent) byId2).Clear();
+          ILicenseGroupCollection licenseGroups = (ILicenseGroupCollection) CompList.GetByID(m_LicGroupColl);
+          if (licenseGroups != null)
+            licenseGroups.Clear();
           else
           {
-            byId2 = (ILicenseGroupCollection) ServerApplication.NewComponent("Welririx.CDR.Use.LicenseGroupCollection", (IComponent) null, this.CurrentUser);
-            this.CompList.Add((IComponent) byId2, "LicenseGroups");
+            licenseGroups = (ILicenseGroupCollection) ServerApplication.NewComponent("Welririx.CDR.Use.LicenseGroupCollection", null, CurrentUser);
+            CompList.Add(licenseGroups, m_LicGroupColl);
           }
-          if (byId2 != null)
+          if (licenseGroups != null)
           {
-            this.SaveStateValue("PROCESSSTATE", (object) "Licenses");
+            SaveStateValue("PROCESSSTATE", "Licenses");
             // An LCAT_ id must contain "@AT"; the type is read between "LCAT_" and "@AT". Without
             // "@AT" the Substring length is negative and throws.
-            int num = int.Parse(nodeID.Substring(5, nodeID.LastIndexOf("@AT") - 5));
-            ((ILicenseGroupCollectionBase) byId2).ApplicationType = num;
+            licenseGroups.ApplicationType = int.Parse(nodeID.Substring(5, nodeID.LastIndexOf("@AT") - 5));
             if (!bSwapView)
             {
-              GridState controlValueContaining = (GridState) this.GetControlValueContaining("gContractorLicenseGrid");
-              if (controlValueContaining != null)
-                controlValueContaining.Refresh(true);
+              GridState gridState = (GridState) GetControlValueContaining("gContractorLicenseGrid");
+              if (gridState != null)
+                gridState.Refresh(true);
             }
-            ((IReadOnlyComponent) byId2).Load();
+            licenseGroups.Load();
             if (bSwapView)
             {
               CmdSwapView cmdSwapView;
-              this.SwapView("uccTypes", this.PagePath + "/UseContractorLicensesGridAddOn.ascx", out cmdSwapView);
+              SwapView("uccTypes", PagePath + "/UseContractorLicensesGridAddOn.ascx", out cmdSwapView);
             }
           }
           else
-            this.OpenMessageBox("Failed to create LicenseGroupCollection component.");
+            OpenMessageBox("Failed to create LicenseGroupCollection component.");
         }
         else
         {
           CmdSwapView cmdSwapView;
-          this.SwapView("uccTypes", this.PagePath + "/UseApplicationTypesGrid.ascx", out cmdSwapView);
+          SwapView("uccTypes", PagePath + "/UseApplicationTypesGrid.ascx", out cmdSwapView);
         }
       }
       catch (Exception ex)
       {
-        this.OpenErrorBox(ex);
+        OpenErrorBox(ex);
       }
     }
 
@@ -741,56 +736,56 @@ namespace Welririx.CDR.Use
     public Result ValidateContractorLicenseTypes(GridState grid, bool bAddLicense)
     {
       Result result = Result.Success;
-      ILicenseGroup byId = (ILicenseGroup) this.CompList.GetByID("LicenseGroup");
-      if (byId != null && grid != null)
+      ILicenseGroup licenseGroup = (ILicenseGroup) CompList.GetByID(m_LicGroup);
+      if (licenseGroup != null && grid != null)
       {
-        string str = "";
-        bool flag = false;
+        string message = "";
+        bool isDuplicate = false;
         string validationValue = "";
-        short num1 = 0;
+        short groupNumber = 0;
         if (bAddLicense)
         {
           validationValue = grid.AddedRows[0].Cells["GDColContractorLicenseType"].Value.ToString();
           // The group number cell is unboxed straight to short; a value boxed as any other type
           // throws InvalidCastException.
-          num1 = (short) grid.AddedRows[0].Cells["GDColGroupNumber"].Value;
+          groupNumber = (short) grid.AddedRows[0].Cells["GDColGroupNumber"].Value;
         }
         else
         {
           validationValue = grid.UpdatedRows[0].Cells["GDColContractorLicenseType"].Value.ToString();
-          num1 = (short) grid.UpdatedRows[0].Cells["GDColGroupNumber"].Value;
+          groupNumber = (short) grid.UpdatedRows[0].Cells["GDColGroupNumber"].Value;
         }
-        foreach (ILicenseGroupType licenseGroupType in (IEnumerable) ((ILicenseGroupBase) byId).LicenseGroupTypes)
+        foreach (ILicenseGroupType licenseGroupType in licenseGroup.LicenseGroupTypes)
         {
-          if (validationValue == ((IComponentCode) ((ILicenseGroupTypeBase)licenseGroupType).ContractorLicenseType).Code && (int)num1 == (int)((ILicenseGroupTypeBase)licenseGroupType).GroupNumber)
+          if (validationValue == licenseGroupType.ContractorLicenseType.Code && groupNumber == licenseGroupType.GroupNumber)
           {
-            flag = true;
-            ((IComponent) ((ILicenseGroupBase) byId).LicenseGroupTypes).SetDirty();
-            str = str + validationValue + " already present for group " + num1.ToString() + ".";
+            isDuplicate = true;
+            licenseGroup.LicenseGroupTypes.SetDirty();
+            message = message + validationValue + " already present for group " + groupNumber.ToString() + ".";
             break;
           }
         }
-        if (flag)
+        if (isDuplicate)
         {
           grid.Refresh(true);
-          this.SetValidationMessage(this.GetDecoratedName("gLicenseGroupTypes"), str);
+          SetValidationMessage(GetDecoratedName("gLicenseGroupTypes"), message);
         }
         else
-          result = this.AddContractorLicense(bAddLicense, grid);
+          result = AddContractorLicense(bAddLicense, grid);
       }
       return result;
     }
 
     public Result OnContractorLicenseTypeAdd()
     {
-      GridState gridState = (GridState) this.GetControlValueContaining("gLicenseGroupTypes");
-      return this.ValidateContractorLicenseTypes(gridState, true);
+      GridState gridState = (GridState) GetControlValueContaining("gLicenseGroupTypes");
+      return ValidateContractorLicenseTypes(gridState, true);
     }
 
     public Result OnContractorLicenseTypeChange()
     {
-      GridState gridState = (GridState) this.GetControlValueContaining("gLicenseGroupTypes");
-      return this.ValidateContractorLicenseTypes(gridState, false);
+      GridState gridState = (GridState) GetControlValueContaining("gLicenseGroupTypes");
+      return ValidateContractorLicenseTypes(gridState, false);
     }
 
   }

@@ -261,7 +261,7 @@ namespace Welririx.CDR.Use
                             // Result code 6012 reports that the milestone is some other
                             // milestone's default next milestone; the message explains this and
                             // the result is reset to success so the caller sees no failure.
-                            if (result.Code == 6012)
+                            if (result.Code == ApplicationProcessState.DefaultNextStateInUse)
                             {
                                 OpenMessageBox("Milestone is being used as a default milestone.");
                                 result = Result.Success;
@@ -282,7 +282,7 @@ namespace Welririx.CDR.Use
                     // A reference-constraint failure from the database comes back as code 6007
                     // with this message text; it is shown as the milestone being in use, and every
                     // other exception goes to the error box.
-                    if (re.Result.Code == 6007 && e.Message.IndexOf("DELETE statement conflicted with COLUMN REFERENCE constraint") != -1)
+                    if (re.Result.Code == ApplicationProcessState.ReferencedByOthers && e.Message.IndexOf("DELETE statement conflicted with COLUMN REFERENCE constraint") != -1)
                     {
                         OpenMessageBox("Unable to delete the process state becuase the process state is in use by other records.");
                     }

@@ -106,12 +106,12 @@ namespace Welririx.CDR.Use
 				// reported as in use, so it is kept.
 				int nKey = (int)this.GetStateValue("DetailTypeKey");
 
-				IApplicationDetailTypeCollection collage = (IApplicationDetailTypeCollection)NewComponent("Welririx.CDR.Use.ApplicationDetailTypeCollection");
-				myResult = collage.Load();
-				if(myResult.IsSuccess && collage != null)
+				IApplicationDetailTypeCollection detailTypes = (IApplicationDetailTypeCollection)NewComponent("Welririx.CDR.Use.ApplicationDetailTypeCollection");
+				myResult = detailTypes.Load();
+				if(myResult.IsSuccess && detailTypes != null)
 				{
 					message = m_APPLICATIONTYPEFOUND;
-					foreach(IApplicationDetailType myAppl in collage)
+					foreach(IApplicationDetailType myAppl in detailTypes)
 					{
 						// Skips the detail type being edited, so that only other types sharing the
 						// page count as uses.

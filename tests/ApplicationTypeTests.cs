@@ -32,7 +32,7 @@ namespace Welririx.CDR.Use.Tests {
         }
     }
 
-    /// <summary>Jobs P2–P9 of the Process Manager (categories and application types), on tests/data/applicationtypes.tsv.</summary>
+    /// <summary>The Process Manager's categories and application types, on tests/data/applicationtypes.tsv.</summary>
     public class ApplicationTypeTests {
         private const string Tree = "node trProcessManagerTree ";
 
@@ -68,7 +68,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("treeNodeApplicationTypes", "\n      4@AT")]
         [InlineData("2@AT", "\n        4@AT")]
-        public void P2_ACategoryIsCreatedUnderTheRootOrACategory_ADuplicateNameIsRefused(string parent, string node) {
+        public void ACategoryIsCreatedUnderTheRootOrACategory_ADuplicateNameIsRefused(string parent, string node) {
             var s = new Sitting();
             s.Run(Tree + parent + " select", "click OnAddCategory", "set ebCatName \"New homes\"");
             Assert.Contains("Category New homes already exists.", s.Run("click OnSaveCategory"));
@@ -78,7 +78,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P3_ACategoryIsRenamed_OrSavedUnderItsOwnName_AnotherCategorysNameIsRefused() {
+        public void ACategoryIsRenamed_OrSavedUnderItsOwnName_AnotherCategorysNameIsRefused() {
             var s = new Sitting();
             s.Run(Tree + "3@AT select", "click OnUpdateCategory");
             Assert.Contains("ebCatName = New homes", s.Run("show"));
@@ -90,7 +90,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P4_AnEmptyCategoryIsDeleted_OneHoldingCategoriesOrTypesIsRefused() {
+        public void AnEmptyCategoryIsDeleted_OneHoldingCategoriesOrTypesIsRefused() {
             var s = new Sitting();
             Assert.Contains("Remove child nodes before deleting this category.", s.Run(Tree + "2@AT select", "click OnDeleteCategory"));
             s.Run(Tree + "treeNodeApplicationTypes select", "click OnAddCategory", "set ebCatName Commercial", "click OnSaveCategory");
@@ -101,7 +101,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P5_ATypeIsCreatedInACategory_WithItsFormulaAndAccessGroup_ADuplicateCodeIsRefused() {
+        public void ATypeIsCreatedInACategory_WithItsFormulaAndAccessGroup_ADuplicateCodeIsRefused() {
             var s = new Sitting();
             s.Run(Tree + "2@AT select", "click OnCreateApplicationType", "set ebApplicationType ELE", "set ebDescription \"Demolition permit\"");
             Assert.Contains("Application type ELE already exists.", s.Run("click OnSaveApplicationType"));
@@ -116,7 +116,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P6_ATypeIsEdited_ItsAccessGroupRenamed_AnotherTypesCodeIsRefused() {
+        public void ATypeIsEdited_ItsAccessGroupRenamed_AnotherTypesCodeIsRefused() {
             var s = new Sitting();
             s.Run(Tree + "TYPE_3@AT select", "click OnOpenApplicationType");
             Assert.Contains("ebApplicationType = ELE", s.Run("show"));
@@ -133,7 +133,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P7_ATypeIsCreatedBasedOnAnother_InTheChosenCategory_WithItsUnexpiredChildren() {
+        public void ATypeIsCreatedBasedOnAnother_InTheChosenCategory_WithItsUnexpiredChildren() {
             var s = new Sitting();
             s.Run(Tree + "TYPE_2@AT select", "click OnCloneApplicationType", "set ebApplicationType ELE");
             Assert.Contains("Application type ELE already exists.", s.Run("click OnSaveApplicationType"));
@@ -153,7 +153,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P8_ATypeIsMovedToAnotherCategory() {
+        public void ATypeIsMovedToAnotherCategory() {
             var s = new Sitting();
             s.Run(Tree + "TYPE_3@AT select", "click OnChangeApplicationTypeCategory", "click ebCategory", "node trCategories 3 select", "click OnSelect");
             Assert.Contains("ebCategory = New homes", s.Run("show"));
@@ -164,7 +164,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P9_AnUnusedTypeIsDeletedWithItsAccessGroup() {
+        public void AnUnusedTypeIsDeletedWithItsAccessGroup() {
             var s = new Sitting();
             Assert.Contains("Question: Are you sure you want to delete this application type?", s.Run(Tree + "TYPE_3@AT select", "click OnDeleteApplicationType"));
             s.Run("answer Yes");
@@ -176,7 +176,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("TYPE_2@AT", "Remove child nodes before deleting this application type.")]
         [InlineData("TYPE_4@AT", "Unable to delete the record.  Use Applications are currently using this type.")]
-        public void P9_ATypeWithCheckTypesOrUsedByAnApplicationIsNotDeleted(string node, string message) {
+        public void ATypeWithCheckTypesOrUsedByAnApplicationIsNotDeleted(string node, string message) {
             var s = new Sitting();
             s.Run(Tree + "3@AT expand");
             string output = s.Run(Tree + node + " select", "click OnDeleteApplicationType");

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
 
-    /// <summary>Process Manager jobs P31-P35, P39-P48: the inspection, review and condition types of an
+    /// <summary>Process Manager: the inspection, review and condition types of an
     /// application type (BLD) and of its milestone ISSUED, on checktypes.tsv.</summary>
     public class CheckTypeTests {
         private const string Tree = "node trProcessManagerTree ";
@@ -19,7 +19,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("ICAT_2@AT", "PSI_2@PS3", "gridInspectionTypes", "FRM", "FIN", "WIR")]
         [InlineData("PCAT_2@AT", "PSR_2@3", "gridReviewTypes", "PLN", "FIRE", "LOAD")]
         [InlineData("CCAT_2@AT", "PSC_2@PS3", "gridConditionTypes", "SETB", "SOIL", "METER")]
-        public void P31_P39_P44_ATypeNodeListsItsTypes_AMilestoneNodeThoseAddedOnThere(string typeNode, string milestoneNode, string grid, string typeLevel, string addedOn, string otherType) {
+        public void ATypeNodeListsItsTypes_AMilestoneNodeThoseAddedOnThere(string typeNode, string milestoneNode, string grid, string typeLevel, string addedOn, string otherType) {
             var host = Open(typeNode);
             string shown = host.Run("show");
             Assert.Contains("uccTypes_" + grid + ": 3 rows", shown);
@@ -36,7 +36,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("ICAT_2@AT", "PSI_2@PS3", "gridInspectionTypes", "6")]
         [InlineData("PCAT_2@AT", "PSR_2@3", "gridReviewTypes", "7")]
         [InlineData("CCAT_2@AT", "PSC_2@PS3", "gridConditionTypes", null)]
-        public void P32_P40_P45_RowsAddedOnTheTypeAndTheMilestone_AreStoredThere_WithTheirAccessGroups(string typeNode, string milestoneNode, string grid, string accessFolder) {
+        public void RowsAddedOnTheTypeAndTheMilestone_AreStoredThere_WithTheirAccessGroups(string typeNode, string milestoneNode, string grid, string accessFolder) {
             var host = Open(typeNode);
             host.Run("row " + grid + " add gcType=POOL \"gcDescription=Pool barrier\"", Tree + milestoneNode + " select",
                 "row " + grid + " add gcType=OCC gcDescription=Occupancy", Tree + typeNode + " select");
@@ -53,7 +53,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("ICAT_2@AT", "gridInspectionTypes", true)]
         [InlineData("PCAT_2@AT", "gridReviewTypes", true)]
         [InlineData("CCAT_2@AT", "gridConditionTypes", false)]
-        public void P33_P41_P46_AnEditedRowIsStored_ItsAccessGroupRenamed(string typeNode, string grid, bool hasAccessGroup) {
+        public void AnEditedRowIsStored_ItsAccessGroupRenamed(string typeNode, string grid, bool hasAccessGroup) {
             var host = Open(typeNode);
             host.Run("row " + grid + " update 2 gcType=CHG gcDescription=Changed gcProcessState=APPLIED", Tree + typeNode + " select");
             Assert.Contains("[2] gcKey=2 | gcType=CHG | gcDescription=Changed | gcProcessState=APPLIED | gcProcessStateKey=2 |", host.Run("show"));
@@ -64,7 +64,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("ICAT_2@AT", "gridInspectionTypes", "FRM")]
         [InlineData("PCAT_2@AT", "gridReviewTypes", "PLN")]
         [InlineData("CCAT_2@AT", "gridConditionTypes", null)]
-        public void P34_P42_P47_ADeletedRowLeavesTheGridAndTheStore_WithItsAccessGroup(string typeNode, string grid, string accessGroup) {
+        public void ADeletedRowLeavesTheGridAndTheStore_WithItsAccessGroup(string typeNode, string grid, string accessGroup) {
             var host = Open(typeNode);
             Assert.Equal("Result: Success\n", host.Run("row " + grid + " delete 2"));
             Assert.Contains(grid + ": 2 rows", host.Run("show"));
@@ -78,14 +78,14 @@ namespace Welririx.CDR.Use.Tests {
             "[3] gcKey=3 | gcType=FIN | gcDescription=Final | gcProcessState=ISSUED | gcProcessStateKey=3 | gcCondition=Has pool | gcConditionKey=2 | gcMaxInspFormula= | gcMaxInspFormulaKey=1 | gcMaxInspFee=Extra inspection fee | gcFeeCode=EXTRA | gcFeeTypeKey=3 |")]
         [InlineData("CCAT_2@AT", "gridConditionTypes", "",
             "[3] gcKey=3 | gcType=SOIL | gcDescription=Soil report | gcProcessState=ISSUED | gcProcessStateKey=3 | gcCondition=Has pool | gcConditionKey=2")]
-        public void P33_P46_RowsEditedTogether_ABlankConditionOrFeeInOneLeavesThoseTheNextRowSets(string typeNode, string grid, string fee, string row3) {
+        public void RowsEditedTogether_ABlankConditionOrFeeInOneLeavesThoseTheNextRowSets(string typeNode, string grid, string fee, string row3) {
             var host = Open(typeNode);
             host.Run("row " + grid + " update 2 gcDescription=Changed ; 3 \"gcCondition=Has pool\" gcConditionKey=2" + fee, Tree + typeNode + " select");
             Assert.Contains(row3, host.Run("show"));
         }
 
         [Fact]
-        public void P33_RowsEditedTogether_ATakenCodeInOneLeavesTheNextRowSaved() {
+        public void RowsEditedTogether_ATakenCodeInOneLeavesTheNextRowSaved() {
             var host = Open("ICAT_2@AT");
             Assert.Contains("Inspection Type already exists", host.Run("row gridInspectionTypes update 2 gcType=PLB ; 3 gcDescription=Changed"));
             host.Run(Tree + "ICAT_2@AT select");
@@ -95,7 +95,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("PCAT_2@AT", "gridReviewTypes", "A review type needs a code.")]
         [InlineData("CCAT_2@AT", "gridConditionTypes", "A condition type needs a code.")]
-        public void P41_P46_AnEditedRowThatIsNotSaved_IsReportedAsAFailure(string typeNode, string grid, string message) {
+        public void AnEditedRowThatIsNotSaved_IsReportedAsAFailure(string typeNode, string grid, string message) {
             var host = Open(typeNode);
             string result = host.Run("row " + grid + " update 2 \"gcType=\" ; 3 gcDescription=Changed");
             Assert.DoesNotContain("Result: Success", result);
@@ -103,7 +103,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P35_AnInspectionRowIsFilledThroughItsLookups() {
+        public void AnInspectionRowIsFilledThroughItsLookups() {
             var host = Open("ICAT_2@AT");
             host.Run("source gridInspectionTypes!gcCondition", "click OnInspectionConditionRule", "row CalcGrid select 2",
                 "source gridInspectionTypes!gcMaxInspFormula", "click OnMaxInspConditionPopup", "row CalcGrid select 3",
@@ -122,7 +122,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P43_AReviewRowIsFilledThroughItsLookups() {
+        public void AReviewRowIsFilledThroughItsLookups() {
             var host = Open("PCAT_2@AT");
             host.Run("source gridReviewTypes!gcCondition", "click OnReviewConditionRule", "row CalcGrid select 2",
                 "source gridReviewTypes!gcAssignGroupFormula", "click OnAssignmentGroupFormulaPopup", "row CalcGrid select 6",
@@ -133,7 +133,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P48_AConditionRowIsFilledThroughItsLookups_OnAMilestone() {
+        public void AConditionRowIsFilledThroughItsLookups_OnAMilestone() {
             var host = Open("PSC_2@PS3");
             host.Run("source gridConditionTypes!gcCondition", "click OnConditionFormulaRule", "row CalcGrid select 2",
                 "source gridConditionTypes!gcProcessState", "click ProcessStatePopup", "row gProcessStates select ISSUED",

@@ -2,8 +2,7 @@ using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
 
-    /// <summary>Process Manager jobs P63–P67 (constraints, status codes of a type) and P78–P83 (code-violation
-    /// groups), on tests/data/constraints.tsv: BLD (key 2) with milestones APPLIED, REVIEWED, ISSUED (2–4).</summary>
+    /// <summary>Process Manager constraints, status codes of a type and code-violation groups, on tests/data/constraints.tsv: BLD (key 2) with milestones APPLIED, REVIEWED, ISSUED (2–4).</summary>
     public class ConstraintStatusCodeTests {
         private const string Tree = "node trProcessManagerTree ";
 
@@ -16,7 +15,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P63_TheConstraintsOfATypeAndOfAMilestoneAreShownByName() {
+        public void TheConstraintsOfATypeAndOfAMilestoneAreShownByName() {
             var host = Select("CSCAT_2@AT");
             string shown = host.Run("show");
             Assert.Contains("uccTypes_gConstraintsGrid: 3 rows", shown);
@@ -31,7 +30,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P64_AMilestoneSettingIsSaved_AndGoesToTheLaterMilestonesControlsOfItsType() {
+        public void AMilestoneSettingIsSaved_AndGoesToTheLaterMilestonesControlsOfItsType() {
             var host = Select("IPS_2@PS");
             host.Run(Tree + "PS@3 expand", Tree + "PSCS_2@3 select", "row gConstraintsGrid update row1 gcSetting=Required");
             Assert.Contains("gcConstraint=Start Date | gcConstraintKey=11 | gcApplTypeKey=1 | gcMilestoneKey=3 | gcSetting=Required", host.Run("show"));
@@ -44,7 +43,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P64_ATypesSettingChangesOnlyItsRow() {
+        public void ATypesSettingChangesOnlyItsRow() {
             var host = Select("CSCAT_2@AT");
             host.Run("row gConstraintsGrid update row1 gcSetting=DisplayOnly");
             Assert.Contains("gcConstraintKey=6 | gcApplTypeKey=2 | gcMilestoneKey=1 | gcSetting=DisplayOnly", host.Run("show"));
@@ -53,7 +52,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P65_TheTypesStatusCodesAreShown() {
+        public void TheTypesStatusCodesAreShown() {
             string shown = Select("CSAT_2@AT").Run("show");
             Assert.Contains("uccTypes: ~/UseStatusCodesGrid.ascx", shown);
             Assert.Contains("uccTypes_gStatusCodes: 1 rows", shown);
@@ -61,7 +60,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P66_AStatusCodePickedInTheSearchIsLinked() {
+        public void AStatusCodePickedInTheSearchIsLinked() {
             var host = Select("CSAT_2@AT");
             host.Run("source gStatusCodes!gcCode", "click OnStatusCodePopup", "set ebSearch H", "click OnSearch", "row gSearchResults select HOLD",
                 "row gStatusCodes add", Tree + "CSAT_2@AT select");
@@ -73,7 +72,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("NOPE", "Invalid Status Code")]
         [InlineData("OPEN", "The Status Code has already been defined for this Application Type")]
-        public void P66_AnUnknownOrLinkedCodeIsRefused(string code, string message) {
+        public void AnUnknownOrLinkedCodeIsRefused(string code, string message) {
             var host = Select("CSAT_2@AT");
             Assert.Contains("Validation gStatusCodes!gcCode: " + message, host.Run("set gStatusCodes!gcCode " + code, "row gStatusCodes add"));
             host.Run(Tree + "CSAT_2@AT select");
@@ -81,7 +80,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P67_AStatusCodeIsUnlinked() {
+        public void AStatusCodeIsUnlinked() {
             var host = Select("CSAT_2@AT");
             host.Run("row gStatusCodes delete OPEN", Tree + "CSAT_2@AT select");
             Assert.Contains("uccTypes_gStatusCodes: 0 rows", host.Run("show"));
@@ -90,7 +89,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("VCAT_2@AT", "grInspTypeCVGrps", "gcInspType", "FRM")]
         [InlineData("RCAT_2@AT", "grReviewTypeCVGrps", "gcReviewType", "PLN")]
-        public void P78_P81_TheLinksOfTheTypesTypesAreShown(string node, string grid, string typeColumn, string code) {
+        public void TheLinksOfTheTypesTypesAreShown(string node, string grid, string typeColumn, string code) {
             string shown = Select(node).Run("show");
             Assert.Contains("uccTypes_" + grid + ": 1 rows", shown);
             Assert.Contains("[2] gcKey=2 | gcEffDate=2024-01-01 | gcExpDate=2030-12-31 | " + typeColumn + "=" + code + " | gcCVGrp=NOISE", shown);
@@ -99,7 +98,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("VCAT_2@AT", "grInspTypeCVGrps", "gcInspType", "CVInspTypePopup")]
         [InlineData("RCAT_2@AT", "grReviewTypeCVGrps", "gcReviewType", "CVReviewTypePopup")]
-        public void P79_P82_ALinkIsAddedWithThePickedType(string node, string grid, string typeColumn, string popup) {
+        public void ALinkIsAddedWithThePickedType(string node, string grid, string typeColumn, string popup) {
             var host = Select(node);
             host.Run("source " + grid + "!" + typeColumn, "click " + popup, "row gAllCheckTypes select 5", "click OnSelect",
                 "set " + grid + "!gcEffDate 2025-01-01", "set " + grid + "!gcCVGrp SAFETY", "row " + grid + " add", Tree + node + " select");
@@ -111,7 +110,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("VCAT_2@AT", "grInspTypeCVGrps", "gcInspType", "FRM")]
         [InlineData("RCAT_2@AT", "grReviewTypeCVGrps", "gcReviewType", "PLN")]
-        public void P80_P83_ALinksDatesAndGroupAreChanged(string node, string grid, string typeColumn, string code) {
+        public void ALinksDatesAndGroupAreChanged(string node, string grid, string typeColumn, string code) {
             var host = Select(node);
             host.Run("row " + grid + " update 2 gcExpDate=2031-06-30 gcCVGrp=SAFETY", Tree + node + " select");
             Assert.Contains("[2] gcKey=2 | gcEffDate=2024-01-01 | gcExpDate=2031-06-30 | " + typeColumn + "=" + code + " | gcCVGrp=SAFETY", host.Run("show"));
@@ -123,7 +122,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("VCAT_2@AT", "grInspTypeCVGrps", "add gcInspType=PLB gcCVGrp=NOPE", "Unable to find Code Violation Group NOPE.")]
         [InlineData("RCAT_2@AT", "grReviewTypeCVGrps", "add gcReviewType=PLN gcCVGrp=NOISE", "Unable to add Review Type. The Review Type PLN already exist in Code Violation Group NOISE.")]
         [InlineData("RCAT_2@AT", "grReviewTypeCVGrps", "update 2 gcKey=99", "Record not found.")]
-        public void P79_P82_P83_ARefusedLinkIsNotStored(string node, string grid, string row, string message) {
+        public void ARefusedLinkIsNotStored(string node, string grid, string row, string message) {
             var host = Select(node);
             Assert.Contains(message, host.Run("row " + grid + " " + row));
             host.Run(Tree + node + " select");
@@ -132,7 +131,7 @@ namespace Welririx.CDR.Use.Tests {
             Assert.Contains("gcCVGrp=NOISE", shown);
         }
 
-        /// <summary>P5 and P10: the new type DEM (key 4) gets the status codes in effect and the module's
+        /// <summary>A new type and milestone: the new type DEM (key 4) gets the status codes in effect and the module's
         /// constraints, its new milestone (key 5) the type's constraints.</summary>
         [Fact]
         public void ANewTypeAndMilestoneGetTheirStatusCodesAndConstraints() {

@@ -2,8 +2,8 @@ using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
 
-    /// <summary>Detail types of application types and milestones (P68-P77), the detail-type editor (AD1-AD6),
-    /// the detail-page wizards (W1-W12) and the detail-page pickers (DP1), on detailtypes.tsv.</summary>
+    /// <summary>Detail types of application types and milestones, the detail-type editor,
+    /// the detail-page wizards and the detail-page pickers, on detailtypes.tsv.</summary>
     public class DetailTypeTests {
         private const string Tree = "node trProcessManagerTree ";
 
@@ -24,7 +24,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("INSPECTIONDETAILS_2@PROCESSSTATE", "UseInspectionDetailTypes.ascx", "1 rows", "gridColumn2=FIN | gridColumn3=Final checklist")]
         [InlineData("REVIEWDETAILS_2@APPLICATIONTYPE", "UseReviewDetailsAddOn.ascx", "4 rows", "gridColumn2=PLN | gridColumn3=Plan notes")]
         [InlineData("REVIEWDETAILS_2@PROCESSSTATE", "UseReviewDetails.ascx", "1 rows", "gridColumn2=FIRE | gridColumn3=Fire notes")]
-        public void P68_TheDetailTypesOfTheTypeAndOfTheMilestoneAreListed(string node, string view, string count, string row) {
+        public void TheDetailTypesOfTheTypeAndOfTheMilestoneAreListed(string node, string view, string count, string row) {
             string shown = Node(node).Run("show");
             Assert.Contains("uccTypes: ~/" + view, shown);
             Assert.Contains("Details: " + count, shown);
@@ -32,7 +32,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P69_AD1_AD2_ANewApplicationDetailTypeIsSavedWithItsMilestoneAndAccessGroup_ANameInUseOrARefusedTypeIsNot() {
+        public void ANewApplicationDetailTypeIsSavedWithItsMilestoneAndAccessGroup_ANameInUseOrARefusedTypeIsNot() {
             var host = Node("APPLICATIONDETAILS_2@APPLICATIONTYPE");
             host.Run("row gridApplicationDetails add", "set ebDescription Bad milestone", "set ebProcessState NOPE", "click OnSaveDetailType");
             Assert.Contains("Invalid milestone NOPE.", host.Run("click OnSaveDetailAccessGroup"));
@@ -46,7 +46,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P70_AnEditedApplicationDetailTypeIsUpdated_AnUnknownMilestoneIsRefusedAndNotKept() {
+        public void AnEditedApplicationDetailTypeIsUpdated_AnUnknownMilestoneIsRefusedAndNotKept() {
             var host = Node("APPLICATIONDETAILS_2@APPLICATIONTYPE");
             host.Run("row gridApplicationDetails select 2", "set ebDescription Site layout", "set ebProcessState NONE");
             Assert.Contains("Invalid milestone NONE.", host.Run("click OnSaveDetailType"));
@@ -57,7 +57,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P71_ADeletedApplicationDetailTypeGoesWithItsAccessGroup() {
+        public void ADeletedApplicationDetailTypeGoesWithItsAccessGroup() {
             var host = Node("APPLICATIONDETAILS_2@APPLICATIONTYPE");
             Assert.Contains("No row 99", host.Run("row gridApplicationDetails delete 99"));
             host.Run("row gridApplicationDetails delete 2");
@@ -67,7 +67,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void AD4_OnAMilestoneTheNewDetailTypeTakesTheMilestone_ItsBoxIsDisabled() {
+        public void OnAMilestoneTheNewDetailTypeTakesTheMilestone_ItsBoxIsDisabled() {
             var host = Node("APPLICATIONDETAILS_2@PROCESSSTATE");
             Assert.Contains("ebProcessState = APPLIED [disabled]", host.Run("row gridApplicationDetails add", "show"));
             host.Run("set ebDescription Milestone notes", "click OnSaveDetailType", "click OnSaveDetailAccessGroup");
@@ -75,7 +75,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void AD4_AD5_TheMilestoneAndTheConditionFormulaArePickedInTheirPopups() {
+        public void TheMilestoneAndTheConditionFormulaArePickedInTheirPopups() {
             var host = Node("APPLICATIONDETAILS_2@APPLICATIONTYPE");
             host.Run("row gridApplicationDetails add", "set ebDescription Foundation", "click ebProcessState");
             Assert.Contains("gProcessStates: 2 rows", host.Run("show"));
@@ -101,7 +101,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("Application", "Old permit data")]
         [InlineData("Inspection", "Framing notes")]
         [InlineData("Review", "Zoning notes")]
-        public void AD6_CancelLeavesTheStoreUnchanged_AndTheEditedTypeAsStored(string kind, string description) {
+        public void CancelLeavesTheStoreUnchanged_AndTheEditedTypeAsStored(string kind, string description) {
             var host = Node(kind.ToUpperInvariant() + "DETAILS_2@APPLICATIONTYPE");
             Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("row " + Grid(kind) + " add", "set ebDescription Draft", "click OnRecordResultCancel"));
             Assert.Contains("Details: 4 rows", host.Run(Tree + kind.ToUpperInvariant() + "DETAILS_2@APPLICATIONTYPE select", "show"));
@@ -113,7 +113,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("Inspection", "FIN", "[6] gridColumn1=6 | gridColumn2=FIN | gridColumn3=Photos | gridColumn4= | gridColumn5=APPLIED")]
         [InlineData("Review", "PLN", "[6] gridColumn1=6 | gridColumn2=PLN | gridColumn3=Photos | gridColumn4= | gridColumn5= |")]
-        public void P72_P75_ANewInspectionOrReviewDetailTypeIsSavedForThePickedType(string kind, string type, string row) {
+        public void ANewInspectionOrReviewDetailTypeIsSavedForThePickedType(string kind, string type, string row) {
             var host = Node(kind.ToUpperInvariant() + "DETAILS_2@APPLICATIONTYPE");
             host.Run("row " + Grid(kind) + " add", "set ebDescription Photos");
             Assert.Contains("Validation " + kind + "TypeEditBox: A value is required.", host.Run("click OnSaveDetailType"));
@@ -127,7 +127,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("Inspection", "FIN", "gridColumn2=FIN | gridColumn3=Final notes")]
         [InlineData("Review", "FIRE", "gridColumn2=FIRE | gridColumn3=Final notes")]
-        public void P73_P76_AnEditedInspectionOrReviewDetailTypeIsUpdatedAndGetsItsAccessGroup(string kind, string type, string row) {
+        public void AnEditedInspectionOrReviewDetailTypeIsUpdatedAndGetsItsAccessGroup(string kind, string type, string row) {
             var host = Node(kind.ToUpperInvariant() + "DETAILS_2@APPLICATIONTYPE");
             host.Run("row " + Grid(kind) + " select 2", "set ebDescription Final notes", "set " + kind + "TypeEditBox " + type,
                 "click ebConditionFormula", "row CalcGrid select 2");
@@ -141,7 +141,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("Inspection", "FIN")]
         [InlineData("Review", "FIRE")]
-        public void P74_P77_ADetailTypeMadeOnAMilestoneIsDeletedWithItsAccessGroup(string kind, string type) {
+        public void ADetailTypeMadeOnAMilestoneIsDeletedWithItsAccessGroup(string kind, string type) {
             var host = Node(kind.ToUpperInvariant() + "DETAILS_2@PROCESSSTATE");
             string add = "row " + Grid(kind) + " add", typeBox = "set " + kind + "TypeEditBox " + type;
             host.Run(add, typeBox, "set ebDescription Photos", "click OnSaveDetailType", "click OnSaveDetailAccessGroup");
@@ -165,7 +165,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("Application", 6)]
         [InlineData("Inspection", 4)]
         [InlineData("Review", 4)]
-        public void W1_W5_W9_ANewPageIsCreatedAndBecomesTheDetailTypesPage(string kind, int key) {
+        public void ANewPageIsCreatedAndBecomesTheDetailTypesPage(string kind, int key) {
             var host = Wizard(kind, key);
             Assert.Contains("rbaUseDetail1 = 1", host.Run("show"));
             Assert.Contains("view: CreateDetailPage", host.Run("click OnNext"));
@@ -179,7 +179,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("Application", 2, "Welririx.CDR.Use.ApplicationDetail.SitePlan")]
         [InlineData("Inspection", 2, "Welririx.CDR.Use.InspectionDetail.Checklist")]
         [InlineData("Review", 2, "Welririx.CDR.Use.ReviewDetail.Notes")]
-        public void W2_W6_W10_TheEditorShowsTheDetailTypesPage(string kind, int key, string page) {
+        public void TheEditorShowsTheDetailTypesPage(string kind, int key, string page) {
             var host = Wizard(kind, key);
             Assert.Contains("rbaUseDetail1 = 2", host.Run("show"));
             Assert.Contains("ebClassName = " + page + " [disabled]", host.Run("click OnNext", "show"));
@@ -190,7 +190,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("Application", 6, 5, "Welririx.CDR.Use.ApplicationDetail.Wiring")]
         [InlineData("Inspection", 4, 2, "Welririx.CDR.Use.InspectionDetail.Checklist")]
         [InlineData("Review", 4, 5, "Welririx.CDR.Use.ReviewDetail.Survey")]
-        public void W3_W7_W11_AnExistingPageIsPicked(string kind, int key, int picked, string page) {
+        public void AnExistingPageIsPicked(string kind, int key, int picked, string page) {
             var host = Wizard(kind, key);
             host.Run("set rbaUseDetail1 3", "click OnNext", "row DetailTypeGrid select " + picked, "click OnGridSelect");
             Assert.Contains(PageBox(kind) + " = " + page, host.Run("show"));
@@ -200,7 +200,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("Application", 2, 4, "Application Type:\tBLD\r\nDetail Type:\tOwner notes")]
         [InlineData("Inspection", 2, 5, "Inspection Type:\tFIN\r\nDetail Type:\tFinal checklist")]
         [InlineData("Review", 2, 5, "Review Type:\tFIRE\r\nDetail Type:\tFire notes")]
-        public void W4_W8_W12_ASharedPageIsKept_AnotherIsRemoved(string kind, int shared, int other, string usedBy) {
+        public void ASharedPageIsKept_AnotherIsRemoved(string kind, int shared, int other, string usedBy) {
             var host = Wizard(kind, shared);
             string answer = host.Run("set rbaUseDetail1 4", "click OnNext");
             Assert.Contains("Page is used by: \r\n\r\n" + usedBy, answer);
@@ -218,7 +218,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("UseApplicationDetailsPopupApplet", " 3 true", "1 rows", "[5] intName=5 | gridColumn1=Wiring data")]
         [InlineData("UseInspectionDetailsPopupApplet", " 2", "4 rows", "[4] intName=4 | gridColumn1=Framing notes")]
         [InlineData("UseReviewDetailsPopupApplet", "", "3 rows", "[3] intName=3 | gridColumn1=Fire notes")]
-        public void DP1_ThePickerListsTheDetailTypesInEffect_AndClosesWithTheChosenPage(string applet, string args, string count, string row) {
+        public void ThePickerListsTheDetailTypesInEffect_AndClosesWithTheChosenPage(string applet, string args, string count, string row) {
             var host = new HostSession("detailtypes.tsv");
             string shown = host.Run("start Welririx.CDR.Use." + applet + args, "show");
             Assert.Contains("DetailTypeGrid: " + count, shown);

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
 
-    /// <summary>Process Manager fee types (P49–P59) on fees.tsv: application type BLD (2) with milestones
+    /// <summary>Process Manager fee types on fees.tsv: application type BLD (2) with milestones
     /// APPLIED (2) and ISSUED (3); fee types 2 PERMIT, 3 DEP (an inspection type's maximum fee), 4 ADEP at
     /// ISSUED (a fee status check's), 5 HOUR (at cost, inspection FRM), 6 PLAN at APPLIED (a fee's), 7 REC.</summary>
     public class FeeTypeTests {
@@ -17,7 +17,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P49_TheFeesNodesListAllFeeTypes_EachKindNodeOnlyItsKind() {
+        public void TheFeesNodesListAllFeeTypes_EachKindNodeOnlyItsKind() {
             var host = Open(Tree + "AF_2@AT select");
             string shown = host.Run("show");
             Assert.Contains("uccTypes_gridFeeTypes: 6 rows", shown);
@@ -39,7 +39,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P49_ExpandingTheFeesNodeListsTheFeeGroups() {
+        public void ExpandingTheFeesNodeListsTheFeeGroups() {
             var host = Open(Tree + "AF_2@AT expand");
             Assert.Contains("AF_2@AT \"Fees\"\n            GRP1@FS2 \"GRP1 - Permit fees\" (+)\n            GRP2@FS2 \"GRP2 - Spare\"", host.Run("show"));
         }
@@ -49,7 +49,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("INITIALDEPOSIT_2*2@PROCESSSTATE", "OnAddInitialFeeType", "~/UseFeeInitialDeposit.aspx", "8", "DEP2")]
         [InlineData("ADDITIONALDEPOSIT_2@APPLICATIONTYPE", "OnAddAdditionalFeeType", "~/UseFeeAdditionalDeposit.aspx", "9", "ADEP2")]
         [InlineData("ATCOST_2*2@PROCESSSTATE", "OnAddAtCostFeeType", "~/UseFeeAtCost.aspx", "10", "HOUR2")]
-        public void P50_P53_AFeeTypeOfEachKindIsAddedThroughItsModal(string node, string add, string view, string library, string code) {
+        public void AFeeTypeOfEachKindIsAddedThroughItsModal(string node, string add, string view, string library, string code) {
             var host = Open(Tree + node + " select");
             Assert.Contains("view: " + view, host.Run("click " + add));
             host.Run("click ebFeeCode", "row gFeeLibrary select " + library, "click OnSaveFeeType");
@@ -63,7 +63,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("INITIALDEPOSIT_2@APPLICATIONTYPE", "3", "~/UseFeeInitialDeposit.aspx", "8", "DEP2")]
         [InlineData("ADDITIONALDEPOSIT_2@APPLICATIONTYPE", "4", "~/UseFeeAdditionalDeposit.aspx", "9", "ADEP2")]
         [InlineData("ATCOST_2@APPLICATIONTYPE", "5", "~/UseFeeAtCost.aspx", "10", "HOUR2")]
-        public void P54_AFeeTypeOfEachKindIsOpenedEditedAndSaved(string node, string row, string view, string library, string code) {
+        public void AFeeTypeOfEachKindIsOpenedEditedAndSaved(string node, string row, string view, string library, string code) {
             var host = Open(Tree + node + " select");
             Assert.Contains("view: " + view, host.Run("row gridFeeTypes select " + row));
             host.Run("set ebFeeCode \"\"", "set ebFeeDescription \"\"", "click ebFeeCode", "row gFeeLibrary select " + library, "click OnSaveFeeType");
@@ -71,7 +71,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P54_EditingRenamesTheFeeTypesAccessGroup() {
+        public void EditingRenamesTheFeeTypesAccessGroup() {
             var host = Open(Tree + "REGULAR_2@APPLICATIONTYPE select", "row gridFeeTypes select 7", "set ebFeeCode \"\"",
                 "set ebFeeDescription \"\"", "click ebFeeCode", "row gFeeLibrary select 11", "click OnSaveFeeType");
             Assert.Equal("Result: Success\n", host.Run("row gridFeeTypes delete 7"));
@@ -80,7 +80,7 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("DEP", "Deposit", "Validation ebFeeCode: The fee library type does not belong to this kind of fee type.")]
         [InlineData("PERMIT", "\"Permit fee\"", "Fee Type Permit fee already exists.")]
-        public void P55_TheFormRefusesALibraryTypeOfAnotherClass_AndADuplicate(string code, string description, string message) {
+        public void TheFormRefusesALibraryTypeOfAnotherClass_AndADuplicate(string code, string description, string message) {
             var host = Open(Tree + "REGULAR_2@APPLICATIONTYPE select", "click OnAddRegularFeeType", "set ebFeeCode " + code,
                 "set ebFeeDescription " + description);
             string saved = host.Run("click OnSaveFeeType");
@@ -89,7 +89,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P56_AFeeTypeNoOneUsesIsDeletedWithItsAccessGroup() {
+        public void AFeeTypeNoOneUsesIsDeletedWithItsAccessGroup() {
             var host = Open(Tree + "REGULAR_2@APPLICATIONTYPE select");
             Assert.Equal("Result: Success\n", host.Run("row gridFeeTypes delete 7"));
             Assert.DoesNotContain("[7]", host.Run("show"));
@@ -101,14 +101,14 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("REGULAR_2@APPLICATIONTYPE", "6", "fees")]
         [InlineData("ADDITIONALDEPOSIT_2@APPLICATIONTYPE", "4", "milestone fee status checks")]
         [InlineData("INITIALDEPOSIT_2@APPLICATIONTYPE", "3", "inspection types")]
-        public void P56_AFeeTypeInUseIsNotDeleted(string node, string row, string users) {
+        public void AFeeTypeInUseIsNotDeleted(string node, string row, string users) {
             var host = Open(Tree + node + " select");
             Assert.Contains("The fee type cannot be deleted: " + users + " use it.", host.Run("row gridFeeTypes delete " + row));
             Assert.Contains("[" + row + "] gcKey=" + row, host.Run("show"));
         }
 
         [Fact]
-        public void P57_TheFormulaLookupsAndTheValueAndQuantitySwapsFillTheFeeType() {
+        public void TheFormulaLookupsAndTheValueAndQuantitySwapsFillTheFeeType() {
             var host = Open(Tree + "REGULAR_2@APPLICATIONTYPE select", "click OnAddRegularFeeType", "click ebFeeCode", "row gFeeLibrary select 7",
                 "click ebConditionFormula", "row CalcGrid select 2",
                 "set ddbFeeValue ValCalculationID", "click ddbFeeValue", "click ebValueCalcID", "row CalcGrid select 4",
@@ -127,7 +127,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P57_TheMilestoneFeeGroupAndInitialDepositLookupsFillTheFeeType() {
+        public void TheMilestoneFeeGroupAndInitialDepositLookupsFillTheFeeType() {
             var host = Open(Tree + "treeNodeFeeSchedules select", "click OnAddFeeGroup", "set ebFeeGroup GRP3", "set ebDescription Deposits", "click OnSaveFeeGroup",
                 Tree + "INITIALDEPOSIT_2@APPLICATIONTYPE select", "click OnAddInitialFeeType", "click ebFeeCode", "row gFeeLibrary select 8",
                 "click ebProcessState", "row gProcessStates select ISSUED", "click edAdditionalMilestone", "row gProcessStates select APPLIED",
@@ -148,7 +148,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P57_TheMinimumBalanceFormulaOfAnInitialDeposit() {
+        public void TheMinimumBalanceFormulaOfAnInitialDeposit() {
             var host = Open(Tree + "INITIALDEPOSIT_2@APPLICATIONTYPE select", "click OnAddInitialFeeType", "click ebFeeCode", "row gFeeLibrary select 8",
                 "set ddMinBalance QtyCalculationID", "click ddMinBalance", "click ebMinBalanceCalcID", "row CalcGrid select 5", "click OnSaveFeeType");
             host.Run("row gridFeeTypes select 8", "set ddMinBalance QtyCalculationID", "click ddMinBalance");
@@ -156,7 +156,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P57_P58_AnAtCostFeeSwapsInItsReviewGrid_AndLinksReviewTypes() {
+        public void AnAtCostFeeSwapsInItsReviewGrid_AndLinksReviewTypes() {
             var host = Open(Tree + "ATCOST_2@APPLICATIONTYPE select", "click OnAddAtCostFeeType", "set ddbTestUsedFor Review",
                 "click ebFeeCode", "row gFeeLibrary select 10", "source gridFeeTypeReview", "click OnFeeReviewTypePopup",
                 "row gAllCheckTypes select 2", "click OnSelect",
@@ -172,7 +172,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P58_AnInspectionTypeIsLinkedToAnAtCostFeeTypeOnce() {
+        public void AnInspectionTypeIsLinkedToAnAtCostFeeTypeOnce() {
             var host = Open(Tree + "ATCOST_2@APPLICATIONTYPE select", "row gridFeeTypes select 5",
                 "row gridFeeTypeInspection add", "row gAllCheckTypes select 3", "click OnSelect");
             Assert.Contains("Inspection Type already exists within this Fee Type.",
@@ -184,7 +184,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P59_AFeeTypeIsAddedFromTheMilestonesFeesGrid() {
+        public void AFeeTypeIsAddedFromTheMilestonesFeesGrid() {
             var host = Open(Tree + "PF_2*2@AT select");
             Assert.Contains("view: ~/UseFeeStandard.aspx", host.Run("click OnAddFeeType"));
             Assert.Contains("ebProcessState = APPLIED [disabled]", host.Run("show"));
@@ -193,7 +193,7 @@ namespace Welririx.CDR.Use.Tests {
         }
     }
 
-    /// <summary>Process Manager fee groups (P60–P62) under treeNodeFeeSchedules: GRP1 has fee type PERMIT, GRP2 has none.</summary>
+    /// <summary>Process Manager fee groups under treeNodeFeeSchedules: GRP1 has fee type PERMIT, GRP2 has none.</summary>
     public class FeeGroupTests {
         private const string Tree = "node trProcessManagerTree ";
 
@@ -204,7 +204,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P60_ExpandingListsTheStoredGroups_AndAGroupIsCreatedOnceByCode() {
+        public void ExpandingListsTheStoredGroups_AndAGroupIsCreatedOnceByCode() {
             var host = Open();
             string shown = host.Run("show");
             Assert.Contains("GRP1@FS \"GRP1 - Permit fees\" (+) menu: Create Fee Group -> OnAddFeeGroup, Open Fee Group -> OnUpdateFeeGroup, Delete Fee Group -> OnDeleteFeeGroup, Create Fee Type", shown);
@@ -217,7 +217,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P61_AGroupWithoutFeeTypesIsOpenedAndRenamed_OneWithFeeTypesIsNot() {
+        public void AGroupWithoutFeeTypesIsOpenedAndRenamed_OneWithFeeTypesIsNot() {
             var host = Open();
             host.Run(Tree + "GRP2@FS select", "click OnUpdateFeeGroup");
             Assert.Contains("ebFeeGroup = GRP2 [disabled]", host.Run("show"));
@@ -227,7 +227,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P62_AGroupWithoutFeeTypesIsDeleted_OneWithFeeTypesIsNot() {
+        public void AGroupWithoutFeeTypesIsDeleted_OneWithFeeTypesIsNot() {
             var host = Open();
             Assert.Contains("Remove the children nodes before deleting this fee group.", host.Run(Tree + "GRP1@FS select", "click OnDeleteFeeGroup"));
             host.Run(Tree + "GRP2@FS select", "click OnDeleteFeeGroup");

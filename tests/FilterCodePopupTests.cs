@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Xunit;
 
-#pragma warning disable xUnit1026 // each job takes the whole row of its kind and uses some of it
+#pragma warning disable xUnit1026 // each test takes the whole row of its kind and uses some of it
 
 namespace Welririx.CDR.Use.Tests {
 
@@ -27,7 +27,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Theory, MemberData(nameof(Kinds))]
-        public void FC1_SearchListsTheGroupsCodes_ElseAllCurrentCodes(string grouped, string ungrouped, string linked, string other, string expired) {
+        public void SearchListsTheGroupsCodes_ElseAllCurrentCodes(string grouped, string ungrouped, string linked, string other, string expired) {
             string shown = Open(grouped).Run("show");
             Assert.Contains("gFilterCodePopup: 1 rows", shown);
             Assert.Contains("[" + linked + "]", shown);
@@ -39,7 +39,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void FC1_ReopenedForATypeWithoutGroups_ListsAllCurrentCodes() {
+        public void ReopenedForATypeWithoutGroups_ListsAllCurrentCodes() {
             var host = Open("FilterCodeGroupType BLD");
             Assert.Contains("gFilterCodePopup: 1 rows", host.Run("show"));
             string shown = host.Run("click InitView FilterCodeGroupType ELE \"\"", "click OnSearch", "show");
@@ -48,14 +48,14 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Theory, MemberData(nameof(Kinds))]
-        public void FC2_SelectReturnsTheSelectedCode(string grouped, string ungrouped, string linked, string other, string expired) {
+        public void SelectReturnsTheSelectedCode(string grouped, string ungrouped, string linked, string other, string expired) {
             var host = Open(ungrouped);
             Assert.DoesNotContain("Closed with", host.Run("click OnSelect"));
             Assert.Contains("Closed with: " + other + ", , String", host.Run("row gFilterCodePopup select " + other, "click OnSelect"));
         }
 
         [Theory, MemberData(nameof(Kinds))]
-        public void FC3_ClearEmptiesTheSearchBoxesAndTheList(string grouped, string ungrouped, string linked, string other, string expired) {
+        public void ClearEmptiesTheSearchBoxesAndTheList(string grouped, string ungrouped, string linked, string other, string expired) {
             var host = Open(ungrouped, other);
             Assert.Contains("ebCode = " + other + "\n", host.Run("show"));
             string shown = host.Run("click OnClear", "show");
@@ -64,7 +64,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Theory, MemberData(nameof(Kinds))]
-        public void FC4_AddedCodeIsSaved_EmptyOrDuplicateCodeIsRefused(string grouped, string ungrouped, string linked, string other, string expired) {
+        public void AddedCodeIsSaved_EmptyOrDuplicateCodeIsRefused(string grouped, string ungrouped, string linked, string other, string expired) {
             var host = Open(ungrouped);
             Assert.Contains("Validation grid!gcCode: Enter a code.", host.Run(Add + "\"\""));
             Assert.Contains(linked + " already exists.", host.Run(Add + linked));
@@ -76,7 +76,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Theory, MemberData(nameof(Kinds))]
-        public void FC5_ChangedCodeIsSaved_UnknownCodeIsRefused(string grouped, string ungrouped, string linked, string other, string expired) {
+        public void ChangedCodeIsSaved_UnknownCodeIsRefused(string grouped, string ungrouped, string linked, string other, string expired) {
             var host = Open(ungrouped);
             host.Run("row gFilterCodePopup update " + other + " gcDescription=Changed gcExpireDate=2099-12-31");
             string shown = host.Run("click OnSearch", "show");
@@ -86,7 +86,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Theory, MemberData(nameof(Kinds))]
-        public void FC6_DeletedCodeIsGone_CodeInAGroupIsKept(string grouped, string ungrouped, string linked, string other, string expired) {
+        public void DeletedCodeIsGone_CodeInAGroupIsKept(string grouped, string ungrouped, string linked, string other, string expired) {
             var host = Open(ungrouped);
             Assert.Contains("is listed in filter group", host.Run("row gFilterCodePopup delete " + linked));
             string shown = host.Run("row gFilterCodePopup delete " + other, "show");

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
 
-    /// <summary>Jobs F1–F21 of the filter-group manager, on tests/data/filtercodes.tsv.</summary>
+    /// <summary>The filter-group manager, on tests/data/filtercodes.tsv.</summary>
     public class FilterGroupManagerTests {
         private const string Node = "node trFilterGroupTree ";
 
@@ -15,7 +15,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F1_GroupsAndTheirLeavesAreBrowsed_AndALeafShowsItsLinks() {
+        public void GroupsAndTheirLeavesAreBrowsed_AndALeafShowsItsLinks() {
             string shown = Leaf("Building work", "AW", "ApplicationType").Run("show");
             Assert.Contains("GROUP_Remodel work¯AW \"Remodel work\"", shown);
             Assert.Contains("CODE_Building work¯WorkTypeAW \"Work Type\"", shown);
@@ -23,7 +23,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F2_AGroupIsCreated_AndADuplicateNameIsRefused() {
+        public void AGroupIsCreated_AndADuplicateNameIsRefused() {
             var host = new HostSession("filtercodes.tsv");
             host.Run("start Welririx.CDR.Use.UseFilterCodeTypeManagerApplet", Node + "CAT_WORoot select", "click OnCreateGroup",
                 "set ebGroupName Shops", "click OnCreateGroupSave");
@@ -33,7 +33,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F3_AGroupIsModified() {
+        public void AGroupIsModified() {
             var host = new HostSession("filtercodes.tsv");
             host.Run("start Welririx.CDR.Use.UseFilterCodeTypeManagerApplet", Node + "CAT_AWRoot expand",
                 Node + "\"GROUP_Remodel work¯AW\" select", "click OnModifyGroup", "set cbShowAll true", "click OnCreateGroupSave");
@@ -41,7 +41,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F4_AnUnusedGroupIsDeleted_ALinkedOneIsRefused() {
+        public void AnUnusedGroupIsDeleted_ALinkedOneIsRefused() {
             var host = new HostSession("filtercodes.tsv");
             host.Run("start Welririx.CDR.Use.UseFilterCodeTypeManagerApplet", Node + "CAT_AWRoot expand",
                 Node + "\"GROUP_Building work¯AW\" select", "click OnDeleteGroup");
@@ -53,7 +53,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F5_F6_ApplicationTypesAreLinkedAndUnlinked() {
+        public void ApplicationTypesAreLinkedAndUnlinked() {
             var host = Leaf("Building work", "AW", "ApplicationType");
             Assert.Contains("Invalid application type.", host.Run("row grApplTypeGroupLink add gcApplType=XXX"));
             host.Run("row grApplTypeGroupLink add gcApplType=ELE");
@@ -65,7 +65,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F7_F8_WorkTypesAreLinkedAndUnlinked() {
+        public void WorkTypesAreLinkedAndUnlinked() {
             var host = Leaf("Building work", "AW", "WorkType");
             Assert.Contains("Invalid work type.", host.Run("row grWorkTypeGroupLink add gcWorkType=ZZZ"));
             host.Run("row grWorkTypeGroupLink add gcWorkType=ADD", "row grWorkTypeGroupLink delete NEW");
@@ -75,7 +75,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F9_F10_WorkGroupsArePickedLinkedAndUnlinked() {
+        public void WorkGroupsArePickedLinkedAndUnlinked() {
             var host = Leaf("Dwellings", "WO", "WorkType");
             host.Run("source grApplWorkGroupLink!gcApplType", "click OnWorkGroupPopup", "row gWorkGroups select \"Remodel work\"");
             host.Run("row grApplWorkGroupLink add");
@@ -86,7 +86,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F11_F12_OccupancyTypesAreLinkedAndUnlinked() {
+        public void OccupancyTypesAreLinkedAndUnlinked() {
             var host = Leaf("Dwellings", "WO", "OccupancyType");
             Assert.Contains("Invalid occupancy type.", host.Run("row grOccupancyTypeGroupLink add gcOccupancyType=Q"));
             host.Run("row grOccupancyTypeGroupLink add gcOccupancyType=B", "row grOccupancyTypeGroupLink delete R3");
@@ -96,7 +96,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F13_F14_InspectionTypesArePickedLinkedAndUnlinked() {
+        public void InspectionTypesArePickedLinkedAndUnlinked() {
             var host = Leaf("Framing results", "IR", "InspectionType");
             host.Run("click OnInspectionTypePopup", "row gAllCheckTypes select 2", "row gAllCheckTypes select 3");
             Assert.Contains("Duplicate found.", host.Run("click OnSelect"));
@@ -107,7 +107,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F15_F16_InspectionResultsArePickedLinkedAndUnlinked() {
+        public void InspectionResultsArePickedLinkedAndUnlinked() {
             var host = Leaf("Framing results", "IR", "Result");
             host.Run("set grInspectionResultGroupLink!gcInspectionResult F", "source grInspectionResultGroupLink!gcInspectionResult",
                 "click OnInspectionResPopup", "row gResults select FAIL", "row grInspectionResultGroupLink add");
@@ -119,7 +119,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F17_F18_ReviewTypesArePickedLinkedAndUnlinked() {
+        public void ReviewTypesArePickedLinkedAndUnlinked() {
             var host = Leaf("Plan results", "RR", "ReviewType");
             host.Run("click OnReviewTypePopup", "row gAllCheckTypes select 3", "click OnSelect", "row grReviewTypeGroupLink delete 2");
             string shown = host.Run("show");
@@ -128,7 +128,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F19_F20_ReviewResultsArePickedLinkedAndUnlinked() {
+        public void ReviewResultsArePickedLinkedAndUnlinked() {
             var host = Leaf("Plan results", "RR", "Result");
             host.Run("source grReviewResultGroupLink!gcReviewResult", "click OnReviewResPopup", "row gResults select DENY",
                 "row grReviewResultGroupLink add");
@@ -140,7 +140,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void F21_CloseEndsTheManager() {
+        public void CloseEndsTheManager() {
             var host = new HostSession("filtercodes.tsv");
             host.Run("start Welririx.CDR.Use.UseFilterCodeTypeManagerApplet");
             Assert.Contains("view: (none)", host.Run("click OnFilterSetupClosed"));

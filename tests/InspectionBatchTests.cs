@@ -15,7 +15,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void B1_B2_CreatedBatchIsSavedAndListed() {
+        public void CreatedBatchIsSavedAndListed() {
             var host = NewBatch("BLD", "FIN");
             Assert.Contains("view: ~/UsePeriodicInspectionBatchConfig.aspx", host.Run("click OnSaveInspectionSchedule"));
             Assert.Contains("[2] gridColumn1=BLD | gridColumn2=FIN | gridColumn3=2027-06-30 | gridColumn4=batch1", host.Run("show"));
@@ -23,14 +23,14 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void B3_EditedBatchIsUpdated() {
+        public void EditedBatchIsUpdated() {
             var host = NewBatch("BLD", "FIN");
             host.Run("click OnSaveInspectionSchedule", "row gInspectionBatch select 2", "set ebServerName batch2", "click OnSaveInspectionSchedule");
             Assert.Contains("gridColumn4=batch2", host.Run(Start, "show"));
         }
 
         [Fact]
-        public void BE1_InspectionTypeOfAnotherApplicationTypeIsNotSaved() {
+        public void InspectionTypeOfAnotherApplicationTypeIsNotSaved() {
             var host = NewBatch("BLD", "WIR");
             host.Run("click OnSaveInspectionSchedule");
             Assert.Contains("view: ~/UseInspectionBatchConfigEdit.aspx", host.Run("show"));
@@ -38,7 +38,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void BE2_BE3_PickersWriteTheChosenCodes() {
+        public void PickersWriteTheChosenCodes() {
             var host = new HostSession("inspections.tsv");
             host.Run(Start, "click OnCreateInspectionBatch", "click ebApplicationType");
             Assert.Contains("[ELE] gcCode=ELE", host.Run("show"));

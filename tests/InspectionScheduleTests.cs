@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
 
-    /// <summary>Issue 11: the periodic inspection schedules of the Process Manager (P36-P38) and their editor (IS1-IS5).</summary>
+    /// <summary>The periodic inspection schedules of the Process Manager and their editor.</summary>
     public class InspectionScheduleTests {
         private const string Tree = "node trProcessManagerTree ";
 
@@ -17,7 +17,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P36_TheSchedulesOfTheApplicationTypeAndOfAMilestoneAreShown() {
+        public void TheSchedulesOfTheApplicationTypeAndOfAMilestoneAreShown() {
             string shown = ShowSchedules(false).Run("show");
             Assert.Contains("uccTypes: ~/UseInspectionSchedulesGridAddOn.ascx", shown);
             Assert.Contains("[2] gcInspectionType=FRM | gcProcessState= ", shown);
@@ -30,7 +30,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P37_IS1_AScheduleCreatedAtAMilestoneIsSavedWithItsRecurrence() {
+        public void AScheduleCreatedAtAMilestoneIsSavedWithItsRecurrence() {
             HostSession host = ShowSchedules(true);
             host.Run("click OnCreateInspectionSchedule");
             string edit = host.Run("show");
@@ -49,7 +49,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P38_AnOpenedScheduleIsChangedAndSaved() {
+        public void AnOpenedScheduleIsChangedAndSaved() {
             HostSession host = ShowSchedules(false);
             host.Run("row gridInspectionSchedules select 2");
             Assert.Contains("ebInspectionType = FRM", host.Run("show"));
@@ -58,7 +58,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void IS2_ClosingWithoutSavingKeepsTheStoredSchedule() {
+        public void ClosingWithoutSavingKeepsTheStoredSchedule() {
             HostSession host = ShowSchedules(false);
             host.Run("row gridInspectionSchedules select 2", "set ebInspectionType FIN");
             Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("click OnCloseInspectionSchedule"));
@@ -66,7 +66,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void IS3_IS5_TheMilestoneAndTheConditionFormulaArePicked() {
+        public void TheMilestoneAndTheConditionFormulaArePicked() {
             HostSession host = ShowSchedules(false);
             host.Run("click OnCreateInspectionSchedule", "set ebInspectionType FRM", "click ebAddOn");
             Assert.Contains("gProcessStates: 2 rows", host.Run("show"));
@@ -79,7 +79,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void IS4_TheInspectionTypePickerListsTheTypesOfTheApplicationType() {
+        public void TheInspectionTypePickerListsTheTypesOfTheApplicationType() {
             HostSession host = ShowSchedules(false);
             host.Run("click OnCreateInspectionSchedule", "click ebInspectionType");
             string popup = host.Run("show");

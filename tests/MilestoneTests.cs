@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
 
-    /// <summary>Milestones of an application type and their status checks (P10-P23), on milestones.tsv:
+    /// <summary>Milestones of an application type and their status checks, on milestones.tsv:
     /// BLD (key 2) with APPLIED (2, initial), REVIEW (3, default next ISSUED, a review check), ISSUED (4,
     /// completed, FIN inspections added on); ELE (3) with APPLIED (5).</summary>
     public class MilestoneTests {
@@ -24,7 +24,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P10_CreateAMilestone_TheTreeShowsItAndTheStoreHoldsIt() {
+        public void CreateAMilestone_TheTreeShowsItAndTheStoreHoldsIt() {
             HostSession host = Open();
             host.Run(Tree + "IPS_2@PS select", "click OnCreateProcessState", "set ebProcessState INSPECT", "set ebDescription Inspections",
                      "set ebApplicationStatus HOLD");
@@ -37,7 +37,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P11_OpenEditAndSaveAMilestone() {
+        public void OpenEditAndSaveAMilestone() {
             HostSession host = Open();
             host.Run(Tree + "PS@3 select", "click OnEditProcessState");
             Assert.Contains("ebDefaultNextState = ISSUED", host.Run("show"));
@@ -49,7 +49,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P12_DeleteAMilestone_ItsNodeGoes() {
+        public void DeleteAMilestone_ItsNodeGoes() {
             HostSession host = Open();
             host.Run(Tree + "TYPE_3@AT expand", Tree + "IPS_3@PS expand", Tree + "PS@5 select", "click OnDeleteProcessState");
             Assert.DoesNotContain("PS@5", host.Run("show"));
@@ -58,7 +58,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P13_FillTheFormThroughTheStatusFormulaAndMilestonePickers() {
+        public void FillTheFormThroughTheStatusFormulaAndMilestonePickers() {
             HostSession host = Open();
             host.Run(Tree + "IPS_2@PS select", "click OnCreateProcessState", "set ebProcessState INSPECT",
                      "source ebApplicationStatus", "click OnRuleStatusSearch", "row gStatusCodes select HOLD",
@@ -75,7 +75,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P14_CancelTheMilestoneDialog_ClosesTheProcessManager() {
+        public void CancelTheMilestoneDialog_ClosesTheProcessManager() {
             HostSession host = Open();
             host.Run(Tree + "IPS_2@PS select", "click OnCreateProcessState", "set ebProcessState INSPECT");
             Assert.Contains("view: (none)", host.Run("click OnProcessStateCancel"));
@@ -89,7 +89,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("set cbCompletedProcessState true", "Application Type already has a Completed Process State")]
         [InlineData("set ebProcessState REVIEW", "Process State REVIEW already exists.")]
         [InlineData("set ebApplicationStatus NOPE", "Validation ebApplicationStatus: Invalid Status Code")]
-        public void P10_ARefusedMilestoneKeepsTheDialogOpen(string entry, string message) {
+        public void ARefusedMilestoneKeepsTheDialogOpen(string entry, string message) {
             HostSession host = Open();
             host.Run(Tree + "IPS_2@PS select", "click OnCreateProcessState", "set ebProcessState FINAL", entry);
             Assert.Contains(message, host.Run("click OnProcessStateSave"));
@@ -99,7 +99,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P10_AMilestoneCodeOfAnotherApplicationTypeIsAccepted() {
+        public void AMilestoneCodeOfAnotherApplicationTypeIsAccepted() {
             HostSession host = Open();
             host.Run(Tree + "TYPE_3@AT expand", Tree + "IPS_3@PS expand", Tree + "IPS_3@PS select", "click OnCreateProcessState",
                      "set ebProcessState REVIEW");
@@ -110,14 +110,14 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("PS@4", "Milestone is being used as a default milestone.")]
         [InlineData("PS@3", "Unable to delete the process state becuase the process state is in use by other records.")]
-        public void P12_AMilestoneInUseIsNotDeleted(string node, string message) {
+        public void AMilestoneInUseIsNotDeleted(string node, string message) {
             HostSession host = Open();
             Assert.Contains(message, host.Run(Tree + node + " select", "click OnDeleteProcessState"));
             Assert.Contains(node + " \"", host.Run("show"));
         }
 
         [Fact]
-        public void P15_SelectingStatusChecksListsTheMilestonesChecks() {
+        public void SelectingStatusChecksListsTheMilestonesChecks() {
             HostSession host = Open();
             host.Run(Tree + "PS@3 expand", Tree + "PSSTACHK_3 select");
             string shown = host.Run("show");
@@ -126,7 +126,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P16_AddAStatusCheck_WithoutTheCodeEnforcementLicenceThereIsNoConditionEntry() {
+        public void AddAStatusCheck_WithoutTheCodeEnforcementLicenceThereIsNoConditionEntry() {
             HostSession host = Open();
             host.Run(Tree + "PSSTACHK_2 select", "click OnUseStatusCheckAdd");
             string dialog = host.Run("show");
@@ -140,7 +140,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P17_ChangeAStatusCheckAndItsRow() {
+        public void ChangeAStatusCheckAndItsRow() {
             HostSession host = Open();
             host.Run(Tree + "PS@3 expand", Tree + "PSSTACHK_3 select", "row gUseStatusChecks select 2",
                      "row gCheckTypeReview update 2 gcReviewResult=REDO", "click OnProcessStateStatusCheckSave", "row gUseStatusChecks select 2");
@@ -148,7 +148,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P18_DeleteAStatusCheck() {
+        public void DeleteAStatusCheck() {
             HostSession host = Open();
             host.Run(Tree + "PS@3 expand", Tree + "PSSTACHK_3 select", "row gUseStatusChecks delete 2");
             Assert.Contains("gUseStatusChecks: 0 rows", host.Run("show"));
@@ -162,7 +162,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("License", "UseProcessManagerStatusCheckContractorLicense.ascx")]
         [InlineData("Formula", "UseProcessManagerStatusCheckFormula.ascx")]
         [InlineData("Rule", "UseProcessManagerCheckTypeGridEmpty.ascx")]
-        public void P19_TheCheckTypeSwapsTheCheckTypeView(string checkType, string view) {
+        public void TheCheckTypeSwapsTheCheckTypeView(string checkType, string view) {
             Assert.Contains("uccCheckTypeGridSwap: ~/" + view, NewCheck(checkType).Run("show"));
         }
 
@@ -179,7 +179,7 @@ namespace Welririx.CDR.Use.Tests {
                     "click OnSelect", "gcReviewTypeKey=2 | gcKey=3 | gcReviewType=PLAN | gcReviewResult=OK")]
         [InlineData("ApplicationCase", "gOpenCheckTypeStatus!gcStatus", "click OnCaseStatusCodePopup", "row gSearchResults select CITED",
                     "row gOpenCheckTypeStatus add", "gcKey=2 | gcStatus=CITED")]
-        public void P20_AddARowThroughItsLookup_SavedWithTheCheck(string checkType, string cell, string lookup, string pick, string post, string row) {
+        public void AddARowThroughItsLookup_SavedWithTheCheck(string checkType, string cell, string lookup, string pick, string post, string row) {
             HostSession host = NewCheck(checkType);
             host.Run("source " + cell, lookup, pick, post);
             if (checkType == "Inspection") host.Run("row gCheckTypeInspection add gcInspectionResult=PASS");
@@ -189,7 +189,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P20_AddSeveralOpenCaseRowsAtOnce_EachKeepsItsStatus() {
+        public void AddSeveralOpenCaseRowsAtOnce_EachKeepsItsStatus() {
             HostSession host = NewCheck("ApplicationCase");
             host.Run("row gOpenCheckTypeStatus add gcStatus=OPEN ; gcStatus=CITED", "click OnProcessStateStatusCheckSave", "row gUseStatusChecks select 3");
             string shown = host.Run("show");
@@ -198,7 +198,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P20_ChangeARowOfAnUnsavedCheck() {
+        public void ChangeARowOfAnUnsavedCheck() {
             HostSession host = NewCheck("Inspection");
             host.Run("row gCheckTypeInspection add gcInspectionType=FRM", "row gCheckTypeInspection update 1 gcInspectionResult=FAIL",
                      "click OnProcessStateStatusCheckSave", "row gUseStatusChecks select 3");
@@ -212,7 +212,7 @@ namespace Welririx.CDR.Use.Tests {
         [InlineData("Inspection", "row gCheckTypeInspection add gcInspectionType=FRM gcInspectionResult=NOPE", "gCheckTypeInspection!gcInspectionResult: Invalid value for Inspection Result")]
         [InlineData("Fee", "row gCheckTypeFee add gcFeeCode=PERMIT \"gcFeeType=Permit fee\" gcFeeStatus=None", "gCheckTypeFee!gcFeeStatus: Fee Status cannot be None")]
         [InlineData("ApplicationCase", "row gOpenCheckTypeStatus add gcStatus=NOPE", "gOpenCheckTypeStatus!gcStatus: Invalid value for Status Code")]
-        public void P20_ARefusedRowIsNotKept(string checkType, string post, string message) {
+        public void ARefusedRowIsNotKept(string checkType, string post, string message) {
             HostSession host = NewCheck(checkType);
             if (checkType == "ConditionUnapproved") host.Run("row gCheckTypeCond add gcConditionType=HOA");
             Assert.Contains(message, host.Run(post));
@@ -221,7 +221,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P20_ADuplicateInspectionOrReviewRowIsNotKept() {
+        public void ADuplicateInspectionOrReviewRowIsNotKept() {
             HostSession host = NewCheck("Inspection");
             host.Run("row gCheckTypeInspection add gcInspectionType=FRM gcInspectionResult=PASS");
             Assert.Contains("gCheckTypeInspection!gcInspectionType: Found existing Inspection Type and Inspection Result check",
@@ -239,7 +239,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P21_DeleteARowOfASavedCheck() {
+        public void DeleteARowOfASavedCheck() {
             HostSession host = Open();
             host.Run(Tree + "PS@3 expand", Tree + "PSSTACHK_3 select", "row gUseStatusChecks select 2", "row gCheckTypeReview delete 2");
             Assert.Contains("gCheckTypeReview: 0 rows", host.Run("show"));
@@ -250,14 +250,14 @@ namespace Welririx.CDR.Use.Tests {
         [Theory]
         [InlineData("source ebUseCheckFormula", "click OnNextStateFormulaPopup", "row CalcGrid select 2")]
         [InlineData("set ebUseCheckFormula all fees paid", "click OnFormulaTextChange", "show")]
-        public void P22_ChooseACheckFormula_TheCheckBecomesARule(string first, string second, string third) {
+        public void ChooseACheckFormula_TheCheckBecomesARule(string first, string second, string third) {
             HostSession host = NewCheck("Formula");
             host.Run(first, second, third, "click OnProcessStateStatusCheckSave");
             Assert.Contains("gcCheckType=Rule | gcCheckFormula=All fees paid", host.Run("show"));
         }
 
         [Fact]
-        public void P23_CloseTheStatusCheckDialog_NothingIsAdded() {
+        public void CloseTheStatusCheckDialog_NothingIsAdded() {
             HostSession host = NewCheck("Fee");
             Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("click OnStatusCheckClose"));
             Assert.Contains("gUseStatusChecks: 0 rows", host.Run("show"));

@@ -6,7 +6,7 @@ namespace Welririx.CDR.Use.Tests {
         private const string Start = "start Welririx.CDR.Use.UsePermitsSystemSetupApplet";
 
         [Fact]
-        public void S1_SavedValuesShowOnTheNextStart_AndASecondSaveUpdatesTheSameRow() {
+        public void SavedValuesShowOnTheNextStart_AndASecondSaveUpdatesTheSameRow() {
             var host = new HostSession();
             host.Run(Start, "set ebCashBudgetNo 100-200", "set ebRevenueBudgetNo 100-400");
             Assert.Contains("view: (none)", host.Run("click OnPermitsSetupSave"));
@@ -18,7 +18,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void S2_PropertyOptionIsStored_AndTheAssetChoiceIsRefusedWithoutLicence() {
+        public void PropertyOptionIsStored_AndTheAssetChoiceIsRefusedWithoutLicence() {
             var host = new HostSession();
             string shown = host.Run(Start, "show");
             Assert.DoesNotContain("Asset=Assets", shown);

@@ -7,7 +7,7 @@ namespace Welririx.CDR.Use.Tests {
         private const string Tree = "node trProcessManagerTree ";
 
         [Fact]
-        public void P1_TheTreeListsCategoriesTypesAndTheirGroups_AndASelectionSwapsTheDetailView() {
+        public void TheTreeListsCategoriesTypesAndTheirGroups_AndASelectionSwapsTheDetailView() {
             var host = new HostSession("processmanager.tsv");
             string shown = host.Run("start Welririx.CDR.Use.UseProcessManagerApplet", "show");
             Assert.Equal(new[] { "treeNodeApplicationTypes", "treeNodeFeeSchedules" },
@@ -34,7 +34,7 @@ namespace Welririx.CDR.Use.Tests {
     public class StatusCodePopupTests {
 
         [Fact]
-        public void SC1_SearchListsTheTypesCodesLikeThePattern_EffectiveOnlyWhileTicked() {
+        public void SearchListsTheTypesCodesLikeThePattern_EffectiveOnlyWhileTicked() {
             var host = new HostSession("processmanager.tsv");
             host.Run("start Welririx.CDR.Use.UseStatusCodePopupApplet true 2", "set ebCode O", "click OnSearch");
             string shown = host.Run("show");

@@ -2,7 +2,7 @@ using Xunit;
 
 namespace Welririx.CDR.Use.Tests {
 
-    /// <summary>Issue 11: the required licence groups of an application type and of a milestone (P25-P30).</summary>
+    /// <summary>The required licence groups of an application type and of a milestone.</summary>
     public class RequiredLicenseTests {
         private const string Tree = "node trProcessManagerTree ";
 
@@ -22,7 +22,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P25_TheGroupsOfTheApplicationTypeAndOfAMilestoneAreShown() {
+        public void TheGroupsOfTheApplicationTypeAndOfAMilestoneAreShown() {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "LCAT_2@AT select");
             string shown = host.Run("show");
@@ -38,7 +38,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P26_AGroupAddedWithItsLicenceTypesIsSavedAndListed() {
+        public void AGroupAddedWithItsLicenceTypesIsSavedAndListed() {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "LCAT_2@AT select", "click OnContractorLicensesAdd");
             Assert.Contains("view: ~/UseContractorLicenseGroupAddOn.aspx", host.Run("show"));
@@ -57,7 +57,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P26_AGroupAddedAtAMilestoneBelongsToIt() {
+        public void AGroupAddedAtAMilestoneBelongsToIt() {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "IPS_2@PS expand", Tree + "PS@2 expand", Tree + "PSL_2@2 select", "click OnContractorLicensesAdd");
             string dialog = host.Run("show");
@@ -70,7 +70,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P26_P29_ARefusedNewGroupStaysUnsaved_AndLeavesNoLicenceTypeToTheNextGroup() {
+        public void ARefusedNewGroupStaysUnsaved_AndLeavesNoLicenceTypeToTheNextGroup() {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "LCAT_2@AT select", "click OnContractorLicensesAdd", "set EBDescription Glaziers",
                 "row gLicenseGroupTypes add GDColContractorLicenseType=GC GDColGroupNumber=1",
@@ -85,7 +85,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P27_AGroupOpenedAtAMilestoneOffersTheMilestonesOfItsType() {
+        public void AGroupOpenedAtAMilestoneOffersTheMilestonesOfItsType() {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "IPS_2@PS expand", Tree + "PS@3 expand", Tree + "PSL_2@3 select", "row gContractorLicenseGrid select 3",
                 "click EBAddOnProcessState");
@@ -95,7 +95,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P27_AnOpenedGroupIsChangedAndSaved() {
+        public void AnOpenedGroupIsChangedAndSaved() {
             HostSession host = OpenBuilders();
             Assert.Contains("EBDescription = Builders", host.Run("show"));
             host.Run("set EBDescription \"Builders and framers\"", "click OnSaveLicenseGroup");
@@ -103,7 +103,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P28_ADeletedGroupLeavesTheGridAndTheStoreWithItsLicenceTypes() {
+        public void ADeletedGroupLeavesTheGridAndTheStoreWithItsLicenceTypes() {
             HostSession host = OpenBuildingType();
             host.Run(Tree + "LCAT_2@AT select", "row gContractorLicenseGrid delete 2");
             Assert.Contains("uccTypes_gContractorLicenseGrid: 1 rows", host.Run("show"));
@@ -112,7 +112,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P29_LicenceTypesAreAddedChangedAndDeletedInsideTheGroup() {
+        public void LicenceTypesAreAddedChangedAndDeletedInsideTheGroup() {
             HostSession host = OpenBuilders();
             host.Run("row gLicenseGroupTypes add GDColContractorLicenseType=PL GDColGroupNumber=1",
                 "row gLicenseGroupTypes update 3 GDColGroupNumber=3", "row gLicenseGroupTypes delete 2", "click OnLicenseGroupClose",
@@ -124,7 +124,7 @@ namespace Welririx.CDR.Use.Tests {
         }
 
         [Fact]
-        public void P30_ClosingTheDialogKeepsTheStoredGroup() {
+        public void ClosingTheDialogKeepsTheStoredGroup() {
             HostSession host = OpenBuilders();
             host.Run("set EBDescription Renamed");
             Assert.Contains("view: ~/UseProcessManagerTree.aspx", host.Run("click OnLicenseGroupClose"));

@@ -1268,10 +1268,10 @@ namespace Welririx.CDR.Use
 
 				if(gstFilterCodePopup.AddedRows.Count > 0)
 				{
-					string sCode = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcCode"].Value).ToString();
-					string sDescription = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcDescription"].Value).ToString();
-					string sEffectiveDate = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-					string sExpireDate = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcExpireDate"].Value).ToString();
+					string sCode = gstFilterCodePopup.AddedRows[0].Cells["gcCode"].Value.ToString();
+					string sDescription = gstFilterCodePopup.AddedRows[0].Cells["gcDescription"].Value.ToString();
+					string sEffectiveDate = gstFilterCodePopup.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+					string sExpireDate = gstFilterCodePopup.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
 					
 					if (sCode.Trim() == "")
 					{
@@ -1288,7 +1288,7 @@ namespace Welririx.CDR.Use
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
 				{
-					string sCode = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcCode"].Value).ToString();
+					string sCode = gstFilterCodePopup.UpdatedRows[0].Cells["gcCode"].Value.ToString();
 					oCode.Code = sCode;
 					// Updates need the existing record, so the code must be found by key before
 					// its fields are changed.
@@ -1297,9 +1297,9 @@ namespace Welririx.CDR.Use
 					if(oResult.IsSuccess && !oResult.IsNoDataFound)
 					{
 
-						string sDescription = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcDescription"].Value).ToString();
-						string sEffectiveDate = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-						string sExpireDate = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
+						string sDescription = gstFilterCodePopup.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
+						string sEffectiveDate = gstFilterCodePopup.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+						string sExpireDate = gstFilterCodePopup.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
@@ -1338,10 +1338,10 @@ namespace Welririx.CDR.Use
 
 				if(gstFilterCodePopup.AddedRows.Count > 0)
 				{
-					string sCode = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcCode"].Value).ToString();
-					string sDescription = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcDescription"].Value).ToString();
-					string sEffectiveDate = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-					string sExpireDate = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcExpireDate"].Value).ToString();
+					string sCode = gstFilterCodePopup.AddedRows[0].Cells["gcCode"].Value.ToString();
+					string sDescription = gstFilterCodePopup.AddedRows[0].Cells["gcDescription"].Value.ToString();
+					string sEffectiveDate = gstFilterCodePopup.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+					string sExpireDate = gstFilterCodePopup.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
 					
 					if(sCode.Trim() == "")
 					{
@@ -1358,16 +1358,16 @@ namespace Welririx.CDR.Use
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
 				{
-					string sCode = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcCode"].Value).ToString();
+					string sCode = gstFilterCodePopup.UpdatedRows[0].Cells["gcCode"].Value.ToString();
 					oCode.Code = sCode;
 					oResult = oCode.LoadByKey();
 
 					if(oResult.IsSuccess && !oResult.IsNoDataFound)
 					{
 
-						string sDescription = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcDescription"].Value).ToString();
-						string sEffectiveDate = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-						string sExpireDate = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
+						string sDescription = gstFilterCodePopup.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
+						string sEffectiveDate = gstFilterCodePopup.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+						string sExpireDate = gstFilterCodePopup.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
@@ -1404,10 +1404,10 @@ namespace Welririx.CDR.Use
 
 				if(gstFilterCodePopup.AddedRows.Count > 0)
 				{
-					string sCode = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcCode"].Value).ToString();
-					string sDescription = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcDescription"].Value).ToString();
-					string sEffectiveDate = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-					string sExpireDate = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcExpireDate"].Value).ToString();
+					string sCode = gstFilterCodePopup.AddedRows[0].Cells["gcCode"].Value.ToString();
+					string sDescription = gstFilterCodePopup.AddedRows[0].Cells["gcDescription"].Value.ToString();
+					string sEffectiveDate = gstFilterCodePopup.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+					string sExpireDate = gstFilterCodePopup.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
 					
 					if(sCode.Trim() == "")
 					{
@@ -1424,16 +1424,16 @@ namespace Welririx.CDR.Use
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
 				{
-					string sCode = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcCode"].Value).ToString();
+					string sCode = gstFilterCodePopup.UpdatedRows[0].Cells["gcCode"].Value.ToString();
 					oCode.Code = sCode;
 					oResult = oCode.LoadByKey();
 
 					if(oResult.IsSuccess && !oResult.IsNoDataFound)
 					{
 
-						string sDescription = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcDescription"].Value).ToString();
-						string sEffectiveDate = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-						string sExpireDate = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
+						string sDescription = gstFilterCodePopup.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
+						string sEffectiveDate = gstFilterCodePopup.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+						string sExpireDate = gstFilterCodePopup.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;
@@ -1470,10 +1470,10 @@ namespace Welririx.CDR.Use
 
 				if(gstFilterCodePopup.AddedRows.Count > 0)
 				{
-					string sCode = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcCode"].Value).ToString();
-					string sDescription = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcDescription"].Value).ToString();
-					string sEffectiveDate = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-					string sExpireDate = ((object)gstFilterCodePopup.AddedRows[0].Cells["gcExpireDate"].Value).ToString();
+					string sCode = gstFilterCodePopup.AddedRows[0].Cells["gcCode"].Value.ToString();
+					string sDescription = gstFilterCodePopup.AddedRows[0].Cells["gcDescription"].Value.ToString();
+					string sEffectiveDate = gstFilterCodePopup.AddedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+					string sExpireDate = gstFilterCodePopup.AddedRows[0].Cells["gcExpireDate"].Value.ToString();
 					
 					if(sCode.Trim() == "")
 					{
@@ -1490,16 +1490,16 @@ namespace Welririx.CDR.Use
 				}
 				else if(gstFilterCodePopup.UpdatedRows.Count > 0)
 				{
-					string sCode = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcCode"].Value).ToString();
+					string sCode = gstFilterCodePopup.UpdatedRows[0].Cells["gcCode"].Value.ToString();
 					oCode.Code = sCode;
 					oResult = oCode.LoadByKey();
 
 					if(oResult.IsSuccess && !oResult.IsNoDataFound)
 					{
 
-						string sDescription = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcDescription"].Value).ToString();
-						string sEffectiveDate = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcEffectiveDate"].Value).ToString();
-						string sExpireDate = ((object)gstFilterCodePopup.UpdatedRows[0].Cells["gcExpireDate"].Value).ToString();
+						string sDescription = gstFilterCodePopup.UpdatedRows[0].Cells["gcDescription"].Value.ToString();
+						string sEffectiveDate = gstFilterCodePopup.UpdatedRows[0].Cells["gcEffectiveDate"].Value.ToString();
+						string sExpireDate = gstFilterCodePopup.UpdatedRows[0].Cells["gcExpireDate"].Value.ToString();
 
 						oCode.Code = sCode;
 						oCode.Description = sDescription;

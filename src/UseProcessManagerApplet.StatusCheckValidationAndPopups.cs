@@ -351,7 +351,7 @@ namespace Welririx.CDR.Use
 									{
 										if(gs != null)
 										{
-											gs.SetCellValue("_EDITOR_RECORD_", (object)gs.Columns["gcFeeTypeKey"], (object)iCode);
+											gs.SetCellValue("_EDITOR_RECORD_", gs.Columns["gcFeeTypeKey"], iCode);
 										}
 									}
 								}
@@ -363,7 +363,7 @@ namespace Welririx.CDR.Use
 									{
 										if(gs != null)
 										{
-											gs.SetCellValue("_EDITOR_RECORD_", (object)gs.Columns["gcFeeType"], (object)sCode);
+											gs.SetCellValue("_EDITOR_RECORD_", gs.Columns["gcFeeType"], sCode);
 										}
 									}
 								}
@@ -375,7 +375,7 @@ namespace Welririx.CDR.Use
 									{
 										if(gs != null)
 										{
-											gs.SetCellValue("_EDITOR_RECORD_", (object)gs.Columns["gcFeeCode"], (object)sCode);
+											gs.SetCellValue("_EDITOR_RECORD_", gs.Columns["gcFeeCode"], sCode);
 										}
 									}
 								}

@@ -129,9 +129,9 @@ namespace Welririx.CDR.Use
 
 					// Action is read only in Update mode; "Clone" is compared case-sensitively,
 					// and it is the only action that reveals the category box.
-					if ((object)GetStateValue("Action") != null)
+					if (GetStateValue("Action") != null)
 					{
-						action = Converter.CastToString((object)GetStateValue("Action"));
+						action = Converter.CastToString(GetStateValue("Action"));
 
 						if (action.Equals("Clone"))
 						{

@@ -530,7 +530,7 @@ namespace Welririx.CDR.Use
 		protected override void SaveStateSettings(bool final)
 		{
 			base.SaveStateSettings(final);
-			this.SaveStateValue(m_AllChecks, (object)m_AllChecksHashTable);
+			this.SaveStateValue(m_AllChecks, m_AllChecksHashTable);
 		}
 
 		/// <summary>
@@ -622,19 +622,19 @@ namespace Welririx.CDR.Use
 							// Focus is placed on the fee description field when the page first
 							// loads.
 							UseFeeSetup ufSetup = this.VContext.Page as UseFeeSetup;
-							ufSetup.AddCommand((Command)new CmdSetFocus(ufSetup.FeeDescription.ClientID));
+							ufSetup.AddCommand(new CmdSetFocus(ufSetup.FeeDescription.ClientID));
 							result = InitialLoadFeeSetup(false);
 						}
 						else if (page.CompareTo("UseFeeSetupAddOn.aspx") == 0)
 						{
 							UseFeeSetupAddOn ufSetupAddOn = this.VContext.Page as UseFeeSetupAddOn;
-							ufSetupAddOn.AddCommand((Command)new CmdSetFocus(ufSetupAddOn.FeeDescription.ClientID));
+							ufSetupAddOn.AddCommand(new CmdSetFocus(ufSetupAddOn.FeeDescription.ClientID));
 							result = InitialLoadFeeSetup(true);
 						}
 						else if (page.CompareTo("UseFeeStandard.aspx") == 0)
 						{
 							UseFeeStandard ufSetup = this.VContext.Page as UseFeeStandard;
-							ufSetup.AddCommand((Command)new CmdSetFocus(ufSetup.FeeDescription.ClientID));
+							ufSetup.AddCommand(new CmdSetFocus(ufSetup.FeeDescription.ClientID));
 							result = InitialLoadFeeSetup(true);
 						}
 						else if (page.CompareTo("UseFeeInitialDeposit.aspx") == 0)

@@ -42,8 +42,7 @@ namespace Welririx.CDR.Use
 				IInspectionTypeCollection ipiTypeCol = (IInspectionTypeCollection)this.CompList.GetByID(m_InspTypeCollCompId);
 				if (ipiTypeCol == null)
 				{
-					Result resultTitle = new Result(100, ResultSeverity.Error, "Could not load Inspection Type Collection from component list.");
-					return resultTitle;
+					return new Result(100, ResultSeverity.Error, "Could not load Inspection Type Collection from component list.");
 				}
 
 				//get the application type key for this collection
@@ -661,8 +660,7 @@ namespace Welririx.CDR.Use
 				IReviewTypeCollection nReviewTypeCollection = (IReviewTypeCollection)this.CompList.GetByID(m_ReviewTypeCollCompId);
 				if (nReviewTypeCollection == null)
 				{
-					Result resultTitle = new Result(100, ResultSeverity.Error, "Could not load Review Type Collection from component list.");
-					return resultTitle;
+					return new Result(100, ResultSeverity.Error, "Could not load Review Type Collection from component list.");
 				}
 
 				int AppType = nReviewTypeCollection.ApplicationType;
